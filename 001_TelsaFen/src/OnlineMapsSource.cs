@@ -1,0 +1,6 @@
+public enum OnlineMapsSource
+{
+    Online,
+    Resources,
+    ResourcesAndOnline
+}

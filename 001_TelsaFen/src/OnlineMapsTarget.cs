@@ -1,0 +1,5 @@
+public enum OnlineMapsTarget
+{
+    texture,
+    tileset
+}

@@ -1,0 +1,14 @@
+using TelsaFen.MeldaVel.Protocol.Players;
+
+namespace TelsaFen.MeldaVel.Client.Net.Http
+{
+    /// <summary>
+    /// Facebook-friends leaderboard. Requires the token.
+    /// </summary>
+    [Path("/v1/players/top/facebook")]
+    [Emits(typeof(PlayersListEntity))]
+    public class GetFacebookTopRequest : GetHttpRequest
+    {
+        public override bool Authorized { get { return true; } }
+    }
+}

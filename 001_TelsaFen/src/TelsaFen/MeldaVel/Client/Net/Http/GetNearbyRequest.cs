@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using TelsaFen.MeldaVel.Protocol.Markers;
+
+namespace TelsaFen.MeldaVel.Client.Net.Http
+{
+    /// <summary>
+    /// Nearby players are returned as markers. Not Authorized, so no Bearer header is sent.
+    /// Decimals follow the current culture.
+    /// </summary>
+    [Path("/v1/players/nearby")]
+    [Emits(typeof(MarkersEntity))]
+    public class GetNearbyRequest : GetHttpRequest
+    {
+        private readonly double lat;
+        private readonly double lng;
+        private readonly int radius;
+
+        public GetNearbyRequest(double lat, double lng, int radius)
+        {
+            this.lat = lat;
+            this.lng = lng;
+            this.radius = radius;
+        }
+
+        protected override Dictionary<string, string> QueryVariables
+        {
+            get
+            {
+                return new Dictionary<string, string>()
+                {
+                    { "lat", lat.ToString() },
+                    { "lng", lng.ToString() },
+                    { "radius", radius.ToString() },
+                };
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using TelsaFen.MeldaVel.Protocol.Auth;
+using TelsaFen.MeldaVel.Client.Util;
+
+namespace TelsaFen.MeldaVel.Client.Net.Http
+{
+    /// <summary>
+    /// Links a Google identity using a Thrift-encoded AuthEntity. No Bearer header is sent because
+    /// Authorized is not overridden.
+    /// </summary>
+    [Path("/v1/auth/connect/google")]
+    [Emits(typeof(AuthResultEntity))]
+    public class PutConnectGoogleRequest : PayloadHttpRequest
+    {
+        public PutConnectGoogleRequest(AuthEntity entity) : base(entity.asBytes()) {}
+
+        protected override string Method
+        {
+            get { return Methods.Put; }
+        }
+
+        public override string MimeType
+        {
+            get { return MimeTypes.Thrift; }
+        }
+    }
+}
