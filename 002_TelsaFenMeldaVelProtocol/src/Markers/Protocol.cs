@@ -1097,3 +1097,92 @@ namespace TelsaFen.MeldaVel.Protocol.Meta
   }
 
 }
+
+namespace TelsaFen.MeldaVel.Protocol.Markers
+{
+  using System.Text;
+  using Thrift.Protocol;
+
+  [Serializable]
+  public class MarkerClaimerEntity : TAbstractBase, TBase
+  {
+    private string _playerId;
+    private long _playerIndexId;
+    private int _characterType;
+    private long _creatureIndexId;
+    private long _endsAt;
+    private int _resource2;
+
+    public string PlayerId { get { return _playerId; } set { __isset.playerId = true; this._playerId = value; } }
+    public long PlayerIndexId { get { return _playerIndexId; } set { __isset.playerIndexId = true; this._playerIndexId = value; } }
+    public int CharacterType { get { return _characterType; } set { __isset.characterType = true; this._characterType = value; } }
+    public long CreatureIndexId { get { return _creatureIndexId; } set { __isset.creatureIndexId = true; this._creatureIndexId = value; } }
+    public long EndsAt { get { return _endsAt; } set { __isset.endsAt = true; this._endsAt = value; } }
+    public int Resource2 { get { return _resource2; } set { __isset.resource2 = true; this._resource2 = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool playerId, playerIndexId, characterType, creatureIndexId, endsAt, resource2; }
+
+    public MarkerClaimerEntity() { }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1: if (field.Type == TType.String) { PlayerId = iprot.ReadString(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 2: if (field.Type == TType.I64) { PlayerIndexId = iprot.ReadI64(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 3: if (field.Type == TType.I32) { CharacterType = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 4: if (field.Type == TType.I64) { CreatureIndexId = iprot.ReadI64(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 5: if (field.Type == TType.I64) { EndsAt = iprot.ReadI64(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 6: if (field.Type == TType.I32) { Resource2 = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("MarkerClaimerEntity"));
+        if (PlayerId != null && __isset.playerId) { oprot.WriteFieldBegin(new TField("playerId", TType.String, 1)); oprot.WriteString(PlayerId); oprot.WriteFieldEnd(); }
+        if (__isset.playerIndexId) { oprot.WriteFieldBegin(new TField("playerIndexId", TType.I64, 2)); oprot.WriteI64(PlayerIndexId); oprot.WriteFieldEnd(); }
+        if (__isset.characterType) { oprot.WriteFieldBegin(new TField("characterType", TType.I32, 3)); oprot.WriteI32(CharacterType); oprot.WriteFieldEnd(); }
+        if (__isset.creatureIndexId) { oprot.WriteFieldBegin(new TField("creatureIndexId", TType.I64, 4)); oprot.WriteI64(CreatureIndexId); oprot.WriteFieldEnd(); }
+        if (__isset.endsAt) { oprot.WriteFieldBegin(new TField("endsAt", TType.I64, 5)); oprot.WriteI64(EndsAt); oprot.WriteFieldEnd(); }
+        if (__isset.resource2) { oprot.WriteFieldBegin(new TField("resource2", TType.I32, 6)); oprot.WriteI32(Resource2); oprot.WriteFieldEnd(); }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("MarkerClaimerEntity(");
+      bool __first = true;
+      if (PlayerId != null && __isset.playerId) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("PlayerId: "); __sb.Append(PlayerId); }
+      if (__isset.playerIndexId) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("PlayerIndexId: "); __sb.Append(PlayerIndexId); }
+      if (__isset.characterType) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("CharacterType: "); __sb.Append(CharacterType); }
+      if (__isset.creatureIndexId) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("CreatureIndexId: "); __sb.Append(CreatureIndexId); }
+      if (__isset.endsAt) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("EndsAt: "); __sb.Append(EndsAt); }
+      if (__isset.resource2) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Resource2: "); __sb.Append(Resource2); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}

@@ -1142,3 +1142,451 @@ namespace TelsaFen.MeldaVel.Protocol.Meta
   }
 
 }
+
+namespace TelsaFen.MeldaVel.Protocol.Meta
+{
+  using System;
+  using System.Collections.Generic;
+  using System.Text;
+  using Thrift.Protocol;
+
+  public enum BattleResultType
+  {
+    Victory = 0,
+  }
+
+  [Serializable]
+  public class BoxDefEntity : TAbstractBase, TBase
+  {
+    private int _boxRankId;
+    private int _energyDiff;
+    private int _resouce2Cost;
+    private IntRangeEntity _r1Value;
+    private IntRangeEntity _r2Value;
+    private IntRangeEntity _r3Value;
+    private IntRangeEntity _resource1Value;
+    private IntRangeEntity _resource2Value;
+    private int _expiresAtMinutes;
+    private int _claimsInMunutes;
+
+    public int BoxRankId { get { return _boxRankId; } set { __isset.boxRankId = true; this._boxRankId = value; } }
+    public int EnergyDiff { get { return _energyDiff; } set { __isset.energyDiff = true; this._energyDiff = value; } }
+    public int Resouce2Cost { get { return _resouce2Cost; } set { __isset.resouce2Cost = true; this._resouce2Cost = value; } }
+    public IntRangeEntity R1Value { get { return _r1Value; } set { __isset.r1Value = true; this._r1Value = value; } }
+    public IntRangeEntity R2Value { get { return _r2Value; } set { __isset.r2Value = true; this._r2Value = value; } }
+    public IntRangeEntity R3Value { get { return _r3Value; } set { __isset.r3Value = true; this._r3Value = value; } }
+    public IntRangeEntity Resource1Value { get { return _resource1Value; } set { __isset.resource1Value = true; this._resource1Value = value; } }
+    public IntRangeEntity Resource2Value { get { return _resource2Value; } set { __isset.resource2Value = true; this._resource2Value = value; } }
+    public int ExpiresAtMinutes { get { return _expiresAtMinutes; } set { __isset.expiresAtMinutes = true; this._expiresAtMinutes = value; } }
+    public int ClaimsInMunutes { get { return _claimsInMunutes; } set { __isset.claimsInMunutes = true; this._claimsInMunutes = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool boxRankId, energyDiff, resouce2Cost, r1Value, r2Value, r3Value, resource1Value, resource2Value, expiresAtMinutes, claimsInMunutes; }
+
+    public BoxDefEntity() { }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1: if (field.Type == TType.I32) { BoxRankId = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 2: if (field.Type == TType.I32) { EnergyDiff = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 3: if (field.Type == TType.I32) { Resouce2Cost = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 4: if (field.Type == TType.Struct) { R1Value = new IntRangeEntity(); R1Value.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 5: if (field.Type == TType.Struct) { R2Value = new IntRangeEntity(); R2Value.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 6: if (field.Type == TType.Struct) { R3Value = new IntRangeEntity(); R3Value.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 7: if (field.Type == TType.Struct) { Resource1Value = new IntRangeEntity(); Resource1Value.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 8: if (field.Type == TType.Struct) { Resource2Value = new IntRangeEntity(); Resource2Value.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 9: if (field.Type == TType.I32) { ExpiresAtMinutes = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 10: if (field.Type == TType.I32) { ClaimsInMunutes = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("BoxDefEntity"));
+        if (__isset.boxRankId) { oprot.WriteFieldBegin(new TField("boxRankId", TType.I32, 1)); oprot.WriteI32(BoxRankId); oprot.WriteFieldEnd(); }
+        if (__isset.energyDiff) { oprot.WriteFieldBegin(new TField("energyDiff", TType.I32, 2)); oprot.WriteI32(EnergyDiff); oprot.WriteFieldEnd(); }
+        if (__isset.resouce2Cost) { oprot.WriteFieldBegin(new TField("resouce2Cost", TType.I32, 3)); oprot.WriteI32(Resouce2Cost); oprot.WriteFieldEnd(); }
+        if (R1Value != null && __isset.r1Value) { oprot.WriteFieldBegin(new TField("r1Value", TType.Struct, 4)); R1Value.Write(oprot); oprot.WriteFieldEnd(); }
+        if (R2Value != null && __isset.r2Value) { oprot.WriteFieldBegin(new TField("r2Value", TType.Struct, 5)); R2Value.Write(oprot); oprot.WriteFieldEnd(); }
+        if (R3Value != null && __isset.r3Value) { oprot.WriteFieldBegin(new TField("r3Value", TType.Struct, 6)); R3Value.Write(oprot); oprot.WriteFieldEnd(); }
+        if (Resource1Value != null && __isset.resource1Value) { oprot.WriteFieldBegin(new TField("resource1Value", TType.Struct, 7)); Resource1Value.Write(oprot); oprot.WriteFieldEnd(); }
+        if (Resource2Value != null && __isset.resource2Value) { oprot.WriteFieldBegin(new TField("resource2Value", TType.Struct, 8)); Resource2Value.Write(oprot); oprot.WriteFieldEnd(); }
+        if (__isset.expiresAtMinutes) { oprot.WriteFieldBegin(new TField("expiresAtMinutes", TType.I32, 9)); oprot.WriteI32(ExpiresAtMinutes); oprot.WriteFieldEnd(); }
+        if (__isset.claimsInMunutes) { oprot.WriteFieldBegin(new TField("claimsInMunutes", TType.I32, 10)); oprot.WriteI32(ClaimsInMunutes); oprot.WriteFieldEnd(); }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("BoxDefEntity(");
+      bool __first = true;
+      if (__isset.boxRankId) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("BoxRankId: "); __sb.Append(BoxRankId); }
+      if (__isset.energyDiff) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("EnergyDiff: "); __sb.Append(EnergyDiff); }
+      if (__isset.resouce2Cost) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Resouce2Cost: "); __sb.Append(Resouce2Cost); }
+      if (R1Value != null && __isset.r1Value) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("R1Value: "); __sb.Append(R1Value); }
+      if (R2Value != null && __isset.r2Value) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("R2Value: "); __sb.Append(R2Value); }
+      if (R3Value != null && __isset.r3Value) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("R3Value: "); __sb.Append(R3Value); }
+      if (Resource1Value != null && __isset.resource1Value) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Resource1Value: "); __sb.Append(Resource1Value); }
+      if (Resource2Value != null && __isset.resource2Value) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Resource2Value: "); __sb.Append(Resource2Value); }
+      if (__isset.expiresAtMinutes) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("ExpiresAtMinutes: "); __sb.Append(ExpiresAtMinutes); }
+      if (__isset.claimsInMunutes) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("ClaimsInMunutes: "); __sb.Append(ClaimsInMunutes); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+
+  [Serializable]
+  public class CreaturesTypesListEntity : TAbstractBase, TBase
+  {
+    private List<CreatureTypeEntity> _creaturesTypes;
+
+    public List<CreatureTypeEntity> CreaturesTypes { get { return _creaturesTypes; } set { __isset.creaturesTypes = true; this._creaturesTypes = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool creaturesTypes; }
+
+    public CreaturesTypesListEntity() { }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1:
+              if (field.Type == TType.List) {
+                CreaturesTypes = new List<CreatureTypeEntity>();
+                TList _list = iprot.ReadListBegin();
+                for (int _i = 0; _i < _list.Count; ++_i) { CreatureTypeEntity _elem = new CreatureTypeEntity(); _elem.Read(iprot); CreaturesTypes.Add(_elem); }
+                iprot.ReadListEnd();
+              } else { TProtocolUtil.Skip(iprot, field.Type); }
+              break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("CreaturesTypesListEntity"));
+        if (CreaturesTypes != null && __isset.creaturesTypes) {
+          oprot.WriteFieldBegin(new TField("creaturesTypes", TType.List, 1));
+          oprot.WriteListBegin(new TList(TType.Struct, CreaturesTypes.Count));
+          foreach (CreatureTypeEntity _iter in CreaturesTypes) { _iter.Write(oprot); }
+          oprot.WriteListEnd();
+          oprot.WriteFieldEnd();
+        }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("CreaturesTypesListEntity(");
+      bool __first = true;
+      if (CreaturesTypes != null && __isset.creaturesTypes) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("CreaturesTypes: "); __sb.Append(CreaturesTypes); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+
+  [Serializable]
+  public class CreatureTypeEntity : TAbstractBase, TBase
+  {
+    private int _typeId;
+    private int _resource2Cost;
+
+    public int TypeId { get { return _typeId; } set { __isset.typeId = true; this._typeId = value; } }
+    public int Resource2Cost { get { return _resource2Cost; } set { __isset.resource2Cost = true; this._resource2Cost = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool typeId, resource2Cost; }
+
+    public CreatureTypeEntity() { }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1: if (field.Type == TType.I32) { TypeId = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 2: if (field.Type == TType.I32) { Resource2Cost = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("CreatureTypeEntity"));
+        if (__isset.typeId) { oprot.WriteFieldBegin(new TField("typeId", TType.I32, 1)); oprot.WriteI32(TypeId); oprot.WriteFieldEnd(); }
+        if (__isset.resource2Cost) { oprot.WriteFieldBegin(new TField("resource2Cost", TType.I32, 2)); oprot.WriteI32(Resource2Cost); oprot.WriteFieldEnd(); }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("CreatureTypeEntity(");
+      bool __first = true;
+      if (__isset.typeId) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("TypeId: "); __sb.Append(TypeId); }
+      if (__isset.resource2Cost) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Resource2Cost: "); __sb.Append(Resource2Cost); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+
+  [Serializable]
+  public class IntRangeEntity : TAbstractBase, TBase
+  {
+    private int _min;
+    private int _max;
+
+    public int Min { get { return _min; } set { __isset.min = true; this._min = value; } }
+    public int Max { get { return _max; } set { __isset.max = true; this._max = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool min, max; }
+
+    public IntRangeEntity() { }
+    public IntRangeEntity(int min, int max) : this() { this.Min = min; this.Max = max; }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1: if (field.Type == TType.I32) { Min = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 2: if (field.Type == TType.I32) { Max = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("IntRangeEntity"));
+        if (__isset.min) { oprot.WriteFieldBegin(new TField("min", TType.I32, 1)); oprot.WriteI32(Min); oprot.WriteFieldEnd(); }
+        if (__isset.max) { oprot.WriteFieldBegin(new TField("max", TType.I32, 2)); oprot.WriteI32(Max); oprot.WriteFieldEnd(); }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("IntRangeEntity(");
+      bool __first = true;
+      if (__isset.min) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Min: "); __sb.Append(Min); }
+      if (__isset.max) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Max: "); __sb.Append(Max); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+
+  [Serializable]
+  public class RankedBoxEntity : TAbstractBase, TBase
+  {
+    private BoxDefEntity _boxContents;
+    private int _collectionRankId;
+
+    public BoxDefEntity BoxContents { get { return _boxContents; } set { __isset.boxContents = true; this._boxContents = value; } }
+    public int CollectionRankId { get { return _collectionRankId; } set { __isset.collectionRankId = true; this._collectionRankId = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool boxContents, collectionRankId; }
+
+    public RankedBoxEntity() { }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1: if (field.Type == TType.Struct) { BoxContents = new BoxDefEntity(); BoxContents.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            case 2: if (field.Type == TType.I32) { CollectionRankId = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); } break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("RankedBoxEntity"));
+        if (BoxContents != null && __isset.boxContents) { oprot.WriteFieldBegin(new TField("boxContents", TType.Struct, 1)); BoxContents.Write(oprot); oprot.WriteFieldEnd(); }
+        if (__isset.collectionRankId) { oprot.WriteFieldBegin(new TField("collectionRankId", TType.I32, 2)); oprot.WriteI32(CollectionRankId); oprot.WriteFieldEnd(); }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("RankedBoxEntity(");
+      bool __first = true;
+      if (BoxContents != null && __isset.boxContents) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("BoxContents: "); __sb.Append(BoxContents); }
+      if (__isset.collectionRankId) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("CollectionRankId: "); __sb.Append(CollectionRankId); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+
+  [Serializable]
+  public class RankedBoxesListEntity : TAbstractBase, TBase
+  {
+    private List<RankedBoxEntity> _boxes;
+
+    public List<RankedBoxEntity> Boxes { get { return _boxes; } set { __isset.boxes = true; this._boxes = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool boxes; }
+
+    public RankedBoxesListEntity() { }
+
+    public void Read(TProtocol iprot)
+    {
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          TField field = iprot.ReadFieldBegin();
+          if (field.Type == TType.Stop) break;
+          switch (field.ID)
+          {
+            case 1:
+              if (field.Type == TType.List) {
+                Boxes = new List<RankedBoxEntity>();
+                TList _list = iprot.ReadListBegin();
+                for (int _i = 0; _i < _list.Count; ++_i) { RankedBoxEntity _elem = new RankedBoxEntity(); _elem.Read(iprot); Boxes.Add(_elem); }
+                iprot.ReadListEnd();
+              } else { TProtocolUtil.Skip(iprot, field.Type); }
+              break;
+            default: TProtocolUtil.Skip(iprot, field.Type); break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally { iprot.DecrementRecursionDepth(); }
+    }
+
+    public void Write(TProtocol oprot)
+    {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        oprot.WriteStructBegin(new TStruct("RankedBoxesListEntity"));
+        if (Boxes != null && __isset.boxes) {
+          oprot.WriteFieldBegin(new TField("boxes", TType.List, 1));
+          oprot.WriteListBegin(new TList(TType.Struct, Boxes.Count));
+          foreach (RankedBoxEntity _iter in Boxes) { _iter.Write(oprot); }
+          oprot.WriteListEnd();
+          oprot.WriteFieldEnd();
+        }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally { oprot.DecrementRecursionDepth(); }
+    }
+
+    public override string ToString()
+    {
+      StringBuilder __sb = new StringBuilder("RankedBoxesListEntity(");
+      bool __first = true;
+      if (Boxes != null && __isset.boxes) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Boxes: "); __sb.Append(Boxes); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+  }
+}
