@@ -2,7 +2,6 @@ using AppodealAds.Unity.Common;
 using AppodealAds.Unity.Api;
 using UnityEngine;
 using TelsaFen.MeldaVel.Client.Util;
-using TelsaFen.MeldaVel.Client.Messenger;
 
 public class Ads
 {

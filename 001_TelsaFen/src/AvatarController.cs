@@ -48,7 +48,7 @@ public class AvatarController : MonoBehaviour {
             .Subscribe(img => { fallbackImage.texture = img; }));
   }
 
-  public void Load(string playerFacebookId, int creatureId, bool isVillain)
+  public void Load(string playerFacebookId, int creatureId, bool isVillain = true)
   {
     Debug.Log("loading avatar for " + playerFacebookId);
 
@@ -147,4 +147,11 @@ public class AvatarController : MonoBehaviour {
 
     subscriptions.Clear();
   }
+}
+
+/// <summary>
+/// Creature id passed to AvatarController.Load when the player's creature is not known.
+/// </summary>
+public static class AvatarSettings {
+  public const int NotSet = 0;
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 using UniRx;
@@ -61,8 +63,17 @@ public abstract class BaseBehaviour : MonoBehaviour {
   /// into it.
   /// </summary>
   protected IObservable<T> Execute<T>(BaseHttpRequest request,
+      bool isForceUrl = true, bool forceRefreshCache = false) where T : Thrift.Protocol.TBase, new() {
+    return Executor.Execute<T>(request, isForceUrl, forceRefreshCache: forceRefreshCache);
+  }
+
+  /// <summary>
+  /// The reply type is inferred from the request class.
+  /// </summary>
+  [OverloadResolutionPriority(1)]
+  protected IObservable<T> Execute<T>(IEmits<T> request,
       bool isForceUrl = true) where T : Thrift.Protocol.TBase, new() {
-    return Executor.Execute<T>(request, isForceUrl);
+    return Executor.Execute(request, isForceUrl);
   }
 
   /// <summary>

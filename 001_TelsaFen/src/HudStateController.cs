@@ -2,8 +2,14 @@ using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using TelsaFen.MeldaVel.Client.Assets.Sources.Util;
+using TelsaFen.MeldaVel.Client.Native;
+using TelsaFen.MeldaVel.Client.Scenes;
 using TelsaFen.MeldaVel.Client.Scenes.Arena;
+using TelsaFen.MeldaVel.Client.Scenes.Map;
+using TelsaFen.MeldaVel.Client.Scenes.Purchases;
+using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Util;
+using TelsaFen.MeldaVel.Protocol.Purchases;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -25,8 +31,19 @@ public class HudStateController : MonoBehaviour {
 	private static readonly Dictionary<Scene, RenderSettingsOverride> SceneRenderSettings
 		= new Dictionary<Scene, RenderSettingsOverride>();
 
+	/// <summary>
+	/// ObjectArgs key of the PurchasesBehaviour.Anchor that LoadPurchaceSceneAndReturnTo opens the
+	/// shop at.
+	/// </summary>
+	public const string PurchasesAnchorArgsKey = "__mf_purchases_anchor";
+
+	[SerializeField]
+	private PendingScreen pendingScreen;
+
 	private EventSystem firstEventSystem;
 	private static HudStateController instance;
+	private static Type purchasesReturnType;
+	private static Action<Unit> onPurchasesReturn;
 
 	[UsedImplicitly]
 	private void Awake() {
@@ -93,7 +110,78 @@ public class HudStateController : MonoBehaviour {
 		}
 	}
 
+	public static void LoadScene<T>() {
+		LoadScene(typeof(T));
+	}
+
+	/// <summary>
+	/// Runs doWhenHidden once the pending screen has faded out, or at once when it is not shown.
+	/// </summary>
+	public static void HidePendingScreen(Action doWhenHidden = null) {
+		if (instance.pendingScreen.isActiveAndEnabled) {
+			instance.pendingScreen.Hide(PendingScreen.DefaultFadeInDuration, doWhenHidden);
+		}
+		else if (doWhenHidden != null) {
+			doWhenHidden();
+		}
+	}
+
+	/// <summary>
+	/// Opens the shop at the anchor; leaving the shop then goes back to returnTo instead of the
+	/// shop's own target and calls onReturn once it is loaded.
+	/// </summary>
+	public static void LoadPurchaceSceneAndReturnTo(Type returnTo, PurchasesBehaviour.Anchor anchor, Action<Unit> onReturn) {
+		var args = ArgsBehaviour.Instance;
+		args.ObjectArgs = args.ObjectArgs.PutSafe(PurchasesAnchorArgsKey, anchor);
+		purchasesReturnType = returnTo;
+		onPurchasesReturn = onReturn;
+		LoadScene(typeof(PurchasesBehaviour));
+	}
+
+	/// <summary>
+	/// Shows the pending screen (BoxReward hides it once its chest is loaded) and opens BoxReward,
+	/// which reveals the purchase and then loads nextScene.
+	/// </summary>
+	public static void LoadBoxRewardScene(PurchaseEntity entity, Type nextScene) {
+		PutRewardArgs(entity, nextScene);
+		instance.pendingScreen.Show(PendingScreen.DefaultFadeInDuration);
+		LoadScene(typeof(BoxRewardBehaviour));
+	}
+
+	/// <summary>
+	/// Opens the AR chest scene when the camera may be used, otherwise the plain BoxReward scene.
+	/// </summary>
+	public static void LoadAugmentedTreasureSceneIfAllowed(PurchaseEntity entity, Type nextScene) {
+		if (StorageImpl.Instance.IsDenyCameraUsage || !AndroidPermissions.IsAllowed(AndroidPermissions.Permissions.CAMERA)) {
+			LoadBoxRewardScene(entity, nextScene);
+			return;
+		}
+
+		PutRewardArgs(entity, nextScene);
+		LoadScene(typeof(TreasureARBehaviour));
+	}
+
+	private static void PutRewardArgs(PurchaseEntity entity, Type nextScene) {
+		var args = ArgsBehaviour.Instance;
+		args.ObjectArgs = args.ObjectArgs.PutSafe(BoxRewardBehaviour.PurchaceEntityKey, entity).PutSafe("__mf_next_scene", nextScene);
+	}
+
 	public static void LoadScene(Type type, IProgress<float> progress = null, Action OnFinished = null, bool forceReload = false) {
+		if (purchasesReturnType != null && CurrentSceneName == "Purchases") {
+			var onReturn = onPurchasesReturn;
+			var onFinished = OnFinished;
+			type = purchasesReturnType;
+			purchasesReturnType = null;
+			OnFinished = () => {
+				if (onFinished != null) {
+					onFinished();
+				}
+				if (onReturn != null) {
+					onReturn(Unit.Default);
+				}
+			};
+		}
+
 		// The scene name is the type name without "Behaviour", e.g. ArenaBehaviour opens scene
 		// "Arena".
 		var newSceneName = type.Name.Replace(BasePostfix, string.Empty);

@@ -1,6 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using TelsaFen.MeldaVel.Client.Markers;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Scenes.Map.Views;
 using TelsaFen.MeldaVel.Client.Util;

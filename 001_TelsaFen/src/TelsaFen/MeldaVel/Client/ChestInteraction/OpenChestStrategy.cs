@@ -1,5 +1,4 @@
 using System;
-using TelsaFen.MeldaVel.Client.Markers;
 using TelsaFen.MeldaVel.Client.MiniGames.TreasureIslands;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Scenes.Map;

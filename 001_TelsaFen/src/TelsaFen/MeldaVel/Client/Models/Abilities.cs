@@ -3,7 +3,6 @@ using TelsaFen.MeldaVel.Protocol.Battle;
 using NGettext;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Rendering;
 using Object = UnityEngine.Object;
 
 namespace TelsaFen.MeldaVel.Client.Models {

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace TelsaFen.MeldaVel.Client.Models
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using TelsaFen.MeldaVel.Protocol.Chests;
 using TelsaFen.MeldaVel.Client.Settings;
 using UniRx;
 

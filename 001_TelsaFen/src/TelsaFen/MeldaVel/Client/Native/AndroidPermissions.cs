@@ -1,5 +1,4 @@
 using System;
-using Facebook.Unity;
 using JetBrains.Annotations;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Settings;

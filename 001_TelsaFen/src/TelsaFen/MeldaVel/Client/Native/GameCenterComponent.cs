@@ -1,10 +1,8 @@
-using Facebook.Unity;
 using TelsaFen.MeldaVel.Client.Scenes.Settings;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol.Auth;
-using TelsaFen.MeldaVel.Protocol.Errors;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

@@ -1,11 +1,9 @@
 using System;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi.SavedGame;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using NGettext;
-using Stores.Util;
 
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Net.Http;
@@ -112,7 +110,7 @@ namespace TelsaFen.MeldaVel.Client.Native
             };
 			var auth = new AuthEntity()
 			{
-                Type = AccountType.GOOGLE,
+                Type = AccountType.Google,
                 OuterPlayerId = player.id,            
                 UnboundPlayerId = currentPlayerId,
                 DisplayName = player.userName,

@@ -30,6 +30,13 @@ namespace TelsaFen.MeldaVel.Client.Scenes {
       ObjectArgs = new Dictionary<string, object>();
     }
 
+    /// <summary>
+    /// The ObjectArgs value under key as T, or default(T) when it is missing or of another type.
+    /// </summary>
+    public T GetObject<T>(string key) {
+      return ObjectArgs != null && ObjectArgs.TryGetValue(key, out var value) && value is T result ? result : default(T);
+    }
+
     public static ArgsBehaviour Instance {
       get {
         // Unity's null check also treats a destroyed GameObject as null, so a destroyed holder is

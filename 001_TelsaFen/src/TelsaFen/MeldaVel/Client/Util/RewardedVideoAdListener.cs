@@ -1,3 +1,4 @@
+using System;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Protocol;
 using UniRx;

@@ -12,7 +12,7 @@ namespace TelsaFen.MeldaVel.Client.Util
         /// Writes with the Thrift binary protocol. parseBytes reads with the same protocol, so both
         /// must change together.
         /// </summary>
-        public static byte[] asBytes(TBase obj)
+        public static byte[] asBytes(this TBase obj)
         {
             using (var stream = new MemoryStream())
             {
@@ -24,7 +24,7 @@ namespace TelsaFen.MeldaVel.Client.Util
         }
 
         /// <exception cref="Exception">In case of any reasons</exception>
-        public static T parseBytes<T>(byte[] bytes) where T : TBase, new()
+        public static T parseBytes<T>(this byte[] bytes) where T : TBase, new()
         {
             using (var stream = new MemoryStream(bytes))
             {
@@ -38,7 +38,7 @@ namespace TelsaFen.MeldaVel.Client.Util
         /// <summary>
         /// Any failure yields default(T) instead of throwing, including null or truncated bytes.
         /// </summary>
-        public static T parseBytesOrNull<T>(byte[] bytes) where T : TBase, new()
+        public static T parseBytesOrNull<T>(this byte[] bytes) where T : TBase, new()
         {
             try
             {

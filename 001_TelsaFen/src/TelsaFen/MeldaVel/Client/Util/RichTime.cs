@@ -13,6 +13,14 @@ namespace TelsaFen.MeldaVel.Client.Util
             return (long) ((d - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);
         }
 
+        /// <summary>
+        /// Seconds since the Unix epoch, with the milliseconds as the fraction.
+        /// </summary>
+        public static double UnixTimeSeconds()
+        {
+            return UnixTime() / 1000.0;
+        }
+
         public static DateTime FromUnixTime(long stamp)
         {
             var start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);

@@ -19,38 +19,38 @@ namespace TelsaFen.MeldaVel.Client.Models.Entities
                 foreach (EffectEntity effect in entity.Effects)
                 {
                     if ("health" == effect.TargetParameter)
-                        return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreHealth : SkillMetaType.DemolishHealth;
+                        return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Heal : SkillMetaType.Attack;
                     if ("resource" == effect.TargetParameter)
-                        return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                        return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                     // Attack, defence, speed and rps all map to the resource types, whatever the
                     // target.
                     if ("attack" == effect.TargetParameter)
                     {
                         if (EffectTarget.Self == effect.Target)
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                         else
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                     }
                     if ("defence" == effect.TargetParameter)
                     {
                         if (EffectTarget.Self == effect.Target)
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                         else
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                     }
                     if ("speed" == effect.TargetParameter)
                     {
                         if (EffectTarget.Self == effect.Target)
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                         else
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                     }
                     if ("rps" == effect.TargetParameter)
                     {
                         if (EffectTarget.Self == effect.Target)
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                         else
-                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource;
+                            return EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff;
                     }
                 }
             }
@@ -74,38 +74,38 @@ namespace TelsaFen.MeldaVel.Client.Models.Entities
             foreach (EffectEntity effect in entity.Effects)
             {
                 if ("health" == effect.TargetParameter)
-                    requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreHealth : SkillMetaType.DemolishHealth);
+                    requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Heal : SkillMetaType.Attack);
                 else if ("resource" == effect.TargetParameter)
-                    requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                    requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                 else if ("attack" == effect.TargetParameter)
                 {
                     // As in LocalMetaType, these parameters all map to the resource types whatever
                     // the target.
                     if (EffectTarget.Self == effect.Target)
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                     else
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                 }
                 else if ("defence" == effect.TargetParameter)
                 {
                     if (EffectTarget.Self == effect.Target)
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                     else
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                 }
                 else if ("speed" == effect.TargetParameter)
                 {
                     if (EffectTarget.Self == effect.Target)
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                     else
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                 }
                 else if ("rps" == effect.TargetParameter)
                 {
                     if (EffectTarget.Self == effect.Target)
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                     else
-                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.RestoreResource : SkillMetaType.DemolishResource);
+                        requestedTypes.Add(EffectChangeType.Add == effect.ChangeType ? SkillMetaType.Buff : SkillMetaType.Debuff);
                 }
             }
 

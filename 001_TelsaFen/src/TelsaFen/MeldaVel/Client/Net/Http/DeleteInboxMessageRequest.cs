@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/inbox/message/{uuid}")]
     [Emits(typeof(PlayerInboxEntity))]
-    public class DeleteInboxMessageRequest : PayloadHttpRequest
+    public class DeleteInboxMessageRequest : PayloadHttpRequest, IEmits<PlayerInboxEntity>
     {
         private readonly string uuid;
 

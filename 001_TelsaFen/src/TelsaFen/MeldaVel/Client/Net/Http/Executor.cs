@@ -3,7 +3,9 @@ using System;
 using System.Linq;
 using TelsaFen.MeldaVel.Client.Settings;
 using System.Net;
+using System.Runtime.CompilerServices;
 using TelsaFen.MeldaVel.Client.Util;
+using TelsaFen.MeldaVel.Client.Util.Behaviour;
 using Thrift.Protocol;
 using UniRx;
 using UnityEngine;
@@ -28,13 +30,26 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 
         /// <summary>
         /// Decodes the reply bytes into the Thrift type T. A failed request surfaces as
-        /// HttpException through OnError before any decoding is attempted.
+        /// HttpException through OnError before any decoding is attempted. showReconnectPopup shows
+        /// the connection message when the request fails in transport, forceThread sends it on a
+        /// worker thread, and forceRefreshCache asks every cache on the way for a fresh reply.
         /// </summary>
-        public static IObservable<T> Execute<T>(BaseHttpRequest request, bool isForceUrl = true) where T : TBase, new()
+        public static IObservable<T> Execute<T>(this BaseHttpRequest request, bool isForceUrl = true, bool showReconnectPopup = false,
+            bool forceThread = false, bool forceRefreshCache = false) where T : TBase, new()
         {
             return
-                ExecuteRaw(request, isForceUrl)
+                (forceThread ? ExecuteRawWebRequestImpl(request) : ExecuteRawUnityWebRequestImpl(request, isForceUrl, showReconnectPopup, forceRefreshCache))
                 .Select(r => r.Bytes.parseBytes<T>());
+        }
+
+        /// <summary>
+        /// The reply type is the one the request class names with IEmits (the same as its [Emits]).
+        /// </summary>
+        [OverloadResolutionPriority(1)]
+        public static IObservable<T> Execute<T>(this IEmits<T> request, bool isForceUrl = true, bool showReconnectPopup = false,
+            bool forceThread = false, bool forceRefreshCache = false) where T : TBase, new()
+        {
+            return Execute<T>((BaseHttpRequest) request, isForceUrl, showReconnectPopup, forceThread, forceRefreshCache);
         }
 
         #region WebRequest
@@ -87,7 +102,8 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
         /// The request is built when this method is called, but it is only sent when Send runs.
         /// UniRx's AsObservable then reports the result once the operation completes.
         /// </summary>
-        private static IObservable<ResultWrapper> ExecuteRawUnityWebRequestImpl(BaseHttpRequest request, bool isForceUrl = true)
+        private static IObservable<ResultWrapper> ExecuteRawUnityWebRequestImpl(BaseHttpRequest request, bool isForceUrl = true,
+            bool showReconnectPopup = false, bool forceRefreshCache = false)
         {
             var storage = StorageImpl.Instance;
             var token = storage.Token;
@@ -95,6 +111,8 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
             var rootUrl = Settings.Urls.ActiveHttpApi(storage);
 
             var req = request.ToUnityWebRequest(token, locale, isForceUrl ? rootUrl : null);
+            if (forceRefreshCache)
+                req.SetRequestHeader("Cache-Control", "no-cache");
 
             return req
                 .Send()
@@ -113,6 +131,8 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
                             Code = (int)req.responseCode,
                         };
                         Debug.LogWarning(request.GetType().Name + " err: " + req.responseCode + " " + req.url);
+                        if (showReconnectPopup && req.isError)
+                            PopUpManager.Instance.ThrowMessage(HttpException.DefaultMessage(exception, Messages.UnsafeInstance().Catalog), PopUpManager.Message.Error);
                         throw exception;
                     }
                     else

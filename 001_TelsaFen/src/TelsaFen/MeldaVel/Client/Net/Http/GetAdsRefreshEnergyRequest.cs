@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/energy/refresh/ads/available")]
     [Emits(typeof(BoolEntity))]
-    public class GetAdsRefreshEnergyRequest : GetHttpRequest
+    public class GetAdsRefreshEnergyRequest : GetHttpRequest, IEmits<BoolEntity>
     {
         public override bool Authorized { get { return true; } }
     }

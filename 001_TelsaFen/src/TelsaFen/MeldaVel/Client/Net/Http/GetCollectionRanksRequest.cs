@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/meta/collection/ranks")]
     [Emits(typeof(RankedCollectionListEntity))]
-    public class GetCollectionRanksRequest : GetHttpRequest
+    public class GetCollectionRanksRequest : GetHttpRequest, IEmits<RankedCollectionListEntity>
     {
     }
 }

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/compatibility")]
 	[Emits(typeof(CompatibilityEntity))]
-	public class GetCompatibilityRequest : GetHttpRequest
+	public class GetCompatibilityRequest : GetHttpRequest, IEmits<CompatibilityEntity>
 	{
 		private readonly int version;
 		public GetCompatibilityRequest(int version)

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/players/top/country/{country}")]
     [Emits(typeof(PlayersListEntity))]
-    public class GetCountryTopRequest : GetHttpRequest
+    public class GetCountryTopRequest : GetHttpRequest, IEmits<PlayersListEntity>
     {
         private readonly string country;
 

@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/meta/creatures/types")]
     [Emits(typeof(CreaturesTypesListEntity))]
-    public class GetCreaturesTypesRequest : GetHttpRequest
+    public class GetCreaturesTypesRequest : GetHttpRequest, IEmits<CreaturesTypesListEntity>
     {
         public override bool Authorized { get { return true; } }
     }

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/encounter/{arenaId}")]
     [Emits(typeof(EncounterEntity))]
-    public class GetEncounterRequest : GetHttpRequest
+    public class GetEncounterRequest : GetHttpRequest, IEmits<EncounterEntity>
     {
         private readonly string arenaId;
 

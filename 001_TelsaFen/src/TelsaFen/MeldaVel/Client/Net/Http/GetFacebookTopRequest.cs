@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/players/top/facebook")]
     [Emits(typeof(PlayersListEntity))]
-    public class GetFacebookTopRequest : GetHttpRequest
+    public class GetFacebookTopRequest : GetHttpRequest, IEmits<PlayersListEntity>
     {
         public override bool Authorized { get { return true; } }
     }

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/{playerId}/image")]
     [Emits(typeof(StrEntity))]
-    public class GetImageUrlRequest : GetHttpRequest
+    public class GetImageUrlRequest : GetHttpRequest, IEmits<StrEntity>
     {
         private readonly string playerId;
 

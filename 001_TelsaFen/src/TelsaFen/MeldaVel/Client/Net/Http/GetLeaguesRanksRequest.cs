@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/meta/leagues/ranks")]
     [Emits(typeof(RankedLeaguesListEntity))]
-    public class GetLeaguesRanksRequest : GetHttpRequest
+    public class GetLeaguesRanksRequest : GetHttpRequest, IEmits<RankedLeaguesListEntity>
     {
     }
 }

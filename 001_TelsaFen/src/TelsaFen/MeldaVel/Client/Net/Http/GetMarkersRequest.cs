@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/markers")]
     [Emits(typeof(MarkersEntity))]
-    public class GetMarkersRequest : GetHttpRequest
+    public class GetMarkersRequest : GetHttpRequest, IEmits<MarkersEntity>
     {
         private readonly double lat;
         private readonly double lng;

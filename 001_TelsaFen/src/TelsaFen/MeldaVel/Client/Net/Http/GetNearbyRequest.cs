@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/players/nearby")]
     [Emits(typeof(MarkersEntity))]
-    public class GetNearbyRequest : GetHttpRequest
+    public class GetNearbyRequest : GetHttpRequest, IEmits<MarkersEntity>
     {
         private readonly double lat;
         private readonly double lng;

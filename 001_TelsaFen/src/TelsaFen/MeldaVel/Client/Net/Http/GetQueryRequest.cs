@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/battle/queue/query")]
 	[Emits(typeof(PassEntity))]
-	public class GetQueryRequest : GetHttpRequest
+	public class GetQueryRequest : GetHttpRequest, IEmits<PassEntity>
 	{
 		public override bool Authorized { get { return true; } }
 	}

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/energy/refresh/amount/{amount}")]
     [Emits(typeof(IntEntity))]
-    public class GetRefreshEnergyRequest : GetHttpRequest
+    public class GetRefreshEnergyRequest : GetHttpRequest, IEmits<IntEntity>
     {
         private readonly long amount;
 

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/resource1/amount/{amount}/resource2")]
 	[Emits(typeof(IntEntity))]
-	public class GetResource1Resource2Request : GetHttpRequest
+	public class GetResource1Resource2Request : GetHttpRequest, IEmits<IntEntity>
 	{
 		private readonly int amount;
 

@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/abilities/self")]
     [Emits(typeof(AbilitiesListEntity))]
-    public class GetSelfAbilitiesRequest : GetHttpRequest
+    public class GetSelfAbilitiesRequest : GetHttpRequest, IEmits<AbilitiesListEntity>
     {
         public override bool Authorized { get { return true; } }
     }

@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/creatures/self")]
     [Emits(typeof(CreaturesListEntity))]
-    public class GetSelfCreaturesRequest : GetHttpRequest
+    public class GetSelfCreaturesRequest : GetHttpRequest, IEmits<CreaturesListEntity>
     {
         public override bool Authorized { get { return true; } }
     }

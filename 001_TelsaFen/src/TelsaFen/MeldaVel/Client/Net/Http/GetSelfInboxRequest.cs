@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/inbox/self")]
     [Emits(typeof(PlayerInboxEntity))]
-    public class GetSelfInboxRequest : GetHttpRequest
+    public class GetSelfInboxRequest : GetHttpRequest, IEmits<PlayerInboxEntity>
     {
         public override bool Authorized { get { return true; } }
     }

@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/self")]
     [Emits(typeof(PlayerEntity))]
-    public class GetSelfRequest : GetHttpRequest
+    public class GetSelfRequest : GetHttpRequest, IEmits<PlayerEntity>
     {
         public override bool Authorized { get { return true; } }
     }

@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/players/top/world")]
     [Emits(typeof(PlayersListEntity))]
-    public class GetWorldTopRequest : GetHttpRequest
+    public class GetWorldTopRequest : GetHttpRequest, IEmits<PlayersListEntity>
     {
         public override bool Authorized { get { return true; } }
     }

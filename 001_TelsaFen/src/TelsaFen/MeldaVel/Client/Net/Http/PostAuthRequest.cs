@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/auth")]
     [Emits(typeof(AuthResultEntity))]
-    public class PostAuthRequest : PayloadHttpRequest
+    public class PostAuthRequest : PayloadHttpRequest, IEmits<AuthResultEntity>
     {
         public PostAuthRequest(AuthEntity entity)
             : base(entity.asBytes())

@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/creature/unlock/{cId}")]
     [Emits(typeof(CreatureEntity))]
-    public class PostCreatureRequest : PayloadHttpRequest
+    public class PostCreatureRequest : PayloadHttpRequest, IEmits<CreatureEntity>
     {
         /// <summary>
         /// Declared as int here, while other creature ids in these requests are long.

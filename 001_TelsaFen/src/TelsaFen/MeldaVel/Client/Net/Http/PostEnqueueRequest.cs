@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/battle/enqueue")]
 	[Emits(typeof(PassEntity))]
-	public class PostEnqueueRequest : PayloadHttpRequest
+	public class PostEnqueueRequest : PayloadHttpRequest, IEmits<PassEntity>
 	{
 		public PostEnqueueRequest(EnqueueEntity entity) : base(RichThrift.asBytes(entity))
 		{

@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/ability/{id}/upgrade")]
     [Emits(typeof(AbilitiesListEntity))]
-    public class PutAbilityRequest : PayloadHttpRequest
+    public class PutAbilityRequest : PayloadHttpRequest, IEmits<AbilitiesListEntity>
     {
         private readonly long id;
 

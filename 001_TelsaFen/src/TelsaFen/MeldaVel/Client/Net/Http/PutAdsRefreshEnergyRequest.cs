@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/player/energy/refresh/ads")]
     [Emits(typeof(IntEntity))]
-    public class PutAdsRefreshEnergyRequest : PayloadHttpRequest
+    public class PutAdsRefreshEnergyRequest : PayloadHttpRequest, IEmits<IntEntity>
     {
         public PutAdsRefreshEnergyRequest() : base(null) {}
 

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/marker/{uuid}/apply")]
     [Emits(typeof(PurchaseEntity))]
-    public class PutApplyRequest : PayloadHttpRequest
+    public class PutApplyRequest : PayloadHttpRequest, IEmits<PurchaseEntity>
     {
         private readonly string uuid;
 

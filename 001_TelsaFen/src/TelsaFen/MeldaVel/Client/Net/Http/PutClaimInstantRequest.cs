@@ -10,7 +10,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/marker/{uuid}/claim/instant")]
     [Emits(typeof(MarkersEntity))]
-    public class PutClaimInstantRequest : PayloadHttpRequest
+    public class PutClaimInstantRequest : PayloadHttpRequest, IEmits<MarkersEntity>
     {
         private readonly string uuid;
 

@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/marker/{uuid}/claim/creature/{creatureId}")]
     [Emits(typeof(MarkersEntity))]
-    public class PutClaimMarkerRequest : PayloadHttpRequest
+    public class PutClaimMarkerRequest : PayloadHttpRequest, IEmits<MarkersEntity>
     {
         private readonly string uuid;
         private readonly long creatureId;

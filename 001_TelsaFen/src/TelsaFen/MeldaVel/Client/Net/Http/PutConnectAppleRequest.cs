@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/auth/connect/apple")]
     [Emits(typeof(AuthResultEntity))]
-    public class PutConnectAppleRequest : PayloadHttpRequest
+    public class PutConnectAppleRequest : PayloadHttpRequest, IEmits<AuthResultEntity>
     {
         public PutConnectAppleRequest(AuthEntity entity) : base(entity.asBytes())
         {

@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/auth/connect/facebook")]
     [Emits(typeof(AuthResultEntity))]
-    public class PutConnectFacebookRequest : PayloadHttpRequest
+    public class PutConnectFacebookRequest : PayloadHttpRequest, IEmits<AuthResultEntity>
     {
         public PutConnectFacebookRequest(AuthEntity entity) : base(entity.asBytes())
         {

@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/auth/connect/google")]
     [Emits(typeof(AuthResultEntity))]
-    public class PutConnectGoogleRequest : PayloadHttpRequest
+    public class PutConnectGoogleRequest : PayloadHttpRequest, IEmits<AuthResultEntity>
     {
         public PutConnectGoogleRequest(AuthEntity entity) : base(entity.asBytes()) {}
 

@@ -10,7 +10,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/creature/{id}")]
     [Emits(typeof(CreatureEntity))]
-    public class PutCreatureRequest : PayloadHttpRequest
+    public class PutCreatureRequest : PayloadHttpRequest, IEmits<CreatureEntity>
     {
         private readonly long id;
 

@@ -10,7 +10,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/player/inbox/{receiverId}/private")]
 	[Emits(typeof(PlayerMessageEntity))]
-	public class PutInboxPrivateRequest : PayloadHttpRequest
+	public class PutInboxPrivateRequest : PayloadHttpRequest, IEmits<PlayerMessageEntity>
 	{
 		private readonly string receiverId;
 

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/player/point/self")]
 	[Emits(typeof(PlayerMarkerEntity))]
-	public class PutLatLngRequest : PayloadHttpRequest
+	public class PutLatLngRequest : PayloadHttpRequest, IEmits<PlayerMarkerEntity>
 	{
 		private readonly double lat;
 		private readonly double lng;

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/player/selected/creature/self")]
 	[Emits(typeof(LongEntity))]
-	public class PutLscRequest : PayloadHttpRequest
+	public class PutLscRequest : PayloadHttpRequest, IEmits<LongEntity>
 	{
 		private readonly long id;
 

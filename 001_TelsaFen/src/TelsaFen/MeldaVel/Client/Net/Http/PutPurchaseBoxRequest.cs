@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/box/rank/{rankId}")]
 	[Emits(typeof(PurchaseEntity))]
-	public class PutPurchaseBoxRequest : PayloadHttpRequest
+	public class PutPurchaseBoxRequest : PayloadHttpRequest, IEmits<PurchaseEntity>
 	{
 		private readonly int rankId;
 

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/box/initial")]
 	[Emits(typeof(InitialBoxEntity))]
-	public class PutPurchaseInitialBoxRequest : PayloadHttpRequest
+	public class PutPurchaseInitialBoxRequest : PayloadHttpRequest, IEmits<InitialBoxEntity>
 	{
 		private readonly string deviceId;
 

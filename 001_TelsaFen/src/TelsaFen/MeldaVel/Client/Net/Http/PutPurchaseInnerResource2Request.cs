@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/resource2/inner")]
 	[Emits(typeof(IntEntity))]
-	public class PutPurchaseInnerResource2Request : PayloadHttpRequest
+	public class PutPurchaseInnerResource2Request : PayloadHttpRequest, IEmits<IntEntity>
 	{
 		private readonly int amount;
 

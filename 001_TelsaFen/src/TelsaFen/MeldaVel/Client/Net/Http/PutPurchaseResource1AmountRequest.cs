@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/resource1/amount/{amount}")]
 	[Emits(typeof(IntEntity))]
-	public class PutPurchaseResource1AmountRequest : PayloadHttpRequest
+	public class PutPurchaseResource1AmountRequest : PayloadHttpRequest, IEmits<IntEntity>
 	{
 		private readonly int amount;
 

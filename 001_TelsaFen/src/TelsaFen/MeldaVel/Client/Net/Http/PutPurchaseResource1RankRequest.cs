@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/resource1/rank/{rankId}")]
 	[Emits(typeof(IntEntity))]
-	public class PutPurchaseResource1RankRequest : PayloadHttpRequest
+	public class PutPurchaseResource1RankRequest : PayloadHttpRequest, IEmits<IntEntity>
 	{
 		private readonly int rankId;
 

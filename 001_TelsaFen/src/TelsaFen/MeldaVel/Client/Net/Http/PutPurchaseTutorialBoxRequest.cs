@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/purchase/box/tutorial/step/{stepId}")]
 	[Emits(typeof(PurchaseEntity))]
-	public class PutPurchaseTutorialBoxRequest : PayloadHttpRequest
+	public class PutPurchaseTutorialBoxRequest : PayloadHttpRequest, IEmits<PurchaseEntity>
 	{
 		private readonly int stepId;
 

@@ -8,7 +8,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 	/// </summary>
 	[Path("/v1/player/energy/refresh/amount/{amount}")]
 	[Emits(typeof(IntEntity))]
-	public class PutRefreshEnergyRequest : PayloadHttpRequest
+	public class PutRefreshEnergyRequest : PayloadHttpRequest, IEmits<IntEntity>
 	{
 		private readonly long amount;
 

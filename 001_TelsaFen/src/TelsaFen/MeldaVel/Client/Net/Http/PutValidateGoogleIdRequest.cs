@@ -9,7 +9,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
     /// </summary>
     [Path("/v1/auth/connect/google")]
     [Emits(typeof(BoolEntity))]
-    public class PutValidateGoogleIdRequest : PayloadHttpRequest
+    public class PutValidateGoogleIdRequest : PayloadHttpRequest, IEmits<BoolEntity>
     {
         private readonly string googleId;
 

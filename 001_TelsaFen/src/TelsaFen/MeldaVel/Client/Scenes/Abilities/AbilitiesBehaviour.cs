@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Scenes.Main;

@@ -1,5 +1,4 @@
 using TelsaFen.MeldaVel.Client.Models;
-using TelsaFen.MeldaVel.Client.Models.Abilities;
 using TelsaFen.MeldaVel.Client.Models.Entities;
 using TelsaFen.MeldaVel.Client.Scenes.Abilities.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
@@ -238,8 +237,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 				}
 
 			titleText.text = ability.Spec.Meta.Title;
-			typeText.text = RichAbilityEntity.TypeTextForType (type, messages);
-			rarityValueText.text = RichAbilityEntity.RarityTextForRarity (ability.RarityId,
+			typeText.text = Models.Abilities.TypeTextForType (type, messages);
+			rarityValueText.text = Models.Abilities.RarityTextForRarity (ability.RarityId,
 			                                                              messages);
 
 			resource1Text.text = resource1.ToString();
@@ -248,7 +247,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 			var description = ability.Spec.Meta.Description;
 			descText.text = string.IsNullOrEmpty(description) ? messages.GetString("No Description") : description;
 
-			if (type == SkillMetaType.HEAL)
+			if (type == SkillMetaType.Heal)
 				{
 				GameObjects.NotActive(attackTypeLayout,
 									  buffTypeLayout,
@@ -256,7 +255,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 
 				GameObjects.Active(healTypeLayout);
 				}
-			else if (type == SkillMetaType.BUFF)
+			else if (type == SkillMetaType.Buff)
 				{
 				GameObjects.NotActive(attackTypeLayout,
 									  healTypeLayout,
@@ -264,7 +263,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 
 				GameObjects.Active(buffTypeLayout);
 				}
-			else if (type == SkillMetaType.DEBUFF)
+			else if (type == SkillMetaType.Debuff)
 				{
 				GameObjects.NotActive(attackTypeLayout,
 									  buffTypeLayout,
@@ -314,7 +313,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 
 			// The sprite arrives asynchronously and may land after the view is destroyed, which is
 			// why the image is null-checked.
-			RankSliderImage.LoadRankSliderImage (isUpgrade)
+			Models.Abilities.LoadRankSliderImage (isUpgrade)
 						   .Subscribe (s =>
 				{
 				if (null != rankFillImage)
@@ -437,7 +436,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 					}
 				}
 				
-			RichAbilityEntity.LoadIcon (rootSkill.Id)
+			Models.Abilities.LoadIcon (rootSkill.Id)
 				.Subscribe (s => abilityIconImage.sprite = s);
 
             var storage = StorageImpl.Instance;
@@ -453,8 +452,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 					tutorialLayerBehaviour.RenderPointer (TutorialSteps.BackBeforeTutorialDeckStep,
 					                                      new PointerTargetEntity (TutorialSteps.BackBeforeTutorialDeckStep,
 					                                                               backButton.gameObject,
-					                                                               isTrackSpecifiedBoundsOnly: false,
-					                                                               isTrackRectsIntersectionBounds:false));
+					                                                               isWorldSpace: false,
+					                                                               isReversed:false));
 					}
 				else if (upgradeButton.gameObject.activeSelf &&
 					     isUpgrade && 
@@ -517,9 +516,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 				GameObjects.Active (buyInstantGoldBehavior.gameObject);
 				
 				buyInstantGoldBehavior.RenderPopup (
-					resource1: currentResource1,
-					resource2: currentResource2,
-					requiredResource1: currentAbility.NextRank.Resource1Uprank)
+					availableGold: currentResource1,
+					availablegems: currentResource2,
+					cardPrice: currentAbility.NextRank.Resource1Uprank)
 					.Subscribe (_ => 
 						{
 						SelectableButtonBehaviour.ApplyState (upgradeButton, SelectableButtonBehaviour.State.Highlited);

@@ -5,7 +5,6 @@ using TelsaFen.MeldaVel.Client.Net.Http.Requests.Rewards;
 using TelsaFen.MeldaVel.Client.Scenes.Main;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol;
-using TelsaFen.MeldaVel.Protocol.Goods;
 using TelsaFen.MeldaVel.Protocol.Players;
 using TelsaFen.MeldaVel.Protocol.Rewards;
 using UniRx;

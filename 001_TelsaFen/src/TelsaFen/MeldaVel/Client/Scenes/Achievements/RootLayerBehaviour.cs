@@ -71,7 +71,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Achievements
             placeholderText.text = message;
         }
 
-        public UniRx.IObservable<int> RequireRefreshReceiver => onRequireRefreshSubject;
+        public IObservable<int> RequireRefreshReceiver => onRequireRefreshSubject;
 
         private void RenderRewardsList(RewardsListEntity rewards)
         {

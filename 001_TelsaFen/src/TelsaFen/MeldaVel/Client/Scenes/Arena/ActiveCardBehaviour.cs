@@ -97,17 +97,17 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
 				behaviour.slotTransform = slot;
 				behaviour.specEntity = entity;
 				behaviour.resourceCostText.text = resourceCost.ToString ();
-				Abilities.LoadMatchedShineForTypeV2(rarityId)
+				Models.Abilities.LoadMatchedShineForTypeV2(rarityId)
 					.Subscribe (s => {
 						behaviour.matchedImage.sprite = s;
 				});
-				Abilities.LoadSmallBackgroundForType(metaType)
+				Models.Abilities.LoadSmallBackgroundForType(metaType)
 					.Subscribe (s => {
 						behaviour.backgroundImage.sprite = s;
 				});
 				// This also writes backgroundImage, so whichever load finishes last decides the
 				// background sprite.
-				Abilities.LoadRarityBackgroundV2(rarityId)
+				Models.Abilities.LoadRarityBackgroundV2(rarityId)
 					.Subscribe(s =>
 					{
 						if (null != behaviour.backgroundImage)
@@ -115,7 +115,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
 							behaviour.backgroundImage.sprite = s;
 						}
 					});
-				Abilities.LoadIcon(skillId)
+				Models.Abilities.LoadIcon(skillId)
 					.Subscribe (s => {
 						if (null != behaviour.skillImage) {
 							behaviour.skillImage.sprite = s;
@@ -139,7 +139,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
 
 		private void RenderMetaType(SkillMetaType metaType)
 		{
-			if (metaType == SkillMetaType.Cure) 
+			if (metaType == SkillMetaType.Heal) 
 			{
 				GameObjects.Active(typeHealImage.gameObject);
 				GameObjects.NotActive(typeAttackImage.gameObject, typeBuffImage.gameObject, typeDebuffImage.gameObject);
@@ -331,7 +331,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
 		{
 			// Unscaled time is used, so the use effect still appears when timeScale is zero.
 			yield return new WaitForSecondsRealtime (0.3f);
-			Abilities.FetchSkillUseEffectPrefabForMetaType(RichSkillEntity.LocalMetaType(specEntity))
+			Models.Abilities.FetchSkillUseEffectPrefabForMetaType(RichSkillEntity.LocalMetaType(specEntity))
 				.Subscribe (r => {
 					var prefab = UnityEngine.Object.Instantiate(r, transform.position, Quaternion.identity) as GameObject;
 					UnityEngine.Object.Destroy(prefab, 3f);

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using JetBrains.Annotations;
-using TelsaFen.MeldaVel.Client.Metadata;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Net.Http.Requests.Rewards;
-using TelsaFen.MeldaVel.Client.Scenes.Engine;
 using TelsaFen.MeldaVel.Client.Scenes.Loading;
 using TelsaFen.MeldaVel.Client.Scenes.Main;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
@@ -71,7 +69,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
         #pragma warning restore 0414
 
         [SerializeField] private GameObject preLoadingLayout;
-        [SerializeField] private RootLayerBehaviour preLoadingBehaviour;
+        [SerializeField] private Loading.RootLayerBehaviour preLoadingBehaviour;
         [SerializeField] private UILayerBehaviour uiLayer;
         [SerializeField] private CharactersLayerBehaviour charactersLayer;
         [SerializeField] private TimerBehaviour timerBehaviour;
@@ -689,10 +687,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                 client.Dispose();
                 current = null;
                 authorized = false;
-                // Clears the arena id and battle tag held in Storage. Code that runs after this
-                // reads Storage.BattleTag as null.
+                // Clears the arena id held in Storage. The battle tag stays, because the result
+                // panels read it after this.
                 Storage.ArenaId = null;
-                Storage.BattleTag = null;
             }
         }
 

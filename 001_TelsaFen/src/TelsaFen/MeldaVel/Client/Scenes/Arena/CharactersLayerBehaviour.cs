@@ -3,13 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TelsaFen.MeldaVel.Client.Assets.Sources.Models;
-using TelsaFen.MeldaVel.Client.Common;
-using TelsaFen.MeldaVel.Client.Controllers.Battle.Scenario.Commands;
 using TelsaFen.MeldaVel.Client.Models;
-using TelsaFen.MeldaVel.Client.Scenes.Reporting;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
-using TelsaFen.MeldaVel.Client.UI;
 using TelsaFen.MeldaVel.Protocol.Battle;
 using UnityEngine;
 
@@ -282,7 +278,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                     }
                     
                     Transform instanceTransform;
-                    if (magicBoltDriver.instanceTarget == MagicBoltDriver.TargetSenter.Self)
+                    if (magicBoltDriver.instanceTarget == MagicBoltDriver.Target.Self)
                     {
                         instanceTransform = casterCharBehaviour.GetTargetTransform(magicBoltDriver.instanceTargetType);
                     }
@@ -299,7 +295,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                     }
                 
                     Transform destinationTransform;
-                    if (magicBoltDriver.destinationTarget == MagicBoltDriver.TargetSenter.Self)
+                    if (magicBoltDriver.destinationTarget == MagicBoltDriver.Target.Self)
                     {
                         destinationTransform =
                             casterCharBehaviour.GetTargetTransform(magicBoltDriver.destinationTargetType);

@@ -134,7 +134,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
             view.SkillImage.sprite = skin;
             // The background sprite arrives asynchronously, so the view may be gone by then; the
             // null check covers that.
-            Abilities.LoadRarityBackgroundV2(rarityId)
+            Models.Abilities.LoadRarityBackgroundV2(rarityId)
                 .Subscribe(s => {
                     if (null != view.BackgroundImage)
                         view.BackgroundImage.sprite = s;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 using UnityEngine;
@@ -7,7 +8,6 @@ using UniRx;
 
 using NGettext;
 
-using TelsaFen.MeldaVel.Client.Common;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Client.Scenes;
 using TelsaFen.MeldaVel.Client.Net.Http;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 using NGettext;
@@ -12,8 +13,6 @@ using TelsaFen.MeldaVel.Protocol.Queue;
 
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Scenes;
-using TelsaFen.MeldaVel.Client.Common;
-using TelsaFen.MeldaVel.Client.Billing;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Settings;
@@ -113,11 +112,11 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox {
     private void OnMessageLayerApplyClick(MessageLayerBehaviour
         behaviour) {
       var currMessage = behaviour.CurrentMessage;
-      if (currMessage.MessageType == PlayerMessageType.MSGT_PRIVATE &&
+      if (currMessage.MessageType == PlayerMessageType.PrivateType &&
           behaviour.ContentNotEmpty) {
 
         var newMessage = new PlayerMessageEntity {
-            MessageType = PlayerMessageType.MSGT_PRIVATE,
+            MessageType = PlayerMessageType.PrivateType,
             Message = behaviour.ContentText
         };
 
@@ -150,7 +149,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox {
           if (data.ContainsKey(Models.Notifies.TypeKey)) {
             var type = data[Models.Notifies.TypeKey];
             if (type == Models.Notifies.FetchMessageType(
-                  PlayerMessageType.MSGT_VILLAIN_VICTORY)) {
+                  PlayerMessageType.BattleType)) {
               AudioPlayer.Instance.PlayPreloaded("BattleNotifySoundPrefab");
             } else {
               AudioPlayer.Instance.PlayPreloaded("NotifySoundPrefab");
@@ -176,7 +175,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox {
       deleteRequest.Execute<PlayerInboxEntity>().Subscribe(r => {
         var sendQueueEntity = new EnqueueEntity {
             CreatureId = Storage.LastSelectedCreatureId,
-            Type = QueueType.QT_PRIVATE,
+            Type = QueueType.PrivateBattle,
             VillainPlayerId = messageEntity.SenderPlayerId
         };
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using TelsaFen.MeldaVel.Client.Scenes.Main.CharacterTransitions;
 using UnityEngine;
 
 namespace TelsaFen.MeldaVel.Client.Scenes.Main

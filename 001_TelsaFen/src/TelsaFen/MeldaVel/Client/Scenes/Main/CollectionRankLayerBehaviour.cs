@@ -4,6 +4,7 @@ using UniRx;
 using TelsaFen.Models;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol.Players;
+using System;
 using System.Linq;
 using TelsaFen.MeldaVel.Protocol.Meta;
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol.Meta;

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using TelsaFen.Models;
 using TelsaFen.MeldaVel.Client.Models;
-using TelsaFen.MeldaVel.Client.Play;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Util;
-using TelsaFen.MeldaVel.Client.Util.UI;
 using TelsaFen.MeldaVel.Protocol.Players;
 using UniRx;
 using UnityEngine;
@@ -109,7 +107,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
                 // but the empty one.
                 for (var i = 0; i < MaxPreviewAbilities; i++)
                 {
-                    var cardObject = CardViewBehaviour.NewInstance(abilityEntity: null, type: CardViewBehaviour.PrefabType.LeaguePreview);
+                    var cardObject = CardViewBehaviour.NewInstance(entity: null, type: CardViewBehaviour.PrefabType.LeaguePreview);
                     cardObject.transform.SetParent(cardsLayout.transform, worldPositionStays: true);
                     cardObject.transform.localScale = Vector3.one;
                     float x = cardObject.transform.localPosition.x;

@@ -34,7 +34,7 @@ using static TelsaFen.MeldaVel.Client.Models.Meta;
 using static TelsaFen.MeldaVel.Client.Models.Notifies;
 using static TelsaFen.MeldaVel.Client.Native.AndroidPermissions;
 using static TelsaFen.MeldaVel.Client.Scenes.Tutorial.TutorialScenarios;
-using static TelsaFen.MeldaVel.Client.Util.HudStateController;
+using static HudStateController;
 using static TelsaFen.MeldaVel.Client.Util.RichDictionary;
 using static Storage;
 
@@ -902,7 +902,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
                     if (data.ContainsKey(TypeKey))
                     {
                         var type = data[TypeKey];
-                        if (type == FetchMessageType(PlayerMessageType.Battle))
+                        if (type == FetchMessageType(PlayerMessageType.BattleType))
                         {
                             AudioPlayer.Instance.PlayPreloaded("BattleNotifySoundPrefab");
                         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using Kudan.AR;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;

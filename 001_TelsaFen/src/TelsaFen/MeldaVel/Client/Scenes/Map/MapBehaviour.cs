@@ -1105,7 +1105,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
 			var reqEntity = new EnqueueEntity
 			{
 				CreatureId = Storage.LastSelectedCreatureId,
-				Type = QueueType.PRIVATE,
+				Type = QueueType.PrivateBattle,
 				VillainPlayerId = selectedPlayerEntity.PlayerId                    
 			};
 			
@@ -1172,7 +1172,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
                     
                         // Battle notifications play their own sound. Anything else, including data
                         // without a type, plays the default sound.
-                        var isBattleNotify = type == Notifies.FetchMessageType(PlayerMessageType.NOTIFY_YOU_BATTLE);
+                        var isBattleNotify = type == Notifies.FetchMessageType(PlayerMessageType.BattleType);
                     
                         var soundKey = isBattleNotify ? "BattleNotifySoundPrefab" : "NotifySoundPrefab";
                 
@@ -1371,7 +1371,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
                 // explainer is not shown again. A denial opens the chest without AR.
                 AndroidPermissions.Request(AllowCamera, () =>
                 {
-                    Storage.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA);
+                    Storage.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA, true);
                     Storage.IsDenyCameraUsage = false;
                     
                     GameObjects.NotActive(layer.CameraPermissionsLayerBehaviour.gameObject);
@@ -1380,7 +1380,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
 
                 }, () =>
                 {
-                    Storage.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA);
+                    Storage.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA, true);
                     Storage.IsDenyCameraUsage = true;
                     
                     GameObjects.NotActive(layer.CameraPermissionsLayerBehaviour.gameObject);
@@ -1392,7 +1392,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
             {
                 GameObjects.NotActive(layer.CameraPermissionsLayerBehaviour.gameObject);
                 
-                Storage.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA);
+                Storage.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA, true);
                 Storage.IsDenyCameraUsage = true;
                 
                 OnRankedRewardOpen(lastRankedRewardOpen);
@@ -1441,7 +1441,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
 
             var putEntity = new PutClaimInstantRequest(entity.Uuid);
             
-            this.Execute<MarkerEntity>(putEntity, true)
+            this.Execute<MarkersEntity>(putEntity, true)
                 .Subscribe(r =>
                 {
                     layer.RankedRewardLayer.IsInterractable(true);

@@ -634,7 +634,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
       var opponent = behaviour.OpponentMarker;
       var model = new PlayerMessageEntity()
       {
-        MessageType = PlayerMessageType.PROXIMITY,
+        MessageType = PlayerMessageType.PrivateType,
         Message = behaviour.ContentText
       };
       var request = new PutInboxPrivateRequest(opponent.PlayerId, model);

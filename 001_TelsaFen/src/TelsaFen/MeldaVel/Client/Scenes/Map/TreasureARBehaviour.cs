@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boomlagoon.JSON;
 using Kudan.AR;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Scenes.MapBox;
@@ -112,7 +111,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map {
 
         private void EndTrackingImpl()
         {
-            HudStateController.LoadScene(typeof(MapBoxBehaviour), null, null, null);
+            HudStateController.LoadScene(typeof(MapBoxBehaviour), null, null, false);
         }
 
         public void OnStartTrackingEvent() {

@@ -8,11 +8,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
     using Assets.Sources.Util;
     using Extensions;
     using JetBrains.Annotations;
-    using Map.Entities;
     using Map.Views;
     using MapBox.Views;
     using Models;
-    using Models.Notifies;
     using Net.Http;
     using Protocol.Markers;
     using Protocol.Players;
@@ -137,6 +135,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 
         private void Awake()
         {
+            Initialize();
             energyView.SetNoData();
 
             // Panels registered here can be toggled by type through the controller, as the
@@ -226,7 +225,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             // One-shot handler: later tile loads while walking must not reshow the tutorial or
             // hide the pending screen again.
             tileController.AllRequestedTilesLoaded -= OnMapLoadingFinished;
-            StartCoroutine(RichCoroutine.DoOnNextFrame(() =>
+            StartCoroutine(RichCoroutine.OnNextFrame(() =>
             {
                 HudStateController.HidePendingScreen(() =>
                 {
@@ -234,7 +233,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
                     tutorialLayout.HidePointer();
                     // The pointer is deferred another frame after the tutorial layer renders so
                     // the layer is laid out before the pointer targets the back button.
-                    StartCoroutine(RichCoroutine.DoOnNextFrame(ShowTutorialPointerIfNeeded));
+                    StartCoroutine(RichCoroutine.OnNextFrame(ShowTutorialPointerIfNeeded));
                 });
             }));
         }
@@ -392,7 +391,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
                 if (customData.ContainsKey(Notifies.TypeKey))
                 {
                     string typeString = customData[Notifies.TypeKey];
-                    bool isBattle = typeString == Notifies.FetchMessageType(PlayerMessageType.START_BATTLE);
+                    bool isBattle = typeString == Notifies.FetchMessageType(PlayerMessageType.BattleType);
                     string soundName = isBattle ? "BattleNotifySoundPrefab" : "NotifySoundPrefab";
                     AudioPlayer.Instance.PlayPreloaded(soundName);
                 }
@@ -514,13 +513,13 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 
         public void OnNotificationClicked()
         {
-            HudStateController.LoadScene(typeof(Inbox.InboxBehaviour), null, null, null);
+            HudStateController.LoadScene(typeof(Inbox.InboxBehaviour), null, null, false);
         }
 
         public void SwitchToMain()
         {
             CompleteMapStep2IfNeeded();
-            HudStateController.LoadScene(typeof(Main.MainBehaviour), null, null, null);
+            HudStateController.LoadScene(typeof(Main.MainBehaviour), null, null, false);
         }
 
         #endregion

@@ -7,7 +7,6 @@ using TelsaFen.MeldaVel.Protocol.Markers;
 using TelsaFen.MeldaVel.Protocol.Players;
 using UniRx;
 using UnityEngine;
-using XSolutions.Localization;
 
 namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 {
@@ -18,7 +17,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 	public class MapMarkerView : MonoBehaviour, IView<MarkerEntity>
 	{
 		[SerializeField] private Transform chestRoot;
-		[SerializeField] private AvatarControllerBase claimerAvatar;
+		[SerializeField] private AvatarController claimerAvatar;
 		[SerializeField] private GameObject isInRangeEffect;
 
 		private GameObject chest;

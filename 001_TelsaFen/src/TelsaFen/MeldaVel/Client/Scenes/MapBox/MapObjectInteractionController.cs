@@ -315,7 +315,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 
             var playerMessage = new PlayerMessageEntity()
             {
-                MessageType = PlayerMessageType.Text,
+                MessageType = PlayerMessageType.PrivateType,
                 Message = behaviour.ContentText
             };
 

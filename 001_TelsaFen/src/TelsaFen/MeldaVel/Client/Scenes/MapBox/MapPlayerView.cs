@@ -15,7 +15,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 	/// </summary>
 	public class MapPlayerView : MonoBehaviour, IView<PlayerMarkerEntity>
 	{
-		[SerializeField] private AvatarControllerBase avatar;
+		[SerializeField] private AvatarController avatar;
 		
 		private CharacterPrefabBehaviour currentCreature;
         private int currentCreatureId;

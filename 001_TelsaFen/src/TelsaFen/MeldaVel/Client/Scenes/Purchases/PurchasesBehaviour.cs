@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Net.Http;
-using TelsaFen.MeldaVel.Client.Protocol.HttpServiceGen;
-using TelsaFen.MeldaVel.Client.Protocol.StreamingServiceLib;
 using TelsaFen.MeldaVel.Client.Services.Analytics;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol.Meta;

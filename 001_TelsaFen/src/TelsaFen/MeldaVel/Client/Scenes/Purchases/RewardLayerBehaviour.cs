@@ -1,6 +1,8 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using TelsaFen.MeldaVel.Client.Scenes.Purchases.Views;
+using TelsaFen.MeldaVel.Client.Services.Analytics;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol.Abilities;
 using TelsaFen.MeldaVel.Protocol.Purchases;

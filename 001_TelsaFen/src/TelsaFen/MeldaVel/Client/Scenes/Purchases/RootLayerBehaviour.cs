@@ -333,7 +333,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Purchases
             // over gems.
             if (behaviour.BoxEntity != null)
             {
-                rewardPreviewLayer.RenderBox(currentPlayer, behaviour.BoxEntity.BoxContents, true);
+                rewardPreviewLayer.RenderBox(currentPlayer, behaviour.BoxEntity.BoxContents, true, false, false, null);
                 GameObjects.Active(rewardPreviewLayer.gameObject);
 
                 return;

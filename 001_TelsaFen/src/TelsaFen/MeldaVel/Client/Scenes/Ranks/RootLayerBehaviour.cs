@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using TelsaFen.MeldaVel.Client.Util;
 using UnityEngine;

@@ -328,7 +328,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Settings
         /// <summary>
         /// Emits once per press of the alert's "Ok" action.
         /// </summary>
-        public UniRx.IObservable<Unit> AlertApplyReceiver
+        public IObservable<Unit> AlertApplyReceiver
         {
             get { return onAlertApplySubject; }
         }

@@ -259,7 +259,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Settings
         /// <summary>
         /// Emits once per back-button press. Subscribers decide how the panel closes.
         /// </summary>
-        public UniRx.IObservable<Unit> BackReceiver
+        public IObservable<Unit> BackReceiver
         {
             get { return this.onBackSubject; }
         }

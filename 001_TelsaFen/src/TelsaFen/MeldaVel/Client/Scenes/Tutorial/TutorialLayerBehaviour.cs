@@ -2,6 +2,7 @@ using TelsaFen.MeldaVel.Client.Services.Analytics;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Util;
 using NGettext;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UniRx;

@@ -1,7 +1,6 @@
 namespace TelsaFen.MeldaVel.Client.Scenes.Tutorial {
     using System.Collections.Generic;
 
-    using TelsaFen.MeldaVel.Client.Scenes.Battle;
     using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
     using TelsaFen.MeldaVel.Client.Util;
     using UnityEngine;
@@ -63,6 +62,27 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Tutorial {
         public const int DeckStep1Id = MapStep2Id + 1;
         public const int DeckStep1aId = DeckStep1Id + 1;
         public const int DeckStep2Id = DeckStep1aId + 1;
+
+        /// <summary>
+        /// The practice battle that ends by completing DeckStep1Id (25), after which the ability
+        /// description sends the player back to the deck.
+        /// </summary>
+        public const int AbilitiesDescriptionBattleId = Battle2Id;
+
+        /// <summary>
+        /// Start and end step ids of the map chest lessons, numbered after DeckStep2Id; a tutorial
+        /// chest is shown while a lesson has started and not ended.
+        /// </summary>
+        public static class Step {
+            public const int FirstBattleStart = DeckStep2Id + 3;
+            public const int FirstBattleEnd = FirstBattleStart + 1;
+            public const int UpgradeShipStart = FirstBattleEnd + 1;
+            public const int UpgradeShipEnd = UpgradeShipStart + 1;
+            public const int UpgradeEngineStart = UpgradeShipEnd + 1;
+            public const int UpgradeEngineEnd = UpgradeEngineStart + 1;
+            public const int UpgradeArmorStart = UpgradeEngineEnd + 1;
+            public const int UpgradeArmorEnd = UpgradeArmorStart + 1;
+        }
 
         /// <summary>
         /// The value is persisted through PlayerPrefs and survives restarts. A missing key reads as

@@ -1,5 +1,4 @@
 namespace TelsaFen.MeldaVel.Client.Scenes.Tutorial {
-    using TelsaFen.MeldaVel.Client.Grpc;
     using TelsaFen.MeldaVel.Client.Util;
 
     /// <summary>

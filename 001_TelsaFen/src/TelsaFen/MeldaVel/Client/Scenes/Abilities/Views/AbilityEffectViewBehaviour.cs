@@ -109,7 +109,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities.Views
             if ((null != behaviour))
             {
                 behaviour.targetTitleText.text = catalog.GetString("Target").ToUpper();
-                behaviour.targetValueText.text = current.Target == EffectTarget.SELF
+                behaviour.targetValueText.text = current.Target == EffectTarget.Self
                     ? catalog.GetString("You").ToUpper() : catalog.GetString("Enemy").ToUpper();
                 // Times arrive in milliseconds and are shown in seconds with one decimal, e.g.
                 // 2500 becomes "2.5".
@@ -179,7 +179,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities.Views
                 GameObjects.NotActive(behaviour.interruptLayout);
                 // A non-absolute change type prefixes "-", which both the title and the icon
                 // lookup read as the negative form of the parameter.
-                string valueChangeType = current.ChangeType == EffectChangeType.ABSOLUTE ?
+                string valueChangeType = current.ChangeType == EffectChangeType.Add ?
                     "" : "-";
                 behaviour.valueValueText.text = current.Value.ToString();
                 behaviour.valueTitleText.text = behaviour.TitleForEffectValue(

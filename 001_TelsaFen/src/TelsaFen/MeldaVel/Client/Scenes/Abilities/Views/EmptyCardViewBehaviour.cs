@@ -2,10 +2,7 @@ using System;
 using UnityEngine;
 using UniRx;
 using TelsaFen.MeldaVel.Client.Util;
-using TelsaFen.MeldaVel.Client.ObjectFactory;
 using TelsaFen.MeldaVel.Client.Models.Entities;
-using TelsaFen.MeldaVel.Client.Views.Factories;
-using TelsaFen.MeldaVel.Client.Scenes.Cards.Controllers;
 using TelsaFen.MeldaVel.Protocol.Battle;
 using TelsaFen.MeldaVel.Protocol.Abilities;
 

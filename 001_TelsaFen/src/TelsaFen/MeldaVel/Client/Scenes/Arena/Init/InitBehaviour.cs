@@ -14,6 +14,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena.Init
     {
         private void Awake()
         {
+            Initialize();
             // The catalog is set up in Awake so that Start and every later scene can read
             // localized strings.
             Messages.Initialize(Locale.CurrentCultureInfo());

@@ -93,7 +93,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena.Views
             onActionClickSubject.OnNext(Unit.Default);
         }
 
-        public UniRx.IObservable<Unit> OnActionClickReceiver
+        public IObservable<Unit> OnActionClickReceiver
         {
             get { return onActionClickSubject; }
         }

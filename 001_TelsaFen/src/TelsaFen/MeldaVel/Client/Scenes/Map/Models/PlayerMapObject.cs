@@ -1,4 +1,3 @@
-using TelsaFen.MeldaVel.Client.Scenes.ARCamera;
 using TelsaFen.MeldaVel.Protocol.Markers;
 using UnityEngine;
 

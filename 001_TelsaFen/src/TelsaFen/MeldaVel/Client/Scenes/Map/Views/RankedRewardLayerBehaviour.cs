@@ -1,15 +1,9 @@
 using System;
 using JetBrains.Annotations;
 using TelsaFen.MeldaVel.Client.Models;
-using TelsaFen.MeldaVel.Client.Scenes.Markers.Views;
-using TelsaFen.MeldaVel.Client.Scenes.Players.Views;
 using TelsaFen.MeldaVel.Client.Services.Analytics;
-using TelsaFen.MeldaVel.Client.Services.Audios;
-using TelsaFen.MeldaVel.Client.Services.Audios.Reels;
-using TelsaFen.MeldaVel.Client.Services.Spines;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Util;
-using TelsaFen.MeldaVel.Protocol.Common;
 using TelsaFen.MeldaVel.Protocol.Meta;
 using TelsaFen.MeldaVel.Protocol.Players;
 using TelsaFen.MeldaVel.Protocol.Markers;

@@ -4,12 +4,10 @@ using TelsaFen.MeldaVel.Client.ChestInteraction;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol;
-using TelsaFen.MeldaVel.Protocol.Boxes;
 using TelsaFen.MeldaVel.Protocol.Meta;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using XSolutions.Localization;
 
 namespace TelsaFen.MeldaVel.Client.Scenes.MapBox.Views
 {

@@ -1,5 +1,6 @@
 namespace TelsaFen.MeldaVel.Client.Scenes.Purchases.Views
 {
+    using System;
     using TelsaFen.MeldaVel.Client.Models;
     using TelsaFen.MeldaVel.Client.Models.Entities;
     using TelsaFen.MeldaVel.Client.Util;
@@ -202,16 +203,16 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Purchases.Views
             else {
                 // Meta types not listed here fall through to the purple ribbon.
                 switch (RichSkillEntity.LocalMetaType(entity.Spec.Root)) {
-                    case SkillMetaType.AREA_AROUND_ENEMY:
+                    case SkillMetaType.Attack:
                         imagePath = "Ui/Commons/Card/Big/RibbonRed";
                         break;
-                    case SkillMetaType.DEFENCE:
+                    case SkillMetaType.Heal:
                         imagePath = "Ui/Commons/Card/Big/RibbonGreen";
                         break;
-                    case SkillMetaType.SUPPORT:
+                    case SkillMetaType.Buff:
                         imagePath = "Ui/Commons/Card/Big/RibbonBlue";
                         break;
-                    case SkillMetaType.GROUND_EFFECT:
+                    case SkillMetaType.Debuff:
                         imagePath = "Ui/Commons/Card/Big/RibbonOrange";
                         break;
                     default:

@@ -1,5 +1,6 @@
 namespace TelsaFen.MeldaVel.Client.Scenes.Purchases.Views
 {
+    using System;
     using TelsaFen.MeldaVel.Client.Models;
     using TelsaFen.MeldaVel.Client.Util;
     using TelsaFen.MeldaVel.Protocol.Abilities;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using TelsaFen.MeldaVel.Client.Util;
-using TelsaFen.MeldaVel.Client.ObjectFactory;
 using TelsaFen.MeldaVel.Client.Models.Entities;
 using TelsaFen.MeldaVel.Protocol.Battle;
 using TelsaFen.MeldaVel.Protocol.Abilities;

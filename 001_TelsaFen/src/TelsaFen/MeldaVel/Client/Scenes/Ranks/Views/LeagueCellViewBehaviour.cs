@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Util;

@@ -1,6 +1,6 @@
+using System;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Models.Entities;
-using TelsaFen.MeldaVel.Client.Scenes.Common;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Services.Analytics;
 using TelsaFen.MeldaVel.Client.Settings;
@@ -10,6 +10,7 @@ using TelsaFen.MeldaVel.Protocol.Battle;
 using NGettext;
 using UniRx;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 
 namespace TelsaFen.MeldaVel.Client.Scenes.Ranks.Views
@@ -264,7 +265,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Ranks.Views
             onClickSubject.OnNext(this);
         }
 
-        public UniRx.IObservable<StandardCardViewBehaviour> OnClickReceiver => onClickSubject;
+        public IObservable<StandardCardViewBehaviour> OnClickReceiver => onClickSubject;
 
         public AbilityEntity CurrentAbility { get; private set; }
 

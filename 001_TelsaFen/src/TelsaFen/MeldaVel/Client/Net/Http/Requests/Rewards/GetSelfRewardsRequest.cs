@@ -7,7 +7,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http.Requests.Rewards
 	/// </summary>
 	[Path("/v1/rewards/self")]
 	[Emits(typeof(RewardsListEntity))]
-	public class GetSelfRewardsRequest : GetHttpRequest
+	public class GetSelfRewardsRequest : GetHttpRequest, IEmits<RewardsListEntity>
 	{
 		public override bool Authorized { get { return true; } }
 	}

@@ -1,15 +1,15 @@
 using System.Collections.Generic;
-using TelsaFen.MeldaVel.Protocol.Rewards;
+using TelsaFen.MeldaVel.Protocol;
 
 namespace TelsaFen.MeldaVel.Client.Net.Http.Requests.Rewards
 {
 	/// <summary>
-	/// Both placeholders are filled from PathVariables; the server answers with the updated reward
-	/// list.
+	/// Both placeholders are filled from PathVariables; the server answers with an IntEntity whose
+	/// Id the caller reads.
 	/// </summary>
 	[Path("/v1/reward/{id}/apply/{rankId}")]
-	[Emits(typeof(RewardsListEntity))]
-	public class PutApplyRewardRequest : PayloadHttpRequest
+	[Emits(typeof(IntEntity))]
+	public class PutApplyRewardRequest : PayloadHttpRequest, IEmits<IntEntity>
 	{
 		private readonly long id;
 		private readonly int rankId;

@@ -5,7 +5,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http.Requests.Rewards
 {
 	[Path("/v1/reward/type/{typeId}")]
 	[Emits(typeof(RewardsListEntity))]
-	public class PutIssueLocalRewardRequest : PayloadHttpRequest
+	public class PutIssueLocalRewardRequest : PayloadHttpRequest, IEmits<RewardsListEntity>
 	{
 		/// <summary>
 		/// Reward type ids the client may issue on its own; they go into the {typeId} path segment.
