@@ -1,11 +1,166 @@
-// The start: plays Unity's part for the client.
+// The start: plays Unity's part for the client. It fills the engine stand-in's scene table by the
+// client's naming rule (scene X holds XBehaviour; Init also holds the persistent HudStateController),
+// points the client at this machine, loads the first scene and runs the frame loop. Standard input
+// stands in for the touch screen and the display:
+//   tap HANDLER [ARG]   calls the public handler of that name on the front scene's behaviours
+//   press NAME / release NAME   presses or releases the pointer-handling object of that name
+//   type TEXT           types into the front scene's input field
+//   screen              prints the visible texts of the front scene
+//   wait SECONDS        lets the frames run
+//   quit
+// Usage: dotnet run --project example -- [--local PORT] [SCENE]
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TelsaFen.MeldaVel.Client.Settings;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
 namespace Example
 {
+  public static class Host
+  {
+    public static void FillSceneTable()
+    {
+      var behaviours = typeof(HudStateController).Assembly.GetTypes()
+        .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && t.Name.EndsWith("Behaviour"))
+        .GroupBy(t => t.Name.Substring(0, t.Name.Length - "Behaviour".Length))
+        .Where(g => g.Count() == 1);
+      foreach (var scene in behaviours)
+      {
+        var name = scene.Key;
+        var type = scene.Single();
+        SceneManager.SceneBuilders[name] = () =>
+        {
+          var root = new GameObject(name);
+          if (name == "Init")
+            new GameObject("HudStateController").AddComponent<HudStateController>();
+          root.AddComponent(type);
+        };
+      }
+    }
+
+    public static void UseLocalServer(int port)
+    {
+      StorageImpl.Instance.LocalEnv = true;
+      PlayerPrefs.SetInt(Urls.LocalPortKey, port);
+      PlayerPrefs.Save();
+    }
+
+    public static Scene FrontScene()
+    {
+      return SceneManager.GetSceneByName(HudStateController.CurrentSceneName ?? "Init");
+    }
+
+    private static IEnumerable<T> InFront<T>() where T : Component
+    {
+      var scene = FrontScene();
+      if (!scene.isLoaded) return Enumerable.Empty<T>();
+      return scene.GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<T>(false));
+    }
+
+    public static bool Tap(string handler, string arg = null)
+    {
+      foreach (var behaviour in InFront<MonoBehaviour>())
+      {
+        var method = behaviour.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.Instance);
+        if (method == null) continue;
+        var parameters = method.GetParameters();
+        var args = parameters.Select(p => arg == null ? (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)
+          : Convert.ChangeType(arg, p.ParameterType)).ToArray();
+        method.Invoke(behaviour, args);
+        return true;
+      }
+      return false;
+    }
+
+    public static bool Pointer(string name, bool down)
+    {
+      foreach (var target in InFront<Transform>().Where(t => t.name == name))
+      {
+        var data = new PointerEventData(EventSystem.current);
+        foreach (var handler in target.GetComponents<MonoBehaviour>())
+        {
+          if (down && handler is IPointerDownHandler) ((IPointerDownHandler)handler).OnPointerDown(data);
+          if (!down && handler is IPointerUpHandler) ((IPointerUpHandler)handler).OnPointerUp(data);
+        }
+        return true;
+      }
+      return false;
+    }
+
+    public static bool Type(string text)
+    {
+      var field = InFront<InputField>().FirstOrDefault();
+      if (field == null) return false;
+      field.text = text;
+      return true;
+    }
+
+    public static List<string> Screen()
+    {
+      return InFront<Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)).ToList();
+    }
+  }
+
   public static class Program
   {
     public static int Main(string[] args)
     {
-      return 0;
+      var port = 8080;
+      var first = "Init";
+      for (var i = 0; i < args.Length; i++)
+      {
+        if (args[i] == "--local") port = int.Parse(args[++i]);
+        else first = args[i];
+      }
+
+      Host.FillSceneTable();
+      Host.UseLocalServer(port);
+      SceneManager.LoadSceneAsync(first, LoadSceneMode.Additive);
+
+      var commands = new BlockingCollection<string>();
+      new Thread(() =>
+      {
+        string line;
+        while ((line = Console.ReadLine()) != null) commands.Add(line);
+        commands.Add("quit");
+      }) { IsBackground = true }.Start();
+
+      var waitUntil = DateTime.MinValue;
+      while (true)
+      {
+        EngineLoop.Frame();
+        Thread.Sleep(10);
+        string command;
+        if (DateTime.UtcNow < waitUntil || !commands.TryTake(out command)) continue;
+        var parts = command.Trim().Split(new[] { ' ' }, 2);
+        var rest = parts.Length > 1 ? parts[1] : null;
+        var done = true;
+        switch (parts[0])
+        {
+          case "quit": return 0;
+          case "tap":
+            var tapArgs = (rest ?? "").Split(' ');
+            done = Host.Tap(tapArgs[0], tapArgs.Length > 1 ? tapArgs[1] : null); break;
+          case "press": done = Host.Pointer(rest, true); break;
+          case "release": done = Host.Pointer(rest, false); break;
+          case "type": done = Host.Type(rest ?? ""); break;
+          case "screen":
+            Console.WriteLine("--- " + HudStateController.CurrentSceneName + " ---");
+            foreach (var text in Host.Screen()) Console.WriteLine(text);
+            break;
+          case "wait": waitUntil = DateTime.UtcNow.AddSeconds(double.Parse(rest ?? "1")); break;
+          case "": break;
+          default: done = false; break;
+        }
+        if (!done) Console.WriteLine("? " + command);
+      }
     }
   }
 }

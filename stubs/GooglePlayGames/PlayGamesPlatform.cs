@@ -1,7 +1,5 @@
-// Stand-in for Google Play Games for Unity (PlayGamesPlatform): activated, it hands out the access token of one local test account.
-using System;
+// Stand-in for Google Play Games for Unity (PlayGamesPlatform): activated, it hands out the access token of the local test account.
 using GooglePlayGames.BasicApi;
-using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
@@ -12,11 +10,6 @@ namespace GooglePlayGames
         public static PlayGamesPlatform Instance { get; private set; }
 
         public PlayGamesClientConfiguration Configuration { get; private set; }
-
-        /// <summary>
-        /// The local test account: id "local-test-user", name "Local Test User".
-        /// </summary>
-        public ILocalUser localUser { get; } = new PlayGamesLocalUser();
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
@@ -36,19 +29,6 @@ namespace GooglePlayGames
         public string GetAccessToken()
         {
             return "local-test-token";
-        }
-    }
-
-    internal class PlayGamesLocalUser : ILocalUser
-    {
-        public string userName { get { return "Local Test User"; } }
-        public string id { get { return "local-test-user"; } }
-        public bool authenticated { get; private set; }
-
-        public void Authenticate(Action<bool> callback)
-        {
-            authenticated = true;
-            callback(true);
         }
     }
 }

@@ -19,6 +19,11 @@ namespace Mapbox
             Longitude = longitude;
         }
 
+        public static GeoCoordinate operator +(GeoCoordinate a, GeoCoordinate b)
+        {
+            return new GeoCoordinate(a.Latitude + b.Latitude, a.Longitude + b.Longitude);
+        }
+
         /// <summary>
         /// Web Mercator metres: x east, z north.
         /// </summary>
@@ -37,7 +42,7 @@ namespace Mapbox
         private const double EarthRadius = 6378137;
         private const double OriginShift = Math.PI * EarthRadius;
 
-        public static Vector2 LatLonToMeters(GeoCoordinate coordinate)
+        public static Vector2 LatLonToMeters(this GeoCoordinate coordinate)
         {
             return LatLonToMeters(coordinate.Latitude, coordinate.Longitude);
         }
@@ -49,7 +54,7 @@ namespace Mapbox
             return new Vector2((float) x, (float) y);
         }
 
-        public static GeoCoordinate MetersToLatLon(Vector2 meters)
+        public static GeoCoordinate MetersToLatLon(this Vector2 meters)
         {
             var lon = meters.x / OriginShift * 180;
             var lat = (2 * Math.Atan(Math.Exp(meters.y / EarthRadius)) - Math.PI / 2) * 180 / Math.PI;

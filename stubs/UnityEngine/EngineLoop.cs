@@ -1,7 +1,7 @@
 // Stand-in for Unity's player loop: the frame loop a host drives, behaviour lifecycle, coroutines, Invoke, Destroy, Instantiate and blank placeholders.
 //
 // Host contract:
-//   EngineLoop.Frame()                    runs one frame; the first thread that calls it is the main thread.
+//   EngineLoop.Frame()                    runs one frame; the thread that calls it is the main thread.
 //   EngineLoop.RunUntil(done, seconds)    Frame() every ~5 ms until done() or the timeout; returns done().
 //   EngineLoop.Post(action)               thread-safe; the action runs on the main thread in the next Frame().
 //   EngineLoop.Updated                    raised once a frame after the behaviours' Update (and their coroutines).
@@ -25,7 +25,6 @@ namespace UnityEngine
     private static List<Action> posted = new List<Action>();
     private static readonly Stopwatch clock = Stopwatch.StartNew();
     private static double lastFrame = -1;
-    internal static Thread mainThread;
 
     public static event Action Updated;
 
@@ -43,7 +42,6 @@ namespace UnityEngine
 
     public static void Frame()
     {
-      if (mainThread == null) mainThread = Thread.CurrentThread;
       var now = Now;
       var dt = lastFrame < 0 ? 0.02f : (float) Math.Min(now - lastFrame, 0.3333);
       lastFrame = now;
@@ -99,7 +97,6 @@ namespace UnityEngine
       lock (gate) posted.Clear();
       PlayerPrefs.Clear();
       Resources.cache.Clear();
-      Updated = null;
     }
   }
 
@@ -130,7 +127,7 @@ namespace UnityEngine
     internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
     internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
     private static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
-    private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+    private static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
 
     internal static bool Building { get { return building != null; } }
 
@@ -424,7 +421,7 @@ namespace UnityEngine
 
     private static MethodInfo Find(Type type, string name, int args)
     {
-      var key = type.FullName + ":" + name + ":" + args;
+      var key = Tuple.Create(type, name, args);
       MethodInfo m;
       lock (methods)
       {
@@ -478,6 +475,11 @@ namespace UnityEngine
     internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
     {
       if (routine == null) return null;
+      if (owner != null && !owner.gameObject.activeInHierarchy)
+      {
+        Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+        return null;
+      }
       var co = new Coroutine { owner = owner, hostOwned = owner == null, method = method, root = routine };
       co.stack.Push(routine);
       coroutines.Add(co);
@@ -656,10 +658,10 @@ namespace UnityEngine
         {
           if (t.Assembly == Own)
           {
-            if (!serializedOnly && !typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) yield return f;
+            if (!serializedOnly && !f.IsInitOnly && !typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) yield return f;
             continue;
           }
-          if (f.IsInitOnly || f.IsNotSerialized) continue;
+          if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
           if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
           if (Serializable(f.FieldType)) yield return f;
         }
@@ -720,7 +722,8 @@ namespace UnityEngine
       {
         if (f.GetValue(c) != null) continue;
         var t = f.FieldType;
-        if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+        if (t == typeof(string)) f.SetValue(c, "");
+        else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
         else if (t.IsGenericType) f.SetValue(c, Activator.CreateInstance(t));
         else if (typeof(Object).IsAssignableFrom(t))
         {

@@ -1036,6 +1036,10 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
                 }
                 
             }
+            else if (OnlineMapsUtils.DistanceBetweenPointsD(currentLngLat, lastMarkersUpdateLngLat) >= MarkersUpdateKmDiff)
+            {
+                FetchMarkers(currentLngLat);
+            }
 
             // The map snaps to the player only on the first fix after each enable. Later fixes are
             // followed through the easing in Update.
