@@ -5,6 +5,7 @@ using UnityEngine;
 public static class NativeToolkit
 {
     public static event Action<Texture2D> OnScreenshotTaken;
+
     /// <summary>
     /// Nothing is saved, so no handler is kept.
     /// </summary>

@@ -55,8 +55,10 @@ namespace ReactiveSockets
 
         private async Task Connect()
         {
-            var addresses = (await Dns.GetHostAddressesAsync(host))
-                .Where(a => a.AddressFamily == socket.AddressFamily && IPAddress.IsLoopback(a)).ToArray();
+            IPAddress literal;
+            var found = IPAddress.TryParse(host, out literal) ? new[] { literal }
+                : host == "localhost" ? await Dns.GetHostAddressesAsync(host) : new IPAddress[0];
+            var addresses = found.Where(a => a.AddressFamily == socket.AddressFamily && IPAddress.IsLoopback(a)).ToArray();
             if (addresses.Length == 0)
             {
                 throw new SocketException((int) SocketError.HostNotFound);
@@ -102,8 +104,9 @@ namespace ReactiveSockets
 
         public void Disconnect()
         {
+            var first = Disconnecting();
             socket.Close();
-            if (Disconnecting())
+            if (first)
             {
                 Disconnected?.Invoke(this, EventArgs.Empty);
             }

@@ -37,12 +37,10 @@ namespace UnityEngine
   public sealed class Sprite : Object
   {
     public Texture2D texture { get; private set; }
-    public Rect rect { get; private set; }
-    public Vector2 pivot { get; private set; }
 
     public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
     {
-      return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+      return new Sprite { texture = texture, name = texture == null ? "" : texture.name };
     }
   }
 
@@ -54,14 +52,9 @@ namespace UnityEngine
 
   public sealed class AudioClip : Object
   {
-    public int samples { get; private set; }
-    public int channels { get; private set; }
-    public int frequency { get; private set; }
-    public float length { get { return frequency == 0 ? 0 : (float) samples / frequency; } }
-
     public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
     {
-      return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+      return new AudioClip { name = name };
     }
 
     public bool SetData(float[] data, int offsetSamples)
@@ -87,16 +80,9 @@ namespace UnityEngine
       this.shader = shader;
     }
 
-    public Material(Material source)
-    {
-      shader = source.shader;
-      properties = new Dictionary<string, object>(source.properties);
-    }
-
     private Material() {}
 
     public Shader shader { get; set; }
-    public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
     public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
     private T Get<T>(string name)
@@ -106,9 +92,6 @@ namespace UnityEngine
     }
 
     public void SetFloat(string name, float value) { properties[name] = value; }
-    public float GetFloat(string name) { return Get<float>(name); }
-    public void SetColor(string name, Color value) { properties[name] = value; }
-    public Color GetColor(string name) { return Get<Color>(name); }
     public void SetTexture(string name, Texture value) { properties[name] = value; }
     public Texture GetTexture(string name) { return Get<Texture>(name); }
     public void SetTextureOffset(string name, Vector2 value) { properties[name + "_Offset"] = value; }

@@ -13,7 +13,7 @@ namespace UnityEngine
         foreach (var o in Engine.LiveObjects(typeof(Camera), false))
         {
           var c = (Camera) o;
-          if (c.enabled && c.CompareTag("MainCamera")) return c;
+          if (c.enabled && c.tag == "MainCamera") return c;
         }
         var g = new GameObject("Main Camera") { tag = "MainCamera" };
         DontDestroyOnLoad(g);

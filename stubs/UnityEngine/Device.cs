@@ -22,11 +22,6 @@ namespace UnityEngine
       Console.WriteLine(message);
     }
 
-    public static void Log(object message, Object context)
-    {
-      Log(message);
-    }
-
     public static void LogFormat(string format, params object[] args)
     {
       Log(string.Format(format, args));
@@ -37,29 +32,14 @@ namespace UnityEngine
       Console.WriteLine("Warning: " + message);
     }
 
-    public static void LogWarning(object message, Object context)
-    {
-      LogWarning(message);
-    }
-
     public static void LogError(object message)
     {
       Console.WriteLine("Error: " + message);
     }
 
-    public static void LogError(object message, Object context)
-    {
-      LogError(message);
-    }
-
     public static void LogException(Exception exception)
     {
       Console.WriteLine("Exception: " + exception);
-    }
-
-    public static void LogException(Exception exception, Object context)
-    {
-      LogException(exception);
     }
   }
 
@@ -76,7 +56,6 @@ namespace UnityEngine
   public static class Application
   {
     public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-    public static bool isEditor { get { return false; } }
     public static string version { get { return "1.0"; } }
     public static int targetFrameRate { get; set; } = -1;
     public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
@@ -134,12 +113,6 @@ namespace UnityEngine
       return v == null ? defaultValue : int.Parse(v);
     }
 
-    public static float GetFloat(string key, float defaultValue = 0f)
-    {
-      var v = Get(key, 'f');
-      return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-    }
-
     public static string GetString(string key, string defaultValue = "")
     {
       return Get(key, 's') ?? defaultValue;
@@ -150,19 +123,9 @@ namespace UnityEngine
       Values[key] = "i" + value;
     }
 
-    public static void SetFloat(string key, float value)
-    {
-      Values[key] = "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
-    }
-
     public static void SetString(string key, string value)
     {
       Values[key] = "s" + value;
-    }
-
-    public static bool HasKey(string key)
-    {
-      return Values.ContainsKey(key);
     }
 
     public static void DeleteKey(string key)
@@ -201,16 +164,8 @@ namespace UnityEngine
 
   public static class QualitySettings
   {
-    public static int currentLevel { get; private set; }
-
-    public static void SetQualityLevel(int index)
+    public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
     {
-      currentLevel = index;
-    }
-
-    public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-    {
-      currentLevel = index;
     }
   }
 
@@ -222,7 +177,6 @@ namespace UnityEngine
     public float longitude { get; set; }
     public float altitude { get; set; }
     public float horizontalAccuracy { get; set; }
-    public float verticalAccuracy { get; set; }
     public double timestamp { get; set; }
   }
 
@@ -237,11 +191,6 @@ namespace UnityEngine
       status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
     }
 
-    public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters)
-    {
-      Start();
-    }
-
     public void Stop()
     {
       status = LocationServiceStatus.Stopped;
@@ -252,7 +201,6 @@ namespace UnityEngine
   {
     public bool enabled { get; set; }
     public float trueHeading { get; set; }
-    public float magneticHeading { get; set; }
     public float headingAccuracy { get; set; }
   }
 
@@ -312,6 +260,14 @@ namespace UnityEngine
     }
   }
 
+  public static class Handheld
+  {
+    public static void Vibrate()
+    {
+      Debug.Log("Handheld.Vibrate");
+    }
+  }
+
   public static class AudioListener
   {
     public static float volume { get; set; } = 1f;
@@ -351,7 +307,6 @@ namespace UnityEngine.SocialPlatforms
   {
     string userName { get; }
     string id { get; }
-    bool authenticated { get; }
     void Authenticate(Action<bool> callback);
   }
 
@@ -359,11 +314,9 @@ namespace UnityEngine.SocialPlatforms
   {
     public string userName { get { return "Player"; } }
     public string id { get { return "0"; } }
-    public bool authenticated { get; private set; }
-
     public void Authenticate(Action<bool> callback)
     {
-      callback(authenticated);
+      callback(false);
     }
   }
 }

@@ -175,12 +175,6 @@ namespace UnityEngine
       AddRoot(root, s);
     }
 
-    internal static Scene SceneOf(GameObject g)
-    {
-      var s = g.transform.root.gameObject.sceneData;
-      return new Scene { handle = s == null ? 0 : s.handle };
-    }
-
     internal static IEnumerable<GameObject> Roots()
     {
       var list = new List<GameObject>(Persistent.roots);
@@ -590,7 +584,7 @@ namespace UnityEngine
 
     // ---- Instantiate ----
 
-    internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+    internal static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot)
     {
       if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
       var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -610,7 +604,7 @@ namespace UnityEngine
           if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map, 0);
         root.name = src.name + "(Clone)";
         AddRoot(root, SceneForNewRoot());
-        if (parent != null) root.transform.SetParent(parent, worldStays);
+        if (parent != null) root.transform.SetParent(parent, false);
         if (pos.HasValue) root.transform.position = pos.Value;
         if (rot.HasValue) root.transform.rotation = rot.Value;
       }

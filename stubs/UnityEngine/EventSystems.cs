@@ -1,40 +1,28 @@
 // Stand-in for UnityEngine.EventSystems: the pointer interfaces and PointerEventData; a host presses an object by calling its handlers.
 namespace UnityEngine.EventSystems
 {
-  public interface IEventSystemHandler
-  {
-  }
-
-  public interface IPointerDownHandler : IEventSystemHandler
+  public interface IPointerDownHandler
   {
     void OnPointerDown(PointerEventData eventData);
   }
 
-  public interface IPointerUpHandler : IEventSystemHandler
+  public interface IPointerUpHandler
   {
     void OnPointerUp(PointerEventData eventData);
   }
 
-  public interface IPointerEnterHandler : IEventSystemHandler
+  public interface IPointerEnterHandler
   {
     void OnPointerEnter(PointerEventData eventData);
   }
 
-  public class BaseEventData
+  public class PointerEventData
   {
-    public BaseEventData(EventSystem eventSystem)
-    {
-    }
-  }
-
-  public class PointerEventData : BaseEventData
-  {
-    public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+    public PointerEventData(EventSystem eventSystem)
     {
     }
 
     public GameObject pointerEnter { get; set; }
-    public Vector2 position { get; set; }
   }
 
   public class EventSystem : MonoBehaviour

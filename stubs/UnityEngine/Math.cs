@@ -103,11 +103,6 @@ namespace UnityEngine
       return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     }
 
-    public static float Dot(Vector3 a, Vector3 b)
-    {
-      return a.x * b.x + a.y * b.y + a.z * b.z;
-    }
-
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
     public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -283,10 +278,8 @@ namespace UnityEngine
     public Color(float r, float g, float b) : this(r, g, b, 1) {}
 
     public static Color white { get { return new Color(1, 1, 1); } }
-    public static Color black { get { return new Color(0, 0, 0); } }
     public static Color red { get { return new Color(1, 0, 0); } }
     public static Color green { get { return new Color(0, 1, 0); } }
-    public static Color blue { get { return new Color(0, 0, 1); } }
     public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
     public static Color magenta { get { return new Color(1, 0, 1); } }
     public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
@@ -326,7 +319,7 @@ namespace UnityEngine
   {
     public static bool TryParseHtmlString(string htmlString, out Color color)
     {
-      color = Color.black;
+      color = new Color(0, 0, 0);
       if (string.IsNullOrEmpty(htmlString)) return false;
       if (htmlString[0] != '#')
       {
@@ -364,10 +357,7 @@ namespace UnityEngine
 
     public float xMin { get { return x; } }
     public float yMin { get { return y; } }
-    public float xMax { get { return x + width; } }
-    public float yMax { get { return y + height; } }
     public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
-    public Vector2 size { get { return new Vector2(width, height); } }
   }
 
   public static class Random
@@ -411,20 +401,12 @@ namespace UnityEngine
 
   public struct RaycastHit
   {
-    public Vector3 point { get; set; }
-    public float distance { get; set; }
     public Collider collider { get; set; }
     public Transform transform { get { return collider == null ? null : collider.transform; } }
   }
 
   public static class Physics
   {
-    public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-    {
-      hitInfo = default(RaycastHit);
-      return false;
-    }
-
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
     {
       hitInfo = default(RaycastHit);

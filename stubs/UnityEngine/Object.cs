@@ -2,21 +2,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SceneManagement = UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-  public enum HideFlags { None = 0, HideAndDontSave = 61 }
-
-  public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
   public class Object
   {
     internal bool destroyed;
     private string objectName;
 
     public virtual string name { get { return objectName; } set { objectName = value; } }
-    public HideFlags hideFlags { get; set; }
 
     internal static bool IsNull(Object o)
     {
@@ -51,11 +45,6 @@ namespace UnityEngine
       return base.GetHashCode();
     }
 
-    public int GetInstanceID()
-    {
-      return base.GetHashCode();
-    }
-
     public override string ToString()
     {
       return name + " (" + GetType().FullName + ")";
@@ -66,54 +55,24 @@ namespace UnityEngine
       return (Object) MemberwiseClone();
     }
 
-    public static Object Instantiate(Object original)
-    {
-      return Engine.Clone(original, null, false, null, null);
-    }
-
-    public static Object Instantiate(Object original, Transform parent)
-    {
-      return Engine.Clone(original, parent, false, null, null);
-    }
-
-    public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-    {
-      return Engine.Clone(original, parent, instantiateInWorldSpace, null, null);
-    }
-
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-    {
-      return Engine.Clone(original, null, false, position, rotation);
-    }
-
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-    {
-      return Engine.Clone(original, parent, false, position, rotation);
-    }
-
     public static T Instantiate<T>(T original) where T : Object
     {
-      return (T) Instantiate((Object) original);
+      return (T) Engine.Clone(original, null, null, null);
     }
 
     public static T Instantiate<T>(T original, Transform parent) where T : Object
     {
-      return (T) Instantiate((Object) original, parent);
-    }
-
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-    {
-      return (T) Instantiate((Object) original, parent, worldPositionStays);
+      return (T) Engine.Clone(original, parent, null, null);
     }
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
-      return (T) Instantiate((Object) original, position, rotation);
+      return (T) Engine.Clone(original, null, position, rotation);
     }
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
     {
-      return (T) Instantiate((Object) original, position, rotation, parent);
+      return (T) Engine.Clone(original, parent, position, rotation);
     }
 
     public static void Destroy(Object obj)
@@ -152,13 +111,6 @@ namespace UnityEngine
       foreach (var o in Engine.LiveObjects(type, false)) return o;
       return null;
     }
-
-    public static T[] FindObjectsOfType<T>() where T : Object
-    {
-      var list = new List<T>();
-      foreach (var o in Engine.LiveObjects(typeof(T), false)) list.Add((T) o);
-      return list.ToArray();
-    }
   }
 
   public sealed class GameObject : Object
@@ -170,15 +122,9 @@ namespace UnityEngine
     internal SceneData sceneData;
     private Transform tr;
 
-    public GameObject() : this("New Game Object") {}
-
-    public GameObject(string name) : this(name, new Type[0]) {}
-
-    public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
+    public GameObject(string name) : this(name, false)
     {
       Engine.AddRoot(this, Engine.SceneForNewRoot());
-      foreach (var t in components)
-        if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
     }
 
     internal GameObject(string name, bool rect)
@@ -196,7 +142,6 @@ namespace UnityEngine
     public int layer { get; set; }
     public bool activeSelf { get { return self; } }
     public bool activeInHierarchy { get { return Engine.ActiveInHierarchy(this); } }
-    public SceneManagement.Scene scene { get { return Engine.SceneOf(this); } }
 
     public void SetActive(bool value)
     {
@@ -207,11 +152,6 @@ namespace UnityEngine
       if (was == now) return;
       if (now) Engine.Activate(this);
       else Engine.Deactivate(this);
-    }
-
-    public bool CompareTag(string t)
-    {
-      return tag == t;
     }
 
     public T AddComponent<T>() where T : Component
@@ -229,7 +169,7 @@ namespace UnityEngine
       return (T) (object) GetComponent(typeof(T));
     }
 
-    public Component GetComponent(Type type)
+    internal Component GetComponent(Type type)
     {
       foreach (var c in components)
         if (!c.destroyed && type.IsInstanceOfType(c)) return c;
@@ -248,12 +188,7 @@ namespace UnityEngine
 
     public T GetComponentInChildren<T>()
     {
-      return GetComponentInChildren<T>(false);
-    }
-
-    public T GetComponentInChildren<T>(bool includeInactive)
-    {
-      var all = GetComponentsInChildren<T>(includeInactive);
+      var all = GetComponentsInChildren<T>(false);
       return all.Length > 0 ? all[0] : default(T);
     }
 
@@ -269,39 +204,14 @@ namespace UnityEngine
       return list.ToArray();
     }
 
-    public T GetComponentInParent<T>()
-    {
-      for (var t = tr; t != null; t = t.parent)
-      {
-        var c = t.gameObject.GetComponents<T>();
-        if (c.Length > 0) return c[0];
-      }
-      return default(T);
-    }
-
-    public void SendMessage(string methodName)
-    {
-      SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-    }
-
-    public void SendMessage(string methodName, object value)
-    {
-      SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-    }
-
-    public void SendMessage(string methodName, SendMessageOptions options)
-    {
-      SendMessage(methodName, null, options);
-    }
-
-    public void SendMessage(string methodName, object value, SendMessageOptions options)
+    // Stands in for the native side's UnitySendMessage (e.g. a permission answer).
+    public void SendMessage(string methodName, object value = null)
     {
       var found = false;
       foreach (var c in components.ToArray())
         if (c is MonoBehaviour && !c.destroyed)
           found |= Engine.CallByName(c, methodName, value);
-      if (!found && options == SendMessageOptions.RequireReceiver)
-        Debug.LogError("SendMessage " + methodName + " has no receiver!");
+      if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }
 
     public static GameObject Find(string name)
@@ -310,11 +220,6 @@ namespace UnityEngine
         if (g.activeInHierarchy && (g.name == name || (name.Contains("/") && Engine.PathOf(g).EndsWith(name.TrimStart('/')))))
           return g;
       return null;
-    }
-
-    public static GameObject FindWithTag(string tag)
-    {
-      return FindGameObjectWithTag(tag);
     }
 
     public static GameObject FindGameObjectWithTag(string tag)
@@ -341,19 +246,9 @@ namespace UnityEngine
     public override string name { get { return go == null ? null : go.name; } set { go.name = value; } }
     public string tag { get { return go.tag; } set { go.tag = value; } }
 
-    public bool CompareTag(string t)
-    {
-      return go.tag == t;
-    }
-
     public T GetComponent<T>()
     {
       return go.GetComponent<T>();
-    }
-
-    public Component GetComponent(Type type)
-    {
-      return go.GetComponent(type);
     }
 
     public T[] GetComponents<T>()
@@ -366,11 +261,6 @@ namespace UnityEngine
       return go.GetComponentInChildren<T>();
     }
 
-    public T GetComponentInChildren<T>(bool includeInactive)
-    {
-      return go.GetComponentInChildren<T>(includeInactive);
-    }
-
     public T[] GetComponentsInChildren<T>()
     {
       return go.GetComponentsInChildren<T>();
@@ -379,26 +269,6 @@ namespace UnityEngine
     public T[] GetComponentsInChildren<T>(bool includeInactive)
     {
       return go.GetComponentsInChildren<T>(includeInactive);
-    }
-
-    public T GetComponentInParent<T>()
-    {
-      return go.GetComponentInParent<T>();
-    }
-
-    public void SendMessage(string methodName)
-    {
-      go.SendMessage(methodName);
-    }
-
-    public void SendMessage(string methodName, object value)
-    {
-      go.SendMessage(methodName, value);
-    }
-
-    public void SendMessage(string methodName, object value, SendMessageOptions options)
-    {
-      go.SendMessage(methodName, value, options);
     }
   }
 
@@ -424,16 +294,9 @@ namespace UnityEngine
   {
     internal bool awoken, enableCalled, started;
 
-    public bool useGUILayout { get; set; }
-
     public Coroutine StartCoroutine(IEnumerator routine)
     {
       return Engine.StartCoroutine(this, routine, null);
-    }
-
-    public Coroutine StartCoroutine(string methodName)
-    {
-      return StartCoroutine(methodName, null);
     }
 
     public Coroutine StartCoroutine(string methodName, object value)
@@ -485,11 +348,6 @@ namespace UnityEngine
     public bool IsInvoking(string methodName)
     {
       return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
-    }
-
-    public static void print(object message)
-    {
-      Debug.Log(message);
     }
   }
 }

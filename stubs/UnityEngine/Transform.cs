@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-  public enum Space { World, Self }
-
   public class Transform : Component, IEnumerable
   {
     internal Transform parentT;
@@ -36,8 +34,6 @@ namespace UnityEngine
       set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
     }
 
-    public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
     public Vector3 lossyScale
     {
       get { return parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls); }
@@ -57,16 +53,6 @@ namespace UnityEngine
       var s = lossyScale;
       var v = Quaternion.Inverse(rotation) * (p - position);
       return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
-    }
-
-    public Vector3 TransformDirection(Vector3 d)
-    {
-      return rotation * d;
-    }
-
-    public Vector3 InverseTransformDirection(Vector3 d)
-    {
-      return Quaternion.Inverse(rotation) * d;
     }
 
     public void SetParent(Transform p)
@@ -111,11 +97,6 @@ namespace UnityEngine
       SetSiblingIndex(int.MaxValue);
     }
 
-    public void SetAsFirstSibling()
-    {
-      SetSiblingIndex(0);
-    }
-
     public Transform Find(string n)
     {
       var t = this;
@@ -127,18 +108,6 @@ namespace UnityEngine
       return t;
     }
 
-    public bool IsChildOf(Transform p)
-    {
-      for (var t = this; t != null; t = t.parentT)
-        if (t == p) return true;
-      return false;
-    }
-
-    public void DetachChildren()
-    {
-      foreach (var c in children.ToArray()) c.SetParent(null);
-    }
-
     public void LookAt(Transform target)
     {
       LookAt(target.position);
@@ -146,57 +115,13 @@ namespace UnityEngine
 
     public void LookAt(Vector3 worldPosition)
     {
-      LookAt(worldPosition, Vector3.up);
-    }
-
-    public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-    {
       var d = worldPosition - position;
-      if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+      if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
     }
 
     public void Rotate(Vector3 eulers)
     {
-      Rotate(eulers, Space.Self);
-    }
-
-    public void Rotate(Vector3 eulers, Space relativeTo)
-    {
-      var q = Quaternion.Euler(eulers);
-      if (relativeTo == Space.Self) lr = lr * q;
-      else rotation = q * rotation;
-    }
-
-    public void Rotate(float x, float y, float z)
-    {
-      Rotate(new Vector3(x, y, z));
-    }
-
-    public void Rotate(Vector3 axis, float angle)
-    {
-      lr = lr * Quaternion.AngleAxis(angle, axis);
-    }
-
-    public void RotateAround(Vector3 point, Vector3 axis, float angle)
-    {
-      var q = Quaternion.AngleAxis(angle, axis);
-      position = point + q * (position - point);
-      rotation = q * rotation;
-    }
-
-    public void Translate(Vector3 translation)
-    {
-      Translate(translation, Space.Self);
-    }
-
-    public void Translate(Vector3 translation, Space relativeTo)
-    {
-      position += relativeTo == Space.Self ? rotation * translation : translation;
-    }
-
-    public void Translate(float x, float y, float z)
-    {
-      Translate(new Vector3(x, y, z));
+      lr = lr * Quaternion.Euler(eulers);
     }
 
     public IEnumerator GetEnumerator()
@@ -217,13 +142,8 @@ namespace UnityEngine
     public enum Axis { Horizontal, Vertical }
 
     public Vector2 anchoredPosition { get { return new Vector2(lp.x, lp.y); } set { lp = new Vector3(value.x, value.y, lp.z); } }
-    public Vector3 anchoredPosition3D { get { return lp; } set { lp = value; } }
     public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
     public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-    public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-    public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-    public Vector2 offsetMin { get; set; }
-    public Vector2 offsetMax { get; set; }
 
     public Rect rect
     {
@@ -238,15 +158,6 @@ namespace UnityEngine
       sizeDelta = s;
     }
 
-    public void GetWorldCorners(Vector3[] corners)
-    {
-      var r = rect;
-      corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-      corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-      corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-      corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-    }
-
     internal override void CopyFrom(Transform t)
     {
       base.CopyFrom(t);
@@ -254,10 +165,6 @@ namespace UnityEngine
       if (r == null) return;
       sizeDelta = r.sizeDelta;
       pivot = r.pivot;
-      anchorMin = r.anchorMin;
-      anchorMax = r.anchorMax;
-      offsetMin = r.offsetMin;
-      offsetMax = r.offsetMax;
     }
   }
 }

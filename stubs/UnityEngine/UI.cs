@@ -38,7 +38,6 @@ namespace UnityEngine.UI
   {
     public virtual Color color { get; set; } = Color.white;
     public virtual Material material { get; set; }
-    public bool raycastTarget { get; set; } = true;
 
     public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
     {
@@ -111,7 +110,6 @@ namespace UnityEngine.UI
 
   public class Slider : Selectable
   {
-    public float minValue { get; set; }
     public float maxValue { get; set; } = 1f;
     public float value { get; set; }
   }

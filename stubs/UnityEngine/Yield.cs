@@ -9,8 +9,6 @@ namespace UnityEngine
     public static float time { get; private set; }
     public static float unscaledTime { get; private set; }
     public static float deltaTime { get; private set; }
-    public static float unscaledDeltaTime { get; private set; }
-    public static float fixedDeltaTime { get; set; } = 0.02f;
     public static float timeScale { get; set; } = 1f;
     public static int frameCount { get; private set; }
     public static float realtimeSinceStartup { get { return (float) EngineLoop.Now; } }
@@ -18,7 +16,6 @@ namespace UnityEngine
     internal static void Advance(float dt)
     {
       frameCount++;
-      unscaledDeltaTime = dt;
       unscaledTime += dt;
       deltaTime = dt * timeScale;
       time += deltaTime;
@@ -97,8 +94,6 @@ namespace UnityEngine
   {
     public bool isDone { get; internal set; }
     public float progress { get { return isDone ? 1f : 0f; } }
-    public bool allowSceneActivation { get; set; } = true;
-    public int priority { get; set; }
   }
 
   public class ResourceRequest : AsyncOperation

@@ -79,9 +79,9 @@ namespace TelsaFen.Discovery
 
         private void Poll()
         {
-            var data = Input.location.lastData;
             if (Input.location.status == LocationServiceStatus.Running)
             {
+                var data = Input.location.lastData;
                 OnLocationUpdate?.Invoke(new Location(data.latitude, data.longitude, data.altitude,
                     Input.compass.trueHeading, data.horizontalAccuracy));
             }

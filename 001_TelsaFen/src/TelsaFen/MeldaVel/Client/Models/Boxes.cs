@@ -1,4 +1,5 @@
 using System;
+using TelsaFen.MeldaVel.Client.Scenes.Purchases.Views;
 using TelsaFen.MeldaVel.Protocol.Meta;
 using NGettext;
 using UniRx;
@@ -16,6 +17,8 @@ namespace TelsaFen.MeldaVel.Client.Models
         public const string BoxPurchaseIconFmt = "Ui/Commons/Boxes/Purchases/{0}";
         public const string Resource1PurchaseIconFmt = "Ui/Scenes/Purchases/Resource1/{0}";
         public const string Resource2PurchaseIconFmt = "Ui/Scenes/Purchases/Resource2/{0}";
+        public const string ChestPrefabPathFmt = "Chests/Prefabs/{0}";
+        public const string MapMarkerPrefabPathFmt = "Chests/MapMarkers/{0}";
 
         /// <summary>
         /// Only ranks 1, 4, 5 and 6 have their own names; any other id, including 2, 3 and zero,
@@ -55,6 +58,55 @@ namespace TelsaFen.MeldaVel.Client.Models
         public static IObservable<Sprite> FetchResource2PurchaseIconForRank(int resource2RankId)
         {
             return Commons.SpriteAsync(String.Format(Resource2PurchaseIconFmt, resource2RankId));
+        }
+
+        /// <summary>
+        /// The chest model with its flip animation, e.g. rank 2 loads "Chests/Prefabs/2".
+        /// </summary>
+        public static IObservable<FlipBoxViewBehaviour> FetchChestPrefabForRankId(int boxRankId)
+        {
+            return Resources.LoadAsync<FlipBoxViewBehaviour>(String.Format(ChestPrefabPathFmt, boxRankId))
+                .AsObservable()
+                .Select(r => ((ResourceRequest)r).asset as FlipBoxViewBehaviour);
+        }
+
+        /// <summary>
+        /// The chest shown on the Mapbox map, e.g. rank 2 loads "Chests/MapMarkers/2".
+        /// </summary>
+        public static IObservable<GameObject> FetchMapMarkerPrefab(int boxRankId)
+        {
+            return Resources.LoadAsync<GameObject>(String.Format(MapMarkerPrefabPathFmt, boxRankId))
+                .AsObservable()
+                .Select(r => ((ResourceRequest)r).asset as GameObject);
+        }
+
+        /// <summary>
+        /// Gold and ability ranges of the box, plus a line on rare abilities when at least one is
+        /// guaranteed.
+        /// </summary>
+        public static string GetBoxDescription(BoxDefEntity contents, ICatalog catalog)
+        {
+            var valueRange = contents.Resource1Value;
+            var abilitiyRange = CountAbilitiesRange(contents);
+            var r2R3AbilitiyRange = CountR2R3AbilitiesRange(contents);
+
+            string description;
+            if (abilitiyRange.Min == abilitiyRange.Max)
+            {
+                description = string.Format(catalog.GetString("Contains {0}-{1} of gold and {2} abilitiy(es)."),
+                    valueRange.Min, valueRange.Max, abilitiyRange.Max);
+            }
+            else
+            {
+                description = string.Format(catalog.GetString("Contains {0}-{1} of gold and {2}-{3} abilities."),
+                    valueRange.Min, valueRange.Max, abilitiyRange.Min, abilitiyRange.Max);
+            }
+
+            if (r2R3AbilitiyRange.Min != 0)
+            {
+                description += " " + string.Format(catalog.GetString("{0} will be rare or better."), r2R3AbilitiyRange.Max);
+            }
+            return description;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using TelsaFen.MeldaVel.Client.Scenes.Arena;
 using TelsaFen.MeldaVel.Client.Util;
 using NGettext;
 using UniRx;
@@ -85,6 +86,21 @@ namespace TelsaFen.MeldaVel.Client.Models
                 {
                     return ((ResourceRequest)r).asset as Texture2D;
                 });
+        }
+
+        public static IObservable<Texture2D> FetchCreatureIcon(int typeId)
+        {
+            return FetchCreatureTextureForTypeId(typeId);
+        }
+
+        /// <summary>
+        /// The creature model from the same path as FetchCreatureModelById, as its behaviour.
+        /// </summary>
+        public static IObservable<CharacterPrefabBehaviour> FetchCreaturePrefab(int typeId)
+        {
+            return Resources.LoadAsync<CharacterPrefabBehaviour>(String.Format(CreatureModelPathFmt, typeId))
+                .AsObservable()
+                .Select(r => ((ResourceRequest)r).asset as CharacterPrefabBehaviour);
         }
 
         public static IObservable<GameObject> FetchCreatureModelById(int typeId)

@@ -16,6 +16,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
 
         private const int IdleAnimationViewPagerValue = 0;
         private const int IdleAnimationBattleValue = 1;
+        private const string MapWalkKey = "mapWalk";
         
         [SerializeField] 
         private float viewPagerScale = 1.0f;
@@ -251,6 +252,23 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                 
                 foreach(GameObject go in untilApplyToDisable)
                     go.SetActive(true);
+        }
+
+        /// <summary>
+        /// On the map the creature keeps the view-pager idle it starts in, without its view-pager
+        /// items.
+        /// </summary>
+        public void InitForMap()
+        {
+            InitViewPagerState();
+        }
+
+        /// <summary>
+        /// Any speed above zero plays the walk.
+        /// </summary>
+        public void SetMapMovementSpeed(float speed)
+        {
+            runtimeAnimator.SetBool(MapWalkKey, speed > 0f);
         }
 
         public void InitViewPagerState()

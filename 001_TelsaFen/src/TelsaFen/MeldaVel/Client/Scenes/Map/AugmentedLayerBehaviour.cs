@@ -1,4 +1,4 @@
-using TelsaFen.MeldaVel.Client.Scenes.Purchases;
+using TelsaFen.MeldaVel.Client.Scenes.Purchases.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Services.Analytics;
 using NGettext;
@@ -113,6 +113,14 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows the transparent button over the chest that takes the reward.
+        /// </summary>
+        public void EnableTakeRewardInvisibleButton()
+        {
+            rewardButton.SetActive(true);
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using Kudan.AR;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Scenes.MapBox;
-using TelsaFen.MeldaVel.Client.Scenes.Purchases;
+using TelsaFen.MeldaVel.Client.Scenes.Purchases.Views;
 using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Protocol.Purchases;
 using UniRx;

@@ -6,7 +6,6 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
     using Arena;
     using Assets.Sources.Scenes.MapBox;
     using Assets.Sources.Util;
-    using Extensions;
     using JetBrains.Annotations;
     using Map.Views;
     using MapBox.Views;
@@ -14,7 +13,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
     using Net.Http;
     using Protocol.Markers;
     using Protocol.Players;
-    using Settings;
+    using Client.Settings;
     using Tutorial;
     using UI.Components;
     using UniRx;

@@ -20,6 +20,11 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Purchases
     /// </summary>
     public class PurchasesBehaviour : BaseBehaviour
     {
+        /// <summary>
+        /// Part of the shop to open at.
+        /// </summary>
+        public enum Anchor { Gems }
+
         [SerializeField] private RootLayerBehaviour rootLayer;
         [SerializeField] private RewardLayerBehaviour rewardLayer;
         private readonly List<IDisposable> subscriptions = new List<IDisposable>();

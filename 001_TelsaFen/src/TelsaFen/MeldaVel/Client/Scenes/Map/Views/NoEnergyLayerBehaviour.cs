@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using TelsaFen.MeldaVel.Client.ChestInteraction;
 using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Services.Analytics;
@@ -18,7 +19,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
     /// <summary>
     /// Dialog shown when the player lacks energy to open a chest; it offers a paid refresh or ads.
     /// </summary>
-    public class NoEnergyLayerBehaviour : MonoBehaviour
+    public class NoEnergyLayerBehaviour : ResourceInteractionPanel
     {
         /// <summary>
         /// Sent on RefreshReceiver in place of an energy amount when the player cannot pay.
@@ -62,6 +63,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
 
         private int currentRefreshResource2;
 
+        private Action<NoEnergyLayerBehaviour> onBuyEnergyAction;
+
         private readonly ISubject<Unit> onCloseReceiver = new Subject<Unit>();
 
         private readonly ISubject<int> onRefreshReceiver = new Subject<int>();
@@ -91,6 +94,17 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
             noticeText.text = catalog.GetString("Not Enough Energy!");
             refreshButtonText.text = catalog.GetString("Refresh");
             adsButtonText.text = catalog.GetString("Watch Ads\n For 5 Energy");
+        }
+
+        public NoEnergyLayerBehaviour DoOnBuyEnergy(Action<NoEnergyLayerBehaviour> onBuyEnergy)
+        {
+            onBuyEnergyAction = onBuyEnergy;
+            return this;
+        }
+
+        public override void Render(ChestInteractionContext context)
+        {
+            Render(context.Player, context.Model.RankedContents.BoxContents);
         }
 
         public void Render(PlayerEntity player, BoxDefEntity contents)
@@ -167,6 +181,13 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
 
         public void OnInnerRefreshClick()
         {
+            // A chest interaction that set DoOnBuyEnergy checks the price and buys by itself.
+            if (null != onBuyEnergyAction)
+            {
+                onBuyEnergyAction(this);
+                return;
+            }
+
             // A price of 0 means no price was received yet, so it is treated as unaffordable.
             if (currentRefreshResource2 == 0 ||
                 currentPlayer.Resource2 < currentRefreshResource2)

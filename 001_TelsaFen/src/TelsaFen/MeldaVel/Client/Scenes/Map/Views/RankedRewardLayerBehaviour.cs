@@ -194,7 +194,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
       // loaded. The true argument makes the fade ignore Time.timeScale.
       rewardImage.GetComponent<CanvasRenderer>().SetAlpha(0.0f);
       
-      Models.Boxes.FetchBoxIconForRank(contents.BoxRankId).Subscribe((Sprite s) =>
+      Client.Models.Boxes.FetchBoxIconForRank(contents.BoxRankId).Subscribe((Sprite s) =>
       {
         rewardImage.sprite = s;
         rewardImage.CrossFadeAlpha(1, FadeInDuration, true);
@@ -204,10 +204,10 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
       var catalog = messages.Catalog;
 
       var valueRange = contents.Resource1Value;
-      var abilitiyRange = Models.Boxes.CountAbilitiesRange(contents);
-      var r2R3AbilitiyRange = Models.Boxes.CountR2R3AbilitiesRange(contents);
+      var abilitiyRange = Client.Models.Boxes.CountAbilitiesRange(contents);
+      var r2R3AbilitiyRange = Client.Models.Boxes.CountR2R3AbilitiesRange(contents);
 
-      titleText.text = Models.Boxes.TitleForRankId(contents.BoxRankId, catalog);
+      titleText.text = Client.Models.Boxes.TitleForRankId(contents.BoxRankId, catalog);
       noticeText.text = catalog.GetString("Reward Chest");
       descTitleText.text = catalog.GetString("Collection Rank") + " " + player.CollectionRank.Current.RankId;
 
@@ -245,7 +245,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
       descNoticeText.text = middleDescription + " " + r2R3AbilitiesDescription;
       
       int creatureId = StorageImpl.Instance.LastSelectedCreatureTypeId;
-      var creatureFetch = Models.Creatures.FetchCreatureTextureForTypeId(creatureId);
+      var creatureFetch = Client.Models.Creatures.FetchCreatureTextureForTypeId(creatureId);
       creatureFetch.Subscribe((Texture2D tex2d) =>
       {
         claimButtonCreatureImage.texture = tex2d;
@@ -291,7 +291,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
       // Must stay null, because OnInnerPurchaseRewardClick checks currentContents first.
       currentContents = null;
 
-      Models.Boxes.FetchResource1PurchaseIconForRank(resouce1Rank).Subscribe((Sprite s) =>
+      Client.Models.Boxes.FetchResource1PurchaseIconForRank(resouce1Rank).Subscribe((Sprite s) =>
       {
         rewardImage.sprite = s;
       });
@@ -427,7 +427,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
 
       // Shows the creature that made the claim, not the last selected type set in RenderBox.
       int creatureId = marker.CurrentClaimer.CharacterType;
-      var creatureFetch = Models.Creatures.FetchCreatureTextureForTypeId(creatureId);
+      var creatureFetch = Client.Models.Creatures.FetchCreatureTextureForTypeId(creatureId);
       creatureFetch.Subscribe((Texture2D tex2d) =>
       {
         claimButtonCreatureImage.texture = tex2d as Texture;
@@ -472,7 +472,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map.Views
       var timeDuration = claimer.EndsAt - currentTime;
 
       int creatureId = marker.CurrentClaimer.CharacterType;
-      var creatureFetch = Models.Creatures.FetchCreatureTextureForTypeId(creatureId);
+      var creatureFetch = Client.Models.Creatures.FetchCreatureTextureForTypeId(creatureId);
       creatureFetch.Subscribe((Texture2D tex2d) =>
       {
         claimButtonCreatureImage.texture = tex2d;
