@@ -119,7 +119,11 @@ namespace UnityEngine
   internal static class Engine
   {
     internal const int FillDepth = 3;
-    internal static readonly Assembly Own = typeof(Engine).Assembly;
+    // Engine types keep all their state; the game's own types keep only their serialized fields.
+    private static bool Own(Type t)
+    {
+      return t.Namespace != null && (t.Namespace == "UnityEngine" || t.Namespace.StartsWith("UnityEngine."));
+    }
     internal static readonly List<SceneData> scenes = new List<SceneData>();
     internal static SceneData active, building, loose;
     internal static readonly SceneData Persistent = new SceneData { name = "DontDestroyOnLoad" };
@@ -264,9 +268,13 @@ namespace UnityEngine
 
     // ---- lifecycle ----
 
+    // Children (where a scene's placeholders sit) wake before their parent, so a behaviour's Awake finds
+    // the objects its fields refer to already awake.
     internal static void Activate(GameObject g)
     {
       if (suppress > 0) return;
+      foreach (var t in g.transform.children.ToArray())
+        if (t.gameObject.self && g.activeInHierarchy) Activate(t.gameObject);
       foreach (var c in g.components.ToArray())
       {
         var b = c as MonoBehaviour;
@@ -282,8 +290,6 @@ namespace UnityEngine
           Call(b, "OnEnable");
         }
       }
-      foreach (var t in g.transform.children.ToArray())
-        if (t.gameObject.self && g.activeInHierarchy) Activate(t.gameObject);
     }
 
     internal static void Deactivate(GameObject g)
@@ -326,7 +332,7 @@ namespace UnityEngine
       var c = (Component) Activator.CreateInstance(type, true);
       c.go = g;
       g.components.Add(c);
-      if (fill >= 0) Fill(c, fill);
+      if (fill >= 0) Fill(c, fill, g);
       foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
         if (g.GetComponent(r.m_Type0) == null && !r.m_Type0.IsAbstract) AddComponent(g, r.m_Type0, fill);
       if (g.activeInHierarchy && suppress == 0 && c is MonoBehaviour)
@@ -650,7 +656,7 @@ namespace UnityEngine
       for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
         foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
         {
-          if (t.Assembly == Own)
+          if (Own(t))
           {
             if (!serializedOnly && !f.IsInitOnly && !typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) yield return f;
             continue;
@@ -666,7 +672,7 @@ namespace UnityEngine
       if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType()) && !t.GetElementType().IsArray;
       if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
       if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-      if (t.Assembly == Own) return !typeof(Events.UnityEventBase).IsAssignableFrom(t);
+      if (Own(t)) return !typeof(Events.UnityEventBase).IsAssignableFrom(t);
       return !t.IsGenericType && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
     }
 
@@ -698,7 +704,7 @@ namespace UnityEngine
         foreach (var e in (IList) v) list.Add(Remap(e, map, depth));
         return list;
       }
-      if (!t.IsValueType && t != typeof(string) && depth < 5 && Serializable(t) && t.Assembly != Own && t.GetConstructor(Type.EmptyTypes) != null)
+      if (!t.IsValueType && t != typeof(string) && depth < 5 && Serializable(t) && !Own(t) && t.GetConstructor(Type.EmptyTypes) != null)
       {
         var copy = Activator.CreateInstance(t);
         foreach (var f in Fields(t, true)) f.SetValue(copy, Remap(f.GetValue(v), map, depth + 1));
@@ -709,26 +715,37 @@ namespace UnityEngine
 
     // ---- blank placeholders ----
 
-    internal static void Fill(object c, int depth)
+    private static readonly HashSet<Type> filling = new HashSet<Type>();
+
+    // Gives null serialized fields what a scene or prefab would hold: "" for strings, empty arrays and
+    // lists, new serializable objects, and blank engine objects. Game behaviours nest `depth` deep and
+    // never inside one of their own type.
+    internal static void Fill(object c, int depth, GameObject owner)
     {
-      var owner = c as Component;
-      foreach (var f in Fields(c.GetType(), true))
+      if (!filling.Add(c.GetType())) return;
+      try
       {
-        if (f.GetValue(c) != null) continue;
-        var t = f.FieldType;
-        if (t == typeof(string)) f.SetValue(c, "");
-        else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-        else if (t.IsGenericType) f.SetValue(c, Activator.CreateInstance(t));
-        else if (typeof(Object).IsAssignableFrom(t))
-        {
-          if (owner != null && depth > 0) f.SetValue(c, Blank(t, owner.gameObject, f.Name, depth));
-        }
-        else if (!t.IsValueType && t != typeof(string) && t.GetConstructor(Type.EmptyTypes) != null && depth > 0)
-        {
-          var plain = Activator.CreateInstance(t);
-          Fill(plain, depth - 1);
-          f.SetValue(c, plain);
-        }
+        foreach (var f in Fields(c.GetType(), true)) FillField(c, f, depth, owner);
+      }
+      finally { filling.Remove(c.GetType()); }
+    }
+
+    private static void FillField(object c, FieldInfo f, int depth, GameObject owner)
+    {
+      if (f.GetValue(c) != null) return;
+      var t = f.FieldType;
+      if (t == typeof(string)) f.SetValue(c, "");
+      else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+      else if (t.IsGenericType) f.SetValue(c, Activator.CreateInstance(t));
+      else if (typeof(Object).IsAssignableFrom(t))
+      {
+        if (Own(t) || (depth > 0 && !filling.Contains(t))) f.SetValue(c, Blank(t, owner, f.Name, depth));
+      }
+      else if (!t.IsValueType && t.GetConstructor(Type.EmptyTypes) != null && !filling.Contains(t))
+      {
+        var plain = Activator.CreateInstance(t);
+        Fill(plain, depth, owner);
+        f.SetValue(c, plain);
       }
     }
 

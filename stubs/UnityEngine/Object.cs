@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -189,7 +190,7 @@ namespace UnityEngine
     public T GetComponentInChildren<T>()
     {
       var all = GetComponentsInChildren<T>(false);
-      return all.Length > 0 ? all[0] : default(T);
+      return all.Length > 0 || !placeholder ? all.FirstOrDefault() : GetComponent<T>();
     }
 
     public T[] GetComponentsInChildren<T>()
