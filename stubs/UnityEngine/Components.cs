@@ -10,7 +10,7 @@ namespace UnityEngine
     {
       get
       {
-        foreach (var o in Engine.LiveObjects(typeof(Camera), false))
+        foreach (var o in Engine.LiveObjects(typeof(Camera)))
         {
           var c = (Camera) o;
           if (c.enabled && c.tag == "MainCamera") return c;
@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public Ray ScreenPointToRay(Vector3 position)
     {
-      return new Ray(position, Vector3.forward);
+      return default(Ray);
     }
   }
 

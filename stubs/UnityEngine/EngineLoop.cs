@@ -57,22 +57,20 @@ namespace UnityEngine
 
       SceneManager.RunPending();
 
-      foreach (var b in Engine.Behaviours())
+      var behaviours = Engine.Behaviours();
+      foreach (var b in behaviours)
         if (!b.started && b.enableCalled && !b.destroyed)
         {
           b.started = true;
           Engine.Call(b, "Start");
         }
-      foreach (var b in Engine.Behaviours())
-        if (b.started && b.enableCalled && !b.destroyed) Engine.Call(b, "FixedUpdate");
-      foreach (var b in Engine.Behaviours())
-        if (b.started && b.enableCalled && !b.destroyed) Engine.Call(b, "Update");
+      Engine.CallStarted(behaviours, "FixedUpdate");
+      Engine.CallStarted(behaviours, "Update");
       Engine.RunInvokes();
       Engine.StepCoroutines(false);
       var updated = Updated;
       if (updated != null) Engine.Safe(updated);
-      foreach (var b in Engine.Behaviours())
-        if (b.started && b.enableCalled && !b.destroyed) Engine.Call(b, "LateUpdate");
+      Engine.CallStarted(behaviours, "LateUpdate");
       Engine.StepCoroutines(true);
       Engine.RunDestroys();
     }
@@ -105,7 +103,6 @@ namespace UnityEngine
     private static int nextHandle;
     internal readonly int handle = ++nextHandle;
     internal string name;
-    internal bool loaded = true;
     internal readonly List<GameObject> roots = new List<GameObject>();
   }
 
@@ -119,11 +116,6 @@ namespace UnityEngine
   internal static class Engine
   {
     internal const int FillDepth = 3;
-    // Engine types keep all their state; the game's own types keep only their serialized fields.
-    private static bool Own(Type t)
-    {
-      return t.Namespace != null && (t.Namespace == "UnityEngine" || t.Namespace.StartsWith("UnityEngine."));
-    }
     internal static readonly List<SceneData> scenes = new List<SceneData>();
     internal static SceneData active, building, loose;
     internal static readonly SceneData Persistent = new SceneData { name = "DontDestroyOnLoad" };
@@ -134,6 +126,12 @@ namespace UnityEngine
     private static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
 
     internal static bool Building { get { return building != null; } }
+
+    // Engine types keep all their state; the game's own types keep only their serialized fields.
+    private static bool Own(Type t)
+    {
+      return t.Namespace != null && (t.Namespace == "UnityEngine" || t.Namespace.StartsWith("UnityEngine."));
+    }
 
     internal static void Safe(Action a)
     {
@@ -205,11 +203,11 @@ namespace UnityEngine
       return p == null ? g.name : PathOf(p.gameObject) + "/" + g.name;
     }
 
-    internal static IEnumerable<Object> LiveObjects(Type type, bool includeInactive)
+    internal static IEnumerable<Object> LiveObjects(Type type)
     {
       foreach (var g in AllGameObjects())
       {
-        if (!includeInactive && !g.activeInHierarchy) continue;
+        if (!g.activeInHierarchy) continue;
         if (type.IsInstanceOfType(g)) yield return g;
         foreach (var c in g.components.ToArray())
           if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
@@ -438,6 +436,12 @@ namespace UnityEngine
       return m;
     }
 
+    internal static void CallStarted(List<MonoBehaviour> behaviours, string name)
+    {
+      foreach (var b in behaviours)
+        if (b.started && b.enableCalled && !b.destroyed) Call(b, name);
+    }
+
     internal static void Call(MonoBehaviour b, string name)
     {
       var m = Find(b.GetType(), name, 0);
@@ -480,7 +484,7 @@ namespace UnityEngine
         Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
         return null;
       }
-      var co = new Coroutine { owner = owner, hostOwned = owner == null, method = method, root = routine };
+      var co = new Coroutine { owner = owner, hostOwned = owner == null, method = method };
       co.stack.Push(routine);
       coroutines.Add(co);
       Step(co);
@@ -592,7 +596,7 @@ namespace UnityEngine
 
     internal static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot)
     {
-      if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+      if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
       var src = original as GameObject ?? (original as Component)?.gameObject;
       if (src == null)
       {
@@ -619,16 +623,11 @@ namespace UnityEngine
       return original is GameObject ? root : map[original];
     }
 
-    private static bool IsNull(Object o)
-    {
-      return ReferenceEquals(o, null) || o.destroyed;
-    }
-
     private static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
     {
       var g = new GameObject(src.name, src.transform is RectTransform)
       {
-        self = src.self, tag = src.tag, layer = src.layer, placeholder = src.placeholder
+        self = src.self, tag = src.tag, placeholder = src.placeholder
       };
       map[src] = g;
       map[src.transform] = g.transform;

@@ -283,7 +283,6 @@ namespace UnityEngine
     public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
     public static Color magenta { get { return new Color(1, 0, 1); } }
     public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
-    public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
     public static Color Lerp(Color a, Color b, float t)
     {
@@ -389,14 +388,6 @@ namespace UnityEngine
 
   public struct Ray
   {
-    public Vector3 origin { get; set; }
-    public Vector3 direction { get; set; }
-
-    public Ray(Vector3 origin, Vector3 direction)
-    {
-      this.origin = origin;
-      this.direction = direction.normalized;
-    }
   }
 
   public struct RaycastHit

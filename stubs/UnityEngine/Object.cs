@@ -109,7 +109,7 @@ namespace UnityEngine
 
     public static Object FindObjectOfType(Type type)
     {
-      foreach (var o in Engine.LiveObjects(type, false)) return o;
+      foreach (var o in Engine.LiveObjects(type)) return o;
       return null;
     }
   }
@@ -140,7 +140,6 @@ namespace UnityEngine
     public Transform transform { get { return tr; } }
     public GameObject gameObject { get { return this; } }
     public string tag { get; set; }
-    public int layer { get; set; }
     public bool activeSelf { get { return self; } }
     public bool activeInHierarchy { get { return Engine.ActiveInHierarchy(this); } }
 
@@ -191,11 +190,6 @@ namespace UnityEngine
     {
       var all = GetComponentsInChildren<T>(false);
       return all.Length > 0 || !placeholder ? all.FirstOrDefault() : GetComponent<T>();
-    }
-
-    public T[] GetComponentsInChildren<T>()
-    {
-      return GetComponentsInChildren<T>(false);
     }
 
     public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -264,7 +258,7 @@ namespace UnityEngine
 
     public T[] GetComponentsInChildren<T>()
     {
-      return go.GetComponentsInChildren<T>();
+      return go.GetComponentsInChildren<T>(false);
     }
 
     public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -306,11 +300,6 @@ namespace UnityEngine
       return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
     }
 
-    public void StopCoroutine(IEnumerator routine)
-    {
-      Engine.StopCoroutines(this, c => c.root == routine);
-    }
-
     public void StopCoroutine(Coroutine routine)
     {
       Engine.StopCoroutines(this, c => c == routine);
@@ -334,11 +323,6 @@ namespace UnityEngine
     public void InvokeRepeating(string methodName, float time, float repeatRate)
     {
       Engine.AddInvoke(this, methodName, time, repeatRate);
-    }
-
-    public void CancelInvoke()
-    {
-      Engine.invokes.RemoveAll(i => i.owner == this);
     }
 
     public void CancelInvoke(string methodName)

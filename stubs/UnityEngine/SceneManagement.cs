@@ -28,12 +28,7 @@ namespace UnityEngine.SceneManagement
     }
 
     public string name { get { return Data == null ? null : Data.name; } }
-    public bool isLoaded { get { return Data != null && Data.loaded; } }
-
-    public bool IsValid()
-    {
-      return Data != null;
-    }
+    public bool isLoaded { get { return Data != null; } }
 
     public GameObject[] GetRootGameObjects()
     {
@@ -81,7 +76,7 @@ namespace UnityEngine.SceneManagement
 
     public static Scene GetSceneByName(string name)
     {
-      return Wrap(Engine.scenes.Find(s => s.name == name && s.loaded));
+      return Wrap(Engine.scenes.Find(s => s.name == name));
     }
 
     public static void LoadScene(string sceneName)
@@ -127,7 +122,6 @@ namespace UnityEngine.SceneManagement
     private static void Unload(SceneData data)
     {
       foreach (var root in data.roots.ToArray()) Engine.DestroyNow(root);
-      data.loaded = false;
       Engine.scenes.Remove(data);
       if (Engine.active == data) Engine.active = Engine.scenes.Count > 0 ? Engine.scenes[0] : null;
     }

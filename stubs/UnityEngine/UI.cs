@@ -110,7 +110,6 @@ namespace UnityEngine.UI
 
   public class Slider : Selectable
   {
-    public float maxValue { get; set; } = 1f;
     public float value { get; set; }
   }
 

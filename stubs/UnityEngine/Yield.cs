@@ -31,7 +31,6 @@ namespace UnityEngine
     internal MonoBehaviour owner;
     internal bool hostOwned, done, endOfFrame;
     internal string method;
-    internal IEnumerator root;
     internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
     internal object wait;
     internal float until;
