@@ -9,6 +9,10 @@
 //   EngineLoop.Reset()                    destroys all objects and scenes, clears SceneManager.SceneBuilders, posts and PlayerPrefs memory.
 // A frame: posted actions, pending scene loads/unloads, Start, FixedUpdate, Update, Invoke, coroutines,
 // Updated, LateUpdate, WaitForEndOfFrame coroutines, then the objects Destroy()ed are destroyed.
+// Blank placeholders: a component added while a scene builder runs, or made for a Resources prefab, gets
+// its null serialized fields filled (see Fill); GetComponent/GetComponentInChildren on a placeholder
+// GameObject adds a blank component. A host presses a control with button.onClick.Invoke(), toggle.isOn,
+// or by calling the IPointerDownHandler/IPointerUpHandler components of an object with a PointerEventData.
 using System;
 using System.Collections;
 using System.Collections.Generic;
