@@ -143,9 +143,10 @@ namespace UnityEngine
       File.WriteAllText(FileName, JsonSerializer.Serialize(Values));
     }
 
+    // The next read loads the saved file again, as a new run of the player does.
     internal static void Clear()
     {
-      values = new Dictionary<string, string>();
+      values = null;
     }
   }
 

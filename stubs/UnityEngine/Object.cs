@@ -125,6 +125,8 @@ namespace UnityEngine
 
     public GameObject(string name) : this(name, false)
     {
+      // Made by a scene builder: it stands for the scene file's object, so it holds scene data too.
+      placeholder = Engine.Building;
       Engine.AddRoot(this, Engine.SceneForNewRoot());
     }
 

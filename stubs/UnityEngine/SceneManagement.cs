@@ -3,7 +3,8 @@
 // Host contract:
 //   SceneManager.SceneBuilders["Name"] = () => { var go = new GameObject("Name"); go.AddComponent<NameBehaviour>(); };
 // LoadScene/LoadSceneAsync("Name") runs the builder during a later Frame(). While it runs, every root
-// GameObject created belongs to the scene being loaded, and each component added gets blank placeholders
+// GameObject created belongs to the scene being loaded and stands for the scene file's object (GetComponent<T>
+// on it adds a blank T it lacks), and each component added gets blank placeholders
 // in its null serialized engine-object fields. After the builder returns the scene's objects get
 // Awake/OnEnable, sceneLoaded is raised and the AsyncOperation completes. The first scene loaded becomes
 // the active scene. An unknown name logs an error and the operation never completes.

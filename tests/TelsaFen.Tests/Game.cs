@@ -42,6 +42,15 @@ namespace TelsaFen.Tests
       SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
     }
 
+    /// <summary>Quits and starts again from Init: a new run of the player with the saved PlayerPrefs.</summary>
+    public void Restart()
+    {
+      EngineLoop.Reset();
+      typeof(HudStateController).GetProperty("CurrentSceneName").SetValue(null, null);
+      Host.FillSceneTable();
+      Start();
+    }
+
     public string Scene { get { return HudStateController.CurrentSceneName; } }
 
     public bool RunUntil(Func<bool> done, double seconds = 20)

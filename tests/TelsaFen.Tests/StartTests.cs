@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace TelsaFen.Tests
@@ -7,12 +8,15 @@ namespace TelsaFen.Tests
     [Fact]
     public void InitLoadsThroughLoadingToMainWithTheServersResources()
     {
-      using (var game = new Game())
+      using (var game = new Game(start: false))
       {
+        game.Server.Me.P.Resource1 = 1234;
+        game.Server.Me.P.Resource2 = 56;
+        game.Start();
         game.RunToScene("Main", 30);
-        var screen = game.Screen();
-        Assert.Contains("1000", screen);
-        Assert.Contains("100", screen);
+        var screen = game.Screen().Split('\n');
+        Assert.Contains("1234", screen);
+        Assert.Contains("56", screen);
       }
     }
   }

@@ -37,8 +37,7 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
             string locale = null,
             string forceRoot = null)
         {
-            // forceRoot is not passed on, so this path always uses the Root attribute.
-            var req = base.ToWebRequest(token, locale, null);
+            var req = base.ToWebRequest(token, locale, forceRoot);
 
             // ContentType is set even when there is no body.
             req.ContentType = MimeType;

@@ -1,0 +1,50 @@
+using System.Linq;
+using TelsaFen.MeldaVel.Client.Settings;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class LoadingTests
+  {
+    [Fact]
+    public void AGuestSignsInOnceAndTheSecondStartSkipsSignIn()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        Assert.Equal(1, game.Server.Calls.Count(c => c == "POST /v1/auth"));
+        Assert.Equal(1, game.Server.Calls.Count(c => c == "PUT /v1/purchase/box/initial"));
+        Assert.Equal(game.Server.Me.P.Id, StorageImpl.Instance.PlayerIndexId);
+        Assert.True(StorageImpl.Instance.Authorized);
+
+        var players = game.Server.Calls.Count(c => c == "GET /v1/player/self");
+        game.Restart();
+        game.RunToScene("Main", 30);
+        Assert.Equal(1, game.Server.Calls.Count(c => c == "POST /v1/auth"));
+        Assert.True(game.Server.Calls.Count(c => c == "GET /v1/player/self") > players);
+      }
+    }
+
+    [Fact]
+    public void WithTheServerDownTheErrorAndRetryShowAndRetryLoadsOnceItIsUp()
+    {
+      using (var game = new Game(start: false))
+      {
+        var port = game.Server.HttpPort;
+        game.Server.Dispose();
+        game.Start();
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Retry")), game.Screen());
+        Assert.Contains("Something happened with your internet connection. Try a bit later.", game.Screen());
+        Assert.Equal("Loading", game.Scene);
+
+        using (var server = new GameServer.Server(port))
+        {
+          server.Start();
+          game.Tap("OnActionButtonClick");
+          game.RunToScene("Main", 30);
+          Assert.Contains("POST /v1/auth", server.Calls);
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using TelsaFen.MeldaVel.Client.Net.Http;
+using TelsaFen.MeldaVel.Client.Scenes.Main;
+using TelsaFen.MeldaVel.Client.Settings;
+using UnityEngine;
+using UTNotifications;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class MainTests
+  {
+    [Fact]
+    public void TheHubShowsThePlayerAndPagesUnlocksAndSelectsCreatures()
+    {
+      using (var game = new Game(start: false))
+      {
+        var me = game.Server.Me;
+        StorageImpl.Instance.CompleteTutorialStep(11);
+        game.Start();
+        game.RunToScene("Main", 30);
+        var screen = game.Screen().Split('\n');
+        foreach (var text in new[] { "1000", "100", "Guest", "Forest", "1", "TEDDY" }) Assert.Contains(text, screen);
+        var first = me.Creatures[0].Id;
+        Assert.True(game.RunUntil(() => me.Selected == first));
+
+        // The next cell is a locked type (2, 50 gems): unlocking it selects the new creature.
+        game.Tap("OnNextCreatureClick");
+        var layer = game.Find<RootLayerBehaviour>();
+        Assert.True(game.RunUntil(() => layer.CurrentCreatureTypeId == 2));
+        game.Tap("OnUnlockClick");
+        Assert.True(game.RunUntil(() => me.Creatures.Count == 2 && me.Selected == me.Creatures[1].Id && game.Screen().Split('\n').Contains("50")), game.Screen());
+        Assert.Contains("POST /v1/creature/unlock/2", game.Server.Calls);
+
+        // Paging back to the first creature sends that selection.
+        game.Tap("OnNextCreatureClick");
+        Assert.True(game.RunUntil(() => me.Selected == first));
+
+        // Type 3 costs 100 gems, more than the 50 left: the shop opens.
+        game.Tap("OnNextCreatureClick");
+        Assert.True(game.RunUntil(() => layer.CurrentCreatureTypeId == 3));
+        game.Tap("OnUnlockClick");
+        game.RunToScene("Purchases");
+        Assert.Equal(2, me.Creatures.Count);
+      }
+    }
+
+    [Fact]
+    public void ARaisedCollectionRankThenLeagueShowTheirPopups()
+    {
+      using (var game = new Game(start: false))
+      {
+        StorageImpl.Instance.LastCollectionRankId = 1;
+        StorageImpl.Instance.LastLeagueRankId = 1;
+        game.Server.Me.P.CollectionRank.Current.RankId = 2;
+        game.Server.Me.P.EloRank.Current.LeagueId = 2;
+        game.Start();
+        game.RunToScene("Main", 30);
+        var lvlUp = game.Find<CollectionRankLvlUpLayerBehaviour>();
+        Assert.True(game.RunUntil(() => lvlUp.gameObject.activeSelf));
+        Assert.DoesNotContain("You have entered", game.Screen());
+
+        game.Tap("OnInnerCloseClick");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("You have entered")), game.Screen());
+        Assert.False(lvlUp.gameObject.activeSelf);
+        Assert.Equal(2, StorageImpl.Instance.LastCollectionRankId);
+        Assert.Equal(2, StorageImpl.Instance.LastLeagueRankId);
+      }
+    }
+
+    [Fact]
+    public void EveryNavigationButtonOpensItsScene()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        foreach (var (handler, scene) in new[] { ("OnLeaguesClick", "Ranks"), ("OnSettingsClick", "Settings"), ("OnCollectionClick", "Abilities"),
+          ("OnChangeCreatureClick", "Abilities"), ("OnShopClick", "Purchases"), ("OnLeaderBoardClick", "Top"), ("OnAchievementsClick", "Achievements"),
+          ("OnMapClick", "Map"), ("OnInboxClick", "Inbox") })
+        {
+          game.Tap(handler);
+          game.RunToScene(scene);
+          HudStateController.LoadScene<MainBehaviour>();
+          game.RunToScene("Main");
+        }
+      }
+    }
+
+    [Fact]
+    public void NotificationsRegisterScheduleTheRemindersAndAClickOpensInbox()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        Assert.Null(game.Server.Me.Notify);
+        game.Find<RootLayerBehaviour>().NotifyPermissionsLayerBehaviour.OnInnerApplyClick();
+        Assert.True(game.RunUntil(() => game.Server.Me.Notify != null));
+        Assert.Equal(Manager.RegistrationId, game.Server.Me.Notify.TokenContent);
+        Assert.Equal(new[] { 86400, 259200 }, Manager.Instance.Scheduled.Select(n => n.Key).OrderBy(k => k));
+
+        Manager.Instance.RaiseNotificationClicked(new ReceivedNotification("Hey", "A message", 1, null, null, 0));
+        game.RunToScene("Inbox");
+      }
+    }
+
+    [Fact]
+    public void MainSendsThePositionAndKeepsWorkingWhenTheCountryLookupFails()
+    {
+      var device = Input.location.lastData;
+      Input.location.lastData = new LocationInfo { latitude = 52.52f, longitude = 13.4f, timestamp = 1 };
+      try
+      {
+        using (var game = new Game())
+        {
+          game.RunToScene("Main", 30);
+          Assert.True(game.RunUntil(() => game.Server.Me.HasPos));
+          Assert.Equal(52.52, game.Server.Me.Lat, 2);
+          Assert.Equal(13.4, game.Server.Me.Lng, 2);
+
+          // The outside ip and country hosts can't be reached: nothing is stored or sent, and Main goes on.
+          game.Run(1);
+          Assert.True(string.IsNullOrEmpty(StorageImpl.Instance.LastCountryCode));
+          Assert.DoesNotContain(game.Server.Calls, c => c.StartsWith("PUT /v1/player/country/"));
+          game.Tap("OnInboxClick");
+          game.RunToScene("Inbox");
+        }
+      }
+      finally
+      {
+        Input.location.lastData = device;
+      }
+      Assert.Equal("DE", GetCountryRequest.ParseCountryCodeOrNull("<Response><IP>10.0.0.1</IP><CountryCode>DE</CountryCode></Response>"));
+      Assert.Null(GetCountryRequest.ParseCountryCodeOrNull("<Response><IP>10.0.0.1</IP></Response>"));
+    }
+
+    [Fact]
+    public void RateMeAndFacebookOfferShowOnTheirCountersAndRateNowIssuesTheReward()
+    {
+      using (var game = new Game(start: false))
+      {
+        var storage = StorageImpl.Instance;
+        game.Server.Me.P.CollectionRank.Current.RankId = 3;
+        storage.LastCollectionRankId = 3;
+        storage.WinsStreakSinceLastRateMePopupDuringSession = 1;
+        storage.TotalBattlesPlayedSinceLastFbAuthPopupDuringSession = 9;
+        game.Start();
+        game.RunToScene("Main", 30);
+        var main = game.Find<MainBehaviour>();
+        var rateMe = game.Find<RateMePopupBehavior>();
+        var fbOffer = game.Find<FacebookAuthOffer>();
+        // Hidden, as the scene file holds them.
+        rateMe.gameObject.SetActive(false);
+        fbOffer.gameObject.SetActive(false);
+        main.Refresh();
+        game.Run(1);
+        Assert.False(rateMe.gameObject.activeSelf);
+        Assert.False(fbOffer.gameObject.activeSelf);
+
+        storage.WinsStreakSinceLastRateMePopupDuringSession = 2;
+        storage.TotalBattlesPlayedSinceLastFbAuthPopupDuringSession = 10;
+        main.Refresh();
+        Assert.True(game.RunUntil(() => rateMe.gameObject.activeSelf && fbOffer.gameObject.activeSelf));
+        Assert.Contains("Enjoyed the battle?", game.Screen());
+        Assert.Contains("Get 100 Gems!", game.Screen());
+
+        rateMe.OnNowButtonClick();
+        Assert.True(game.RunUntil(() => game.Server.Me.Rewards.Single(r => r.Spec.Id == 10).Current == 1));
+        Assert.Contains("PUT /v1/reward/type/10", game.Server.Calls);
+        Assert.False(rateMe.gameObject.activeSelf);
+        Assert.True(storage.RateMePopupComplete);
+      }
+    }
+  }
+}
