@@ -32,6 +32,7 @@ namespace TelsaFen.Tests
         game.Tap("OnUnlockClick");
         Assert.True(game.RunUntil(() => me.Creatures.Count == 2 && me.Selected == me.Creatures[1].Id && game.Screen().Split('\n').Contains("50")), game.Screen());
         Assert.Contains("POST /v1/creature/unlock/2", game.Server.Calls);
+        game.Run(1); // the pager settles; its selection requests run on worker threads and may land out of order
 
         // Paging back to the first creature sends that selection.
         game.Tap("OnNextCreatureClick");
