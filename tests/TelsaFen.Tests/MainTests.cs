@@ -4,6 +4,8 @@ using TelsaFen.MeldaVel.Client.Net.Http;
 using TelsaFen.MeldaVel.Client.Scenes.Main;
 using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using UTNotifications;
 using Xunit;
 
@@ -67,6 +69,27 @@ namespace TelsaFen.Tests
         Assert.False(lvlUp.gameObject.activeSelf);
         Assert.Equal(2, StorageImpl.Instance.LastCollectionRankId);
         Assert.Equal(2, StorageImpl.Instance.LastLeagueRankId);
+      }
+    }
+
+    [Fact]
+    public void AFailedRefreshShowsTheErrorAlertWhoseRetryLoadsTheHubAgain()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        var token = StorageImpl.Instance.Token;
+        StorageImpl.Instance.Token = "stale";
+        game.Find<MainBehaviour>().Refresh();
+        Button retry = null;
+        Func<Button[]> buttons = () => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Button>(false)).ToArray();
+        Assert.True(game.RunUntil(() => (retry = buttons().FirstOrDefault(b => b.GetComponentInChildren<Text>().text == "Retry")) != null));
+        Assert.Contains(SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Text>(false)), t => t.text == "Not authorized.");
+
+        StorageImpl.Instance.Token = token;
+        game.Server.Me.P.Resource1 = 777;
+        retry.onClick.Invoke();
+        Assert.True(game.RunUntil(() => game.Screen().Split('\n').Contains("777")));
       }
     }
 
