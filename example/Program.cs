@@ -40,6 +40,8 @@ namespace Example
           var root = new GameObject(name);
           if (name == "Init")
             new GameObject("HudStateController").AddComponent<HudStateController>();
+          if (name == "Init")
+            new GameObject("GooglePlayServices").AddComponent<TelsaFen.MeldaVel.Client.Native.GooglePlayServices>();
           root.AddComponent(type);
         };
       }

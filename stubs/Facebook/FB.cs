@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): one local test account signs in, and the Graph API answers with its profile.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): one local test account signs in, and the Graph API answers with its profile; answers come on a later frame, as the SDK's do.
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -54,7 +54,7 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             IsLoggedIn = true;
-            callback(new Result { AccessToken = new AccessToken { UserId = TestUserId, TokenString = "local-test-token" } });
+            UnityEngine.EngineLoop.Post(() => callback(new Result { AccessToken = new AccessToken { UserId = TestUserId, TokenString = "local-test-token" } }));
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Facebook.Unity
             var raw = query.EndsWith("/picture")
                 ? "{\"data\":{\"url\":\"http://localhost/" + TestUserId + ".jpg\"}}"
                 : "{\"id\":\"" + TestUserId + "\",\"name\":\"" + TestUserName + "\",\"email\":\"" + TestUserId + "@localhost\"}";
-            callback(new Result { RawResult = raw });
+            UnityEngine.EngineLoop.Post(() => callback(new Result { RawResult = raw }));
         }
 
         public static void LogOut()

@@ -52,6 +52,7 @@ namespace GameServer
     private readonly Dictionary<string, Fight> fights = new Dictionary<string, Fight>();
     private readonly HashSet<string> tokens = new HashSet<string>();
     private readonly HashSet<string> googleIds = new HashSet<string>();
+    private readonly List<string> requests = new List<string>();
     private PassEntity queued;
     private long seq = 100;
     private string lastToken;
@@ -115,6 +116,7 @@ namespace GameServer
       long now = Now();
       me.Inbox.Add(new PlayerMessageEntity { MessageType = PlayerMessageType.NotifyType, Title = "Welcome", Message = "Welcome to the arena!", SenderDisplayName = "Ayla", SenderPlayerId = "p-2", MessageUuid = "msg-1", At = now - 3600000 });
       me.Inbox.Add(new PlayerMessageEntity { MessageType = PlayerMessageType.PrivateType, Title = "Borin", Message = "Fight me near the park.", SenderDisplayName = "Borin", SenderPlayerId = "p-3", MessageUuid = "msg-2", At = now - 600000 });
+      me.Inbox.Add(new PlayerMessageEntity { MessageType = PlayerMessageType.BattleType, Title = "Cato", Message = "", SenderDisplayName = "Cato", SenderPlayerId = "p-4", MessageUuid = "msg-3", At = now - 1800000 });
       me.Rewards.Add(Reward(1, "Winner", "Win %current battles", 1, new List<int> { 1, 5, 10 }, new List<int> { 5, 10, 20 }));
       me.Rewards.Add(Reward(4, "Photographer", "Take %current photo in AR", 0, new List<int> { 1 }, new List<int> { 10 }));
       me.Rewards.Add(Reward(10, "Critic", "Rate the game %current time", 0, new List<int> { 1 }, new List<int> { 10 }));
@@ -143,6 +145,11 @@ namespace GameServer
       try { http.Close(); } catch (Exception) { }
       try { battle.Stop(); } catch (Exception) { }
     }
+
+    /// <summary>"VERB /path" of every request so far, in order of arrival.</summary>
+    public string[] Requests() { lock (gate) return requests.ToArray(); }
+
+    public List<PlayerMessageEntity> InboxOf(string playerId) { lock (gate) return Player(playerId).Inbox.ToList(); }
 
     #region Seed
 
@@ -291,6 +298,7 @@ namespace GameServer
         object r;
         lock (gate)
         {
+          requests.Add(req.HttpMethod + " " + req.Url.AbsolutePath);
           var call = new Call(req.HttpMethod, req.Url.AbsolutePath, req.QueryString, input.ToArray(), auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring(7)));
           r = Route(call);
         }

@@ -66,10 +66,10 @@ namespace TelsaFen.Tests
       Assert.True(Host.Tap(handler, arg), handler + " not found on " + Scene);
     }
 
-    public T Find<T>() where T : Component
+    public T Find<T>(string name = null) where T : Component
     {
       return SceneManager.GetSceneByName(Scene).GetRootGameObjects()
-        .SelectMany(r => r.GetComponentsInChildren<T>(true)).FirstOrDefault();
+        .SelectMany(r => r.GetComponentsInChildren<T>(true)).FirstOrDefault(c => name == null || c.name == name);
     }
 
     public string Screen()

@@ -122,6 +122,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox
                 GameObjects.Active(
                     scrollViewContent
                 );
+                GameObjects.NotActive(
+                    noticeText.gameObject
+                );
             }
             else
             {
