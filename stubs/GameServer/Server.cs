@@ -149,7 +149,8 @@ namespace GameServer
     /// <summary>"VERB /path" of every request so far, in order of arrival.</summary>
     public string[] Requests() { lock (gate) return requests.ToArray(); }
 
-    public List<PlayerMessageEntity> InboxOf(string playerId) { lock (gate) return Player(playerId).Inbox.ToList(); }
+    /// <summary>The player's own inbox list; change it only while no request is running.</summary>
+    public List<PlayerMessageEntity> InboxOf(string playerId) { lock (gate) return Player(playerId).Inbox; }
 
     #region Seed
 
@@ -635,10 +636,12 @@ namespace GameServer
       return new RewardsListEntity { Current = a.Rewards, Specs = a.Rewards.Select(x => x.Spec).ToList() };
     }
 
+    /// <summary>SelfIndex is the player's place in the list (first is 1), or -1 when the player is not in it.</summary>
     private PlayersListEntity Top(IEnumerable<Acc> from)
     {
       var list = from.Select(a => a.P).OrderByDescending(x => x.EloRank.CurrentPoints).ToList();
-      return new PlayersListEntity { Players = list, IdsSeq = list.Select(x => x.Id).ToList(), SelfIndex = list.IndexOf(accs[0].P) };
+      int self = list.IndexOf(accs[0].P);
+      return new PlayersListEntity { Players = list, IdsSeq = list.Select(x => x.Id).ToList(), SelfIndex = self < 0 ? -1 : self + 1 };
     }
 
     /// <summary>Contents of a box of that rank, added to the account: cards of its first abilities, gold and gems.</summary>

@@ -1,49 +1,83 @@
-using System;
 using System.Linq;
+using TelsaFen.MeldaVel.Client.Scenes.Inbox;
 using TelsaFen.MeldaVel.Client.Scenes.Inbox.Views;
-using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Protocol.Players;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace TelsaFen.Tests
 {
   public class InboxTests
   {
-    private readonly ITestOutputHelper output;
-    public InboxTests(ITestOutputHelper output) { this.output = output; }
+    private static InboxCellBehaviour[] Cells()
+    {
+      return SceneManager.GetSceneByName("Inbox").GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<InboxCellBehaviour>(false)).ToArray();
+    }
+
+    private static bool NoticeShown(Game game)
+    {
+      return game.Find<Text>("noticeText").gameObject.activeSelf;
+    }
 
     [Fact]
-    public void Explore()
+    public void InboxListsNewestFirstOpensRepliesDeletesAndAcceptsABattle()
     {
       using (var game = new Game())
       {
         game.RunToScene("Main", 30);
         game.Tap("OnInboxClick");
         game.RunToScene("Inbox");
-        output.WriteLine(game.Screen());
-        foreach (var c in UnityEngine.SceneManagement.SceneManager.GetSceneByName("Inbox").GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<InboxCellBehaviour>(true))) output.WriteLine("cell " + c.name);
-        output.WriteLine("sel " + StorageImpl.Instance.LastSelectedCreatureId);
-        game.Find<InboxCellBehaviour>("InboxNotifyPrefab(Clone)").OnInnerClick();
-        game.Run(0.2);
-        output.WriteLine("VIEW\n" + game.Screen());
-        game.Find<TelsaFen.MeldaVel.Client.Scenes.Inbox.MessageLayerBehaviour>().OnInnerCancelClick();
-        game.Find<InboxCellBehaviour>("InboxPrivateMessagePrefab(Clone)").OnInnerApplyClick();
-        game.Run(0.2);
-        output.WriteLine("REPLY\n" + game.Screen());
+        Assert.Equal(new[] { "InboxPrivateMessagePrefab(Clone)", "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }, Cells().Select(c => c.name));
+        Assert.False(NoticeShown(game));
+
+        Cells()[2].OnInnerClick();
+        var layer = game.Find<MessageLayerBehaviour>();
+        Assert.True(layer.gameObject.activeSelf);
+        Assert.Contains("Welcome to the arena!", layer.GetComponentsInChildren<Text>(false).Select(t => t.text));
+        layer.OnInnerCancelClick();
+
+        Cells()[0].OnInnerApplyClick();
         game.Find<InputField>().text = "See you there";
-        game.Find<TelsaFen.MeldaVel.Client.Scenes.Inbox.MessageLayerBehaviour>().OnInnerApplyClick();
+        layer.OnInnerApplyClick();
         game.Run(1);
-        output.WriteLine("p3 inbox: " + string.Join("|", game.Server.InboxOf("p-3").Select(m => m.SenderPlayerId + ":" + m.Message)));
-        game.Find<InboxCellBehaviour>("InboxPrivateMessagePrefab(Clone)").OnInnerCancelClick();
+        Assert.Contains(game.Server.InboxOf("p-3"), m => m.SenderPlayerId == "g-1" && m.Message == "See you there");
+
+        Cells()[0].OnInnerCancelClick();
         game.Run(1);
-        output.WriteLine("DELETED\n" + game.Screen());
-        game.Find<InboxCellBehaviour>("InboxPrivateBattlePrefab(Clone)").OnInnerApplyClick();
+        Assert.Equal(new[] { "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }, Cells().Select(c => c.name));
+
+        Cells()[0].OnInnerApplyClick();
+        Assert.True(game.RunUntil(() => game.Scene == "Loading"));
+        Assert.Contains("Waiting for opponent to accept the battle.", game.Screen());
+        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("POST /v1/battle/enqueue")));
+      }
+    }
+
+    [Fact]
+    public void AnEmptiedInboxShowsTheNoticeAndALaterMessageHidesIt()
+    {
+      using (var game = new Game())
+      {
+        game.Server.InboxOf("g-1").RemoveAll(m => m.MessageType == PlayerMessageType.NotifyType);
+        game.RunToScene("Main", 30);
+        game.Tap("OnInboxClick");
+        game.RunToScene("Inbox");
+        Cells()[0].OnInnerCancelClick();
         game.Run(1);
-        output.WriteLine(game.Scene + "\n" + game.Screen());
-        game.Run(5);
-        output.WriteLine(game.Scene + "\n" + string.Join("\n", game.Server.Requests()));
+        Cells()[0].OnInnerCancelClick();
+        game.Run(1);
+        Assert.Empty(Cells());
+        Assert.True(NoticeShown(game));
+
+        game.Tap("OnInnerBackClick");
+        game.RunToScene("Main");
+        game.Server.InboxOf("g-1").Add(new PlayerMessageEntity { MessageType = PlayerMessageType.PrivateType, Message = "Again?", SenderPlayerId = "p-2", MessageUuid = "msg-9", At = 1 });
+        game.Tap("OnInboxClick");
+        game.RunToScene("Inbox");
+        Assert.Single(Cells());
+        Assert.False(NoticeShown(game));
       }
     }
   }

@@ -1,46 +1,132 @@
-using System;
+using System.IO;
 using System.Linq;
+using Facebook.Unity;
 using TelsaFen.MeldaVel.Client.Settings;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace TelsaFen.Tests
 {
   public class SettingsTests
   {
-    private readonly ITestOutputHelper output;
-    public SettingsTests(ITestOutputHelper output) { this.output = output; }
+    private static Game ToSettings()
+    {
+      var game = new Game();
+      game.RunToScene("Main", 30);
+      game.Tap("OnSettingsClick");
+      game.RunToScene("Settings");
+      return game;
+    }
+
+    /// <summary>Flips the named toggle and calls its handler, as the inspector's toggle event would.</summary>
+    private static void Flip(Game game, string toggle, string handler)
+    {
+      var t = game.Find<Toggle>(toggle);
+      t.isOn = !t.isOn;
+      game.Tap(handler);
+    }
 
     [Fact]
-    public void Explore()
+    public void SettingsShowsTheAccountKeepsTheTogglesLinksFacebookAndGoesBack()
     {
-      using (var game = new Game())
+      using (var game = ToSettings())
       {
-        game.RunToScene("Main", 30);
-        game.Tap("OnSettingsClick");
-        game.RunToScene("Settings");
-        game.Find<Toggle>("soundToggle").isOn = false;
-        game.Tap("OnSoundToggleChanged");
-        game.Find<Toggle>("arToggle").isOn = false;
-        game.Tap("OnArToogleChanged");
-        game.Tap("OnInnerTryRestoreGoogleAccount");
-        game.Run(1);
-        output.WriteLine(string.Join("\n", game.Server.Requests()));
-        game.Tap("OnBackButtonClick");
-        game.RunToScene("Main");
-        game.Tap("OnSettingsClick");
-        game.RunToScene("Settings");
-        output.WriteLine("sound " + game.Find<Toggle>("soundToggle").isOn + " ar " + game.Find<Toggle>("arToggle").isOn + " digits " + game.Find<Toggle>("digitsToggle").isOn);
-        for (int i = 0; i < 7; i++) game.Tap("OnVersionTextClick");
+        try
+        {
+          Assert.Contains("1/g-1", game.Screen());
+          Assert.Contains("Version: 19", game.Screen());
+
+          Flip(game, "soundToggle", "OnSoundToggleChanged");
+          Flip(game, "digitsToggle", "OnBattleDetailsDigitsToggleChanged");
+          Flip(game, "vibrationIsOnToggle", "OnVibrationToggleChanged");
+          Flip(game, "arToggle", "OnArToogleChanged");
+          game.Tap("OnBackButtonClick");
+          game.RunToScene("Main");
+          game.Tap("OnSettingsClick");
+          game.RunToScene("Settings");
+          Assert.Equal(new[] { false, true, false, false }, new[] { "soundToggle", "digitsToggle", "vibrationIsOnToggle", "arToggle" }.Select(n => game.Find<Toggle>(n).isOn));
+          Assert.True(StorageImpl.Instance.IsDenyCameraUsage);
+
+          game.Tap("OnInnerGameCenterButtonClick");
+          game.Run(1);
+          Assert.Contains("PUT /v1/auth/connect/google", game.Server.Requests());
+
+          var token = StorageImpl.Instance.Token;
+          StorageImpl.Instance.Token = "stale";
+          game.Tap("OnInnerFacebookButtonClick");
+          game.RunToScene("Loading");
+          game.RunToScene("Main");
+          Assert.Contains("PUT /v1/auth/connect/facebook", game.Server.Requests());
+          Assert.Equal(token, StorageImpl.Instance.Token);
+          game.Tap("OnSettingsClick");
+          game.RunToScene("Settings");
+          Assert.False(game.Find<Button>("facebookButton").gameObject.activeSelf);
+        }
+        finally
+        {
+          FB.LogOut();
+        }
+      }
+    }
+  
+
+    [Fact]
+    public void TheDeveloperPanelOpensOnTheSeventhTapStoresItsTogglesAndClearsStorageAndBundles()
+    {
+      using (var game = ToSettings())
+      {
+        for (int i = 0; i < 6; i++) game.Tap("OnVersionTextClick");
+        Assert.False(game.Find<Transform>("rootLayer").gameObject.activeSelf);
+        game.Tap("OnVersionTextClick");
         game.Run(0.2);
-        output.WriteLine(game.Screen());
-        game.Find<Toggle>("emptyAiToggle").isOn = true;
-        game.Tap("OnEmptyAiToggleValueChanged");
-        output.WriteLine("emptyai " + StorageImpl.Instance.EmptyAiEnabled);
+        Assert.True(game.Find<Transform>("rootLayer").gameObject.activeSelf);
+        Assert.False(game.Find<Transform>("publicRootLayer").gameObject.activeSelf);
+
+        Flip(game, "emptyAiToggle", "OnEmptyAiToggleValueChanged");
+        Flip(game, "forceGuestToggle", "OnForceGuestValueChanged");
+        Flip(game, "ptrEnvToggle", "OnPrtEnvValueChanged");
+        Flip(game, "eu1EnvToggle", "OnEu1EnvValueChanged");
+        Assert.True(StorageImpl.Instance.EmptyAiEnabled && StorageImpl.Instance.ForceGuest && StorageImpl.Instance.PtrEnv && StorageImpl.Instance.Eu1Env);
+        Flip(game, "completeTutorialToggle", "OnCompleteTutorialValueChanged");
+        Assert.False(StorageImpl.Instance.TutorialComplete);
+
+        var bundles = Path.Combine(Application.persistentDataPath, "Bundles");
+        Directory.CreateDirectory(bundles);
+        File.WriteAllText(Path.Combine(bundles, "arena9"), "");
+        game.Tap("OnClearBundles");
+        Assert.Equal(new[] { "arena1" }, Directory.GetFiles(bundles).Select(Path.GetFileName));
+
+        game.Tap("ClearPlayerPrefs");
+        Assert.False(StorageImpl.Instance.Authorized || StorageImpl.Instance.LocalEnv || StorageImpl.Instance.EmptyAiEnabled);
+        Assert.False(game.Find<Toggle>("emptyAiToggle").isOn || game.Find<Toggle>("localEnvToggle").isOn);
+
         game.Tap("OnInnerBackButtonClick");
-        game.Run(0.2);
-        output.WriteLine(game.Screen());
+        Assert.True(game.Find<Transform>("publicRootLayer").gameObject.activeSelf);
+        Assert.False(game.Find<Transform>("rootLayer").gameObject.activeSelf);
+      }
+    }
+
+    [Fact]
+    public void AFailedFacebookLinkShowsTheErrorWhoseOkReturnsToMain()
+    {
+      using (var game = ToSettings())
+      {
+        try
+        {
+          game.Server.Dispose();
+          game.Tap("OnInnerFacebookButtonClick");
+          game.Run(1);
+          var ok = SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Button>(false))
+            .Single(b => b.GetComponentInChildren<Text>().text == "Ok");
+          ok.onClick.Invoke();
+          game.RunToScene("Main");
+        }
+        finally
+        {
+          FB.LogOut();
+        }
       }
     }
   }

@@ -196,9 +196,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Top
 			worldButton.ApplyState(SelectableButtonBehaviour.State.Disabled);
 			weeklyButton.ApplyState(SelectableButtonBehaviour.State.Disabled);
 
-			// The request uses the stored last country code, not the player's CountryCode checked
-			// above.
-			var countryCode = StorageImpl.Instance.LastCountryCode;
+			var countryCode = currentPlayer.CountryCode;
 			Net.Http.Executor.Execute<PlayersListEntity>(new GetCountryTopRequest(countryCode), forceRefreshCache: true).Subscribe(entity =>
 			{
 				RenderList(entity);
