@@ -80,5 +80,25 @@ namespace TelsaFen.Tests
         Assert.False(NoticeShown(game));
       }
     }
+  
+
+    [Fact]
+    public void AReplyWithoutTextAndDeletingANoticeSendNothing()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Tap("OnInboxClick");
+        game.RunToScene("Inbox");
+        Cells()[0].OnInnerApplyClick();
+        var layer = game.Find<MessageLayerBehaviour>();
+        layer.OnInnerApplyClick();
+        Assert.False(layer.gameObject.activeSelf);
+        Cells()[2].OnInnerCancelClick();
+        game.Run(1);
+        Assert.Equal(3, Cells().Length);
+        Assert.DoesNotContain(game.Server.Requests(), r => r.StartsWith("DELETE") || r.EndsWith("/private"));
+      }
+    }
   }
 }
