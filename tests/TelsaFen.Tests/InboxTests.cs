@@ -16,6 +16,14 @@ namespace TelsaFen.Tests
       return SceneManager.GetSceneByName("Inbox").GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<InboxCellBehaviour>(false)).ToArray();
     }
 
+    private static void Open(Game game)
+    {
+      game.RunToScene("Main", 30);
+      game.Tap("OnInboxClick");
+      game.RunToScene("Inbox");
+      Assert.True(game.RunUntil(() => Cells().Length > 0), "no messages listed");
+    }
+
     private static bool NoticeShown(Game game)
     {
       return game.Find<Text>("noticeText").gameObject.activeSelf;
@@ -26,9 +34,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
-        game.Tap("OnInboxClick");
-        game.RunToScene("Inbox");
+        Open(game);
         Assert.Equal(new[] { "InboxPrivateMessagePrefab(Clone)", "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }, Cells().Select(c => c.name));
         Assert.False(NoticeShown(game));
 
@@ -61,9 +67,7 @@ namespace TelsaFen.Tests
       using (var game = new Game())
       {
         game.Server.InboxOf("g-1").RemoveAll(m => m.MessageType == PlayerMessageType.NotifyType);
-        game.RunToScene("Main", 30);
-        game.Tap("OnInboxClick");
-        game.RunToScene("Inbox");
+        Open(game);
         Cells()[0].OnInnerCancelClick();
         game.Run(1);
         Cells()[0].OnInnerCancelClick();
@@ -87,9 +91,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
-        game.Tap("OnInboxClick");
-        game.RunToScene("Inbox");
+        Open(game);
         Cells()[0].OnInnerApplyClick();
         var layer = game.Find<MessageLayerBehaviour>();
         layer.OnInnerApplyClick();
