@@ -24,6 +24,13 @@ namespace TelsaFen.Tests
       Assert.True(game.RunUntil(() => Cells().Length > 0), "no messages listed");
     }
 
+    /// <summary>Active alert buttons of that caption; alerts sit in the first scene.</summary>
+    private static Button[] AlertButtons(string caption)
+    {
+      return SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Button>(false))
+        .Where(b => b.GetComponentInChildren<Text>().text == caption).ToArray();
+    }
+
     private static bool NoticeShown(Game game)
     {
       return game.Find<Text>("noticeText").gameObject.activeSelf;
@@ -100,6 +107,26 @@ namespace TelsaFen.Tests
         game.Run(1);
         Assert.Equal(3, Cells().Length);
         Assert.DoesNotContain(game.Server.Requests(), r => r.StartsWith("DELETE") || r.EndsWith("/private"));
+      }
+    }
+  
+
+    [Fact]
+    public void AFailedLoadOffersRetryAndCancelWhichCloseTheAlert()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Server.Dispose();
+        game.Tap("OnInboxClick");
+        game.RunToScene("Inbox");
+        Assert.True(game.RunUntil(() => AlertButtons("Retry").Length > 0));
+        AlertButtons("Retry").Single().onClick.Invoke();
+        game.Run(1);
+        var cancel = AlertButtons("Cancel").Single();
+        cancel.onClick.Invoke();
+        game.RunToScene("Main");
+        Assert.True(cancel == null);
       }
     }
   }

@@ -122,6 +122,7 @@ namespace TelsaFen.Tests
             .Single(b => b.GetComponentInChildren<Text>().text == "Ok");
           ok.onClick.Invoke();
           game.RunToScene("Main");
+          Assert.True(ok == null);
         }
         finally
         {

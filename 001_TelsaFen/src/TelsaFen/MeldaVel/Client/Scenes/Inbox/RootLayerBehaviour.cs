@@ -168,7 +168,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox
 
         /// <summary>
         /// Hides both the spinner and the list, so only the alert is visible. The alert's Retry and
-        /// Cancel only raise RetryReceiver and BackReceiver, and reloading is left to the
+        /// Cancel close it and raise RetryReceiver and BackReceiver; reloading is left to the
         /// subscriber.
         /// </summary>
         public void RenderError(string message)
@@ -199,11 +199,13 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox
 
         public void OnAlertRetryClick()
         {
+            Destroy(currentAlertLayer);
             onRetrySubject.OnNext(Unit.Default);
         }
 
         public void OnInnerBackClick()
         {
+            Destroy(currentAlertLayer);
             onBackSubject.OnNext(Unit.Default);
         }
 

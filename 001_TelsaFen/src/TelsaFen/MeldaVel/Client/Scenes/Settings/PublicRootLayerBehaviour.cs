@@ -335,6 +335,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Settings
 
         private void OnInnerAlertApplyClick()
         {
+            Destroy(this.currentAlertLayer);
             onAlertApplySubject.OnNext(Unit.Default);
         }
     }
