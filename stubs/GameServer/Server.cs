@@ -56,6 +56,7 @@ namespace GameServer
     private readonly Dictionary<string, Fight> fights = new Dictionary<string, Fight>();
     private readonly HashSet<string> tokens = new HashSet<string>();
     private readonly HashSet<string> googleIds = new HashSet<string>();
+    private readonly List<string> requests = new List<string>();
     private PassEntity queued;
     private long seq = 100;
     private string lastToken;
@@ -119,6 +120,7 @@ namespace GameServer
       long now = Now();
       me.Inbox.Add(new PlayerMessageEntity { MessageType = PlayerMessageType.NotifyType, Title = "Welcome", Message = "Welcome to the arena!", SenderDisplayName = "Ayla", SenderPlayerId = "p-2", MessageUuid = "msg-1", At = now - 3600000 });
       me.Inbox.Add(new PlayerMessageEntity { MessageType = PlayerMessageType.PrivateType, Title = "Borin", Message = "Fight me near the park.", SenderDisplayName = "Borin", SenderPlayerId = "p-3", MessageUuid = "msg-2", At = now - 600000 });
+      me.Inbox.Add(new PlayerMessageEntity { MessageType = PlayerMessageType.BattleType, Title = "Cato", Message = "", SenderDisplayName = "Cato", SenderPlayerId = "p-4", MessageUuid = "msg-3", At = now - 1800000 });
       me.Rewards.Add(Reward(1, "Winner", "Win %current battles", 1, new List<int> { 1, 5, 10 }, new List<int> { 5, 10, 20 }));
       me.Rewards.Add(Reward(4, "Photographer", "Take %current photo in AR", 0, new List<int> { 1 }, new List<int> { 10 }));
       me.Rewards.Add(Reward(10, "Critic", "Rate the game %current time", 0, new List<int> { 1 }, new List<int> { 10 }));
@@ -147,6 +149,12 @@ namespace GameServer
       try { http.Close(); } catch (Exception) { }
       try { battle.Stop(); } catch (Exception) { }
     }
+
+    /// <summary>"VERB /path" of every request so far, in order of arrival.</summary>
+    public string[] Requests() { lock (gate) return requests.ToArray(); }
+
+    /// <summary>The player's own inbox list; change it only while no request is running.</summary>
+    public List<PlayerMessageEntity> InboxOf(string playerId) { lock (gate) return Player(playerId).Inbox; }
 
     #region Seed
 
@@ -295,6 +303,7 @@ namespace GameServer
         object r;
         lock (gate)
         {
+          requests.Add(req.HttpMethod + " " + req.Url.AbsolutePath);
           var call = new Call(req.HttpMethod, req.Url.AbsolutePath, req.QueryString, input.ToArray(), auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring(7)));
           Calls.Add(call.Verb + " " + req.Url.AbsolutePath);
           r = Route(call);
@@ -632,10 +641,12 @@ namespace GameServer
       return new RewardsListEntity { Current = a.Rewards, Specs = a.Rewards.Select(x => x.Spec).ToList() };
     }
 
+    /// <summary>SelfIndex is the player's place in the list (first is 1), or -1 when the player is not in it.</summary>
     private PlayersListEntity Top(IEnumerable<Acc> from)
     {
       var list = from.Select(a => a.P).OrderByDescending(x => x.EloRank.CurrentPoints).ToList();
-      return new PlayersListEntity { Players = list, IdsSeq = list.Select(x => x.Id).ToList(), SelfIndex = list.IndexOf(accs[0].P) };
+      int self = list.IndexOf(accs[0].P);
+      return new PlayersListEntity { Players = list, IdsSeq = list.Select(x => x.Id).ToList(), SelfIndex = self < 0 ? -1 : self + 1 };
     }
 
     /// <summary>Contents of a box of that rank, added to the account: cards of its first abilities, gold and gems.</summary>
