@@ -39,8 +39,6 @@ namespace GameServer
     public int BattlePort { get; private set; }
     /// <summary>The guest's account, for tests to read.</summary>
     public Acc Me { get { return accs[0]; } }
-    /// <summary>Every HTTP call received, as "VERB /path".</summary>
-    public readonly List<string> Calls = new List<string>();
 
     private static readonly int[] OwnedTypes = { 1, 2, 5, 12, 13 };
     private static readonly int[] AllTypes = { 1, 2, 3, 4, 5, 12, 13 };
@@ -305,7 +303,6 @@ namespace GameServer
         {
           requests.Add(req.HttpMethod + " " + req.Url.AbsolutePath);
           var call = new Call(req.HttpMethod, req.Url.AbsolutePath, req.QueryString, input.ToArray(), auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring(7)));
-          Calls.Add(call.Verb + " " + req.Url.AbsolutePath);
           r = Route(call);
         }
         if (r is TBase t) reply = Bytes(t);

@@ -12,16 +12,16 @@ namespace TelsaFen.Tests
       using (var game = new Game())
       {
         game.RunToScene("Main", 30);
-        Assert.Equal(1, game.Server.Calls.Count(c => c == "POST /v1/auth"));
-        Assert.Equal(1, game.Server.Calls.Count(c => c == "PUT /v1/purchase/box/initial"));
+        Assert.Equal(1, game.Server.Requests().Count(c => c == "POST /v1/auth"));
+        Assert.Equal(1, game.Server.Requests().Count(c => c == "PUT /v1/purchase/box/initial"));
         Assert.Equal(game.Server.Me.P.Id, StorageImpl.Instance.PlayerIndexId);
         Assert.True(StorageImpl.Instance.Authorized);
 
-        var players = game.Server.Calls.Count(c => c == "GET /v1/player/self");
+        var players = game.Server.Requests().Count(c => c == "GET /v1/player/self");
         game.Restart();
         game.RunToScene("Main", 30);
-        Assert.Equal(1, game.Server.Calls.Count(c => c == "POST /v1/auth"));
-        Assert.True(game.Server.Calls.Count(c => c == "GET /v1/player/self") > players);
+        Assert.Equal(1, game.Server.Requests().Count(c => c == "POST /v1/auth"));
+        Assert.True(game.Server.Requests().Count(c => c == "GET /v1/player/self") > players);
       }
     }
 
@@ -42,7 +42,7 @@ namespace TelsaFen.Tests
           server.Start();
           game.Tap("OnActionButtonClick");
           game.RunToScene("Main", 30);
-          Assert.Contains("POST /v1/auth", server.Calls);
+          Assert.Contains("POST /v1/auth", server.Requests());
         }
       }
     }

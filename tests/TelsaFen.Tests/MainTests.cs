@@ -33,7 +33,7 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => layer.CurrentCreatureTypeId == 2));
         game.Tap("OnUnlockClick");
         Assert.True(game.RunUntil(() => me.Creatures.Count == 2 && me.Selected == me.Creatures[1].Id && game.Screen().Split('\n').Contains("50")), game.Screen());
-        Assert.Contains("POST /v1/creature/unlock/2", game.Server.Calls);
+        Assert.Contains("POST /v1/creature/unlock/2", game.Server.Requests());
         game.Run(1); // the pager settles; its selection requests run on worker threads and may land out of order
 
         // Paging back to the first creature sends that selection.
@@ -145,7 +145,7 @@ namespace TelsaFen.Tests
           // The outside ip and country hosts can't be reached: nothing is stored or sent, and Main goes on.
           game.Run(1);
           Assert.True(string.IsNullOrEmpty(StorageImpl.Instance.LastCountryCode));
-          Assert.DoesNotContain(game.Server.Calls, c => c.StartsWith("PUT /v1/player/country/"));
+          Assert.DoesNotContain(game.Server.Requests(), c => c.StartsWith("PUT /v1/player/country/"));
           game.Tap("OnInboxClick");
           game.RunToScene("Inbox");
         }
@@ -190,7 +190,7 @@ namespace TelsaFen.Tests
 
         rateMe.OnNowButtonClick();
         Assert.True(game.RunUntil(() => game.Server.Me.Rewards.Single(r => r.Spec.Id == 10).Current == 1));
-        Assert.Contains("PUT /v1/reward/type/10", game.Server.Calls);
+        Assert.Contains("PUT /v1/reward/type/10", game.Server.Requests());
         Assert.False(rateMe.gameObject.activeSelf);
         Assert.True(storage.RateMePopupComplete);
       }
