@@ -81,9 +81,12 @@ namespace Example
 
     public static bool Pointer(string name, bool down)
     {
-      foreach (var target in InFront<Transform>().Where(t => t.name == name))
+      // A prefab instance the code made itself may sit outside the front scene's hierarchy.
+      var made = GameObject.Find(name);
+      foreach (var target in InFront<Transform>().Where(t => t.name == name).Concat(made == null ? new Transform[0] : new[] { made.transform }).Take(1))
       {
         var data = new PointerEventData(EventSystem.current);
+        Input.SetMouseButton(0, down);
         foreach (var handler in target.GetComponents<MonoBehaviour>())
         {
           if (down && handler is IPointerDownHandler) ((IPointerDownHandler)handler).OnPointerDown(data);

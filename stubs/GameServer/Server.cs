@@ -232,7 +232,8 @@ namespace GameServer
 
     private static ComboListEntity Combos()
     {
-      return new ComboListEntity { SpecValues = new List<ComboSpecEntity> { new ComboSpecEntity { Current = Skill(ComboSkillId) } } };
+      // One combo per card count (1 to a hand of 4): the client indexes them by count - 1.
+      return new ComboListEntity { SpecValues = Enumerable.Range(1, 4).Select(_ => new ComboSpecEntity { Current = Skill(ComboSkillId) }).ToList() };
     }
 
     private static BoxDefEntity Box(int b)

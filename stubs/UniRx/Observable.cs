@@ -57,7 +57,13 @@ namespace UniRx
         public static IObservable<T> SubscribeOn<T>(this IObservable<T> source, IScheduler scheduler) =>
             Rx.SubscribeOn(source, scheduler);
 
+        /// <summary>Each notification runs in the next frame, in order (Rx's ObserveOn would take one per frame).</summary>
         public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source) =>
-            Rx.ObserveOn(source, Scheduler.MainThread);
+            Rx.Create<T>(o =>
+            {
+                var live = new BooleanDisposable();
+                Action<Action> post = a => EngineLoop.Post(() => { if (!live.IsDisposed) a(); });
+                return StableCompositeDisposable.Create(live, source.Subscribe(x => post(() => o.OnNext(x)), e => post(() => o.OnError(e)), () => post(o.OnCompleted)));
+            });
     }
 }

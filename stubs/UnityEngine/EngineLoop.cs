@@ -734,8 +734,24 @@ namespace UnityEngine
       if (f.GetValue(c) != null) return;
       var t = f.FieldType;
       if (t == typeof(string)) f.SetValue(c, "");
-      else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-      else if (t.IsGenericType) f.SetValue(c, Activator.CreateInstance(t));
+      else if (t.IsArray || t.IsGenericType)
+      {
+        // An inspector array of engine objects or serializable entries holds ten blank ones (pips, digits,
+        // icons), a list of engine objects four (slots).
+        var e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+        var engine = typeof(Object).IsAssignableFrom(e) && (Own(e) || (depth > 0 && !filling.Contains(e)));
+        var plain = t.IsArray && !typeof(Object).IsAssignableFrom(e) && e.IsDefined(typeof(SerializableAttribute), false) && !filling.Contains(e);
+        var n = engine ? (t.IsArray ? 10 : 4) : plain ? 10 : 0;
+        var items = t.IsArray ? Array.CreateInstance(e, n) : Activator.CreateInstance(t);
+        for (var i = 0; i < n; i++)
+        {
+          object item = engine ? Blank(e, owner, f.Name + i, depth) : Activator.CreateInstance(e);
+          if (plain) Fill(item, depth, owner);
+          if (t.IsArray) ((IList) items)[i] = item;
+          else ((IList) items).Add(item);
+        }
+        f.SetValue(c, items);
+      }
       else if (typeof(Object).IsAssignableFrom(t))
       {
         if (Own(t) || (depth > 0 && !filling.Contains(t))) f.SetValue(c, Blank(t, owner, f.Name, depth));
@@ -756,8 +772,12 @@ namespace UnityEngine
         g.asset = true;
         return g;
       }
-      g.transform.parentT = owner.transform;
-      owner.transform.children.Add(g.transform);
+      // It sits in a blank panel of its own, not straight under the component that names it.
+      var panel = new GameObject(name + "Panel", true) { placeholder = true, asset = owner.asset };
+      panel.transform.parentT = owner.transform;
+      owner.transform.children.Add(panel.transform);
+      g.transform.parentT = panel.transform;
+      panel.transform.children.Add(g.transform);
       g.asset = owner.asset;
       return g;
     }

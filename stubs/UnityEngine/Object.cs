@@ -220,7 +220,8 @@ namespace UnityEngine
     public static GameObject FindGameObjectWithTag(string tag)
     {
       var all = FindGameObjectsWithTag(tag);
-      return all.Length > 0 ? all[0] : null;
+      // Scene data is not written: the tagged object a scene file would hold is a blank placeholder.
+      return all.Length > 0 ? all[0] : new GameObject(tag) { tag = tag, placeholder = true };
     }
 
     public static GameObject[] FindGameObjectsWithTag(string tag)
