@@ -4,6 +4,7 @@
 // stands in for the touch screen and the display:
 //   tap HANDLER [ARG]   calls the public handler of that name on the front scene's behaviours
 //   press NAME / release NAME   presses or releases the pointer-handling object of that name
+//   enter NAME          the pointer moves onto that object;  move X Y   the pointer's screen position
 //   type TEXT           types into the front scene's input field
 //   screen              prints the visible texts of the front scene
 //   wait SECONDS        lets the frames run
@@ -97,6 +98,15 @@ namespace Example
       return false;
     }
 
+    public static bool Enter(string name)
+    {
+      var target = GameObject.Find(name);
+      if (target == null) return false;
+      var data = new PointerEventData(EventSystem.current) { pointerEnter = target };
+      foreach (var handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(data);
+      return true;
+    }
+
     public static bool Type(string text)
     {
       var field = InFront<InputField>().FirstOrDefault();
@@ -153,6 +163,10 @@ namespace Example
             done = Host.Tap(tapArgs[0], tapArgs.Length > 1 ? tapArgs[1] : null); break;
           case "press": done = Host.Pointer(rest, true); break;
           case "release": done = Host.Pointer(rest, false); break;
+          case "enter": done = Host.Enter(rest); break;
+          case "move":
+            var xy = (rest ?? "0 0").Split(' ');
+            Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0); break;
           case "type": done = Host.Type(rest ?? ""); break;
           case "screen":
             Console.WriteLine("--- " + HudStateController.CurrentSceneName + " ---");

@@ -35,6 +35,8 @@ namespace GameServer
   {
     /// <summary>Milliseconds a battle lasts after READY; then the final packet goes out.</summary>
     public int BattleTime = 90000;
+    /// <summary>Polls of GET /v1/battle/queue/query answered QueueEmpty before the pass (0: the enqueue answers it).</summary>
+    public int QueueWait;
     public int HttpPort { get; private set; }
     public int BattlePort { get; private set; }
 
@@ -53,6 +55,9 @@ namespace GameServer
     private readonly HashSet<string> tokens = new HashSet<string>();
     private readonly HashSet<string> googleIds = new HashSet<string>();
     private PassEntity queued;
+    private int waitsLeft;
+    private readonly List<string> requests = new List<string>();
+    private readonly List<ActionEntity> actions = new List<ActionEntity>();
     private long seq = 100;
     private string lastToken;
     private bool stopped;
@@ -120,6 +125,28 @@ namespace GameServer
       me.Rewards.Add(Reward(10, "Critic", "Rate the game %current time", 0, new List<int> { 1 }, new List<int> { 10 }));
       double[] m = { 0.0002, 0, 0, 0.001, -0.003, 0.002 };
       for (int r = 1; r <= 3; r++) marks.Add(NewMark(r, m[2 * r - 2], m[2 * r - 1]));
+    }
+
+    /// <summary>"VERB /path" of every HTTP request so far, in order.</summary>
+    public string[] Requests { get { lock (gate) return requests.ToArray(); } }
+
+    /// <summary>Every battle action received so far, in order.</summary>
+    public ActionEntity[] Actions { get { lock (gate) return actions.ToArray(); } }
+
+    /// <summary>The battle state of that tag in the latest fight that has it.</summary>
+    public CharacterEntity Character(string battleTag)
+    {
+      lock (gate) return fights.Values.LastOrDefault(f => f.Chars.ContainsKey(battleTag))?.Chars[battleTag];
+    }
+
+    /// <summary>That player concedes the latest fight that has the tag (a test plays the other player's part).</summary>
+    public void Concede(string battleTag)
+    {
+      lock (gate)
+      {
+        var f = fights.Values.Last(x => x.Chars.ContainsKey(battleTag));
+        if (!f.Over) Final(f, battleTag);
+      }
     }
 
     public void Start()
@@ -292,6 +319,7 @@ namespace GameServer
         object r;
         lock (gate)
         {
+          requests.Add(req.HttpMethod + " " + req.Url.AbsolutePath);
           var call = new Call(req.HttpMethod, req.Url.AbsolutePath, req.QueryString, input.ToArray(), auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring(7)));
           r = Route(call);
         }
@@ -551,8 +579,12 @@ namespace GameServer
       }
 
       // Battles.
-      if (c.Is("POST", "/v1/battle/enqueue")) return queued = Enqueue(me, c.Read<EnqueueEntity>());
-      if (c.Is("GET", "/v1/battle/queue/query")) return queued ?? new PassEntity { Result = QueueResultType.Timeout };
+      if (c.Is("POST", "/v1/battle/enqueue"))
+      {
+        queued = Enqueue(me, c.Read<EnqueueEntity>());
+        return (waitsLeft = QueueWait) > 0 ? new PassEntity { Result = QueueResultType.QueueEmpty } : queued;
+      }
+      if (c.Is("GET", "/v1/battle/queue/query")) return queued != null && waitsLeft-- > 0 ? new PassEntity { Result = QueueResultType.QueueEmpty } : queued ?? new PassEntity { Result = QueueResultType.Timeout };
       if (c.Is("PUT", "/v1/battle/dequeue")) { queued = null; return null; }
       if (c.Is("GET", "/v1/encounter/{arenaId}")) return (fights.TryGetValue(c.S("arenaId"), out var f) ? f.Encounter : null) ?? throw new Fail(404);
 
@@ -748,6 +780,7 @@ namespace GameServer
 
     private void Act(Fight f, ActionEntity a)
     {
+      actions.Add(a);
       if (f.Over) return;
       switch (a.SkillId)
       {

@@ -743,9 +743,10 @@ namespace UnityEngine
         var plain = t.IsArray && !typeof(Object).IsAssignableFrom(e) && e.IsDefined(typeof(SerializableAttribute), false) && !filling.Contains(e);
         var n = engine ? (t.IsArray ? 10 : 4) : plain ? 10 : 0;
         var items = t.IsArray ? Array.CreateInstance(e, n) : Activator.CreateInstance(t);
+        var holder = engine ? NewPlaceholder(f.Name, owner) : null;
         for (var i = 0; i < n; i++)
         {
-          object item = engine ? Blank(e, owner, f.Name + i, depth) : Activator.CreateInstance(e);
+          object item = engine ? Blank(e, holder, f.Name + i, depth, false) : Activator.CreateInstance(e);
           if (plain) Fill(item, depth, owner);
           if (t.IsArray) ((IList) items)[i] = item;
           else ((IList) items).Add(item);
@@ -764,7 +765,7 @@ namespace UnityEngine
       }
     }
 
-    internal static GameObject NewPlaceholder(string name, GameObject owner)
+    internal static GameObject NewPlaceholder(string name, GameObject owner, bool panel = true)
     {
       var g = new GameObject(name, true) { placeholder = true };
       if (owner == null)
@@ -772,24 +773,23 @@ namespace UnityEngine
         g.asset = true;
         return g;
       }
-      // It sits in a blank panel of its own, not straight under the component that names it.
-      var panel = new GameObject(name + "Panel", true) { placeholder = true, asset = owner.asset };
-      panel.transform.parentT = owner.transform;
-      owner.transform.children.Add(panel.transform);
-      g.transform.parentT = panel.transform;
-      panel.transform.children.Add(g.transform);
+      // It sits in a blank panel of its own, not straight under the component that names it (items of
+      // an inspector list sit side by side in theirs).
+      var parent = panel ? NewPlaceholder(name + "Panel", owner, false) : owner;
+      g.transform.parentT = parent.transform;
+      parent.transform.children.Add(g.transform);
       g.asset = owner.asset;
       return g;
     }
 
-    private static Object Blank(Type t, GameObject owner, string name, int depth)
+    private static Object Blank(Type t, GameObject owner, string name, int depth, bool panel = true)
     {
-      if (t == typeof(GameObject)) return NewPlaceholder(name, owner);
-      if (typeof(Transform).IsAssignableFrom(t)) return NewPlaceholder(name, owner).transform;
+      if (t == typeof(GameObject)) return NewPlaceholder(name, owner, panel);
+      if (typeof(Transform).IsAssignableFrom(t)) return NewPlaceholder(name, owner, panel).transform;
       if (typeof(Component).IsAssignableFrom(t))
       {
         if (t.IsAbstract) return null;
-        return AddComponent(NewPlaceholder(name, owner), t, depth - 1);
+        return AddComponent(NewPlaceholder(name, owner, panel), t, depth - 1);
       }
       var asset = BlankAsset(t);
       if (asset != null) asset.name = name;
