@@ -1,6 +1,7 @@
 using System.Linq;
 using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Arena;
+using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine;
 using Xunit;
@@ -70,6 +71,58 @@ namespace TelsaFen.Tests
         game.Tap("LoadMenu");
         game.RunToScene("Main");
         Assert.True(game.RunUntil(() => game.Screen().Contains("1050"), 10), "resources not updated: " + game.Screen());
+      }
+    }
+
+    [Fact]
+    public void AFreshGuestFightsTutorialBattleOneWithTheScriptedHandHintsAndPuppetMoves()
+    {
+      using (var game = new Game(returningPlayer: false))
+      {
+        game.Server.BattleTime = 6000;
+        game.RunToScene("Story", 5);
+        game.Tap("OnStoryEnding");
+        game.RunToScene("Arena", 20);
+        Assert.True(game.RunUntil(() => GameObject.Find("battleLayout") != null, 10), "the countdown did not end");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Tap an Ability to cast it."), 5), game.Screen());
+        var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
+        Assert.Contains(card.SpecEntity.Id, new[] { 1, 2, 13 });
+        Play(game, card);
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -4), 5), "no puppet move sent");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("1 / 5"), 10), "no training result: " + game.Screen());
+        Assert.True(StorageImpl.Instance.TutorialStepCompleted(4) && StorageImpl.Instance.TutorialStepCompleted(15));
+        Assert.Equal(2, TutorialScenarios.BattleIdCurrent);
+      }
+    }
+
+    [Fact]
+    public void ASidewaysSwipeAcrossIdenticalCardsInTutorialBattleFourSendsACombo()
+    {
+      using (var game = new Game(returningPlayer: false, start: false))
+      {
+        StorageImpl.Instance.IsMainStoryWatched = true;
+        foreach (var step in new[] { 4, 15, 6, 0, 17, 25, 1, 19 }) StorageImpl.Instance.CompleteTutorialStep(step);
+        TutorialScenarios.BattleIdCurrent = 4;
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnTutorialBattleClick");
+        game.RunToScene("Arena");
+        Assert.True(game.RunUntil(() => GameObject.Find("battleLayout") != null, 10), "the countdown did not end");
+        GameObject.Find("ActiveCardPrefab(Clone)").name = "first";
+        GameObject.Find("ActiveCardPrefab(Clone)").name = "second";
+        Input.mousePosition = new Vector3(100, 100, 0);
+        Host.Pointer("first", true);
+        game.Run(0.03);
+        Input.mousePosition = new Vector3(400, 100, 0);
+        game.Run(0.03);
+        Host.Enter("second");
+        game.Run(0.03);
+        Host.Pointer("first", false);
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -6 && a.OptFlags == 2), 5), "no combo sent");
+        game.Run(0.5);
+        var ui = game.Find<UILayerBehaviour>();
+        foreach (var c in ui.MetaCharacters)
+          Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
       }
     }
   }
