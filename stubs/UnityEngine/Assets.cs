@@ -1,6 +1,8 @@
-// Stand-in for Unity's assets and Resources: every Resources.Load gives a blank asset of the asked type (TextAssets are absent).
+// Stand-in for Unity's assets and Resources: every Resources.Load gives a blank asset of the asked type (TextAssets are absent); asset bundles name their prefabs' components.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -100,9 +102,26 @@ namespace UnityEngine
 
   public sealed class AssetBundle : Object
   {
+    private string[] components = new string[0];
+
+    // A bundle file holds no art: each line names a component that its prefabs' roots carry (scene data
+    // that is not otherwise written); an empty file stands for blank prefabs.
+    public static AssetBundle LoadFromFile(string path)
+    {
+      return File.Exists(path) ? new AssetBundle { components = File.ReadAllLines(path) } : null;
+    }
+
     public AssetBundleRequest LoadAssetAsync<T>(string name)
     {
-      return new AssetBundleRequest { asset = Resources.Blank(typeof(T), name), isDone = true };
+      var asset = Resources.Blank(typeof(T), name);
+      foreach (var line in components)
+      {
+        var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line.Trim())).FirstOrDefault(t => t != null);
+        var prefab = asset as GameObject;
+        if (type != null && prefab != null && !prefab.GetComponents<Component>().Any(type.IsInstanceOfType))
+          Engine.AddComponent(prefab, type, Engine.FillDepth);
+      }
+      return new AssetBundleRequest { asset = asset, isDone = true };
     }
   }
 

@@ -3,6 +3,8 @@ using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Arena;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
+using Kudan.AR;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +12,12 @@ namespace TelsaFen.Tests
 {
   public class ArenaTests
   {
-    private static Game ToArena(bool returningPlayer = true)
+    private static Game ToArena(bool ar = false)
     {
-      var game = new Game(returningPlayer);
+      var game = new Game(start: false);
+      StorageImpl.Instance.ArBattleOn = ar;
+      StorageImpl.Instance.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA, ar);
+      game.Start();
       game.RunToScene("Main", 30);
       game.Tap("OnBattleClick");
       game.RunToScene("Arena");
@@ -123,6 +128,20 @@ namespace TelsaFen.Tests
         var ui = game.Find<UILayerBehaviour>();
         foreach (var c in ui.MetaCharacters)
           Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
+      }
+    }
+
+    [Fact]
+    public void AnArBattleTracksTheFloorAndAPhotoEarnsItsReward()
+    {
+      using (var game = ToArena(ar: true))
+      {
+        var tracker = Object.FindObjectOfType<KudanTracker>();
+        Assert.NotNull(tracker.CurrentTrackingMethod);
+        Object.FindObjectOfType<ArenaArBehaviour>().StartTracking();
+        Assert.True(tracker.IsTracking);
+        game.Tap("OnTakePhotoClick");
+        Assert.True(game.RunUntil(() => game.Server.Requests.Contains("PUT /v1/reward/type/4"), 5), "no photo reward asked");
       }
     }
   }

@@ -90,7 +90,7 @@ namespace TelsaFen.MeldaVel.Client.Assets.Sources
     public static IObservable<AssetBundle> GetLoadedArenaBundle(int leagueId)
     {
       string path = Path.Combine(BundlesPath, string.Format(ArenaBundleNameFmt, leagueId));
-      return Observable.Return(File.Exists(path) ? new AssetBundle() : null);
+      return Observable.Return(File.Exists(path) ? AssetBundle.LoadFromFile(path) : null);
     }
 
     public static void ClearBundles()
