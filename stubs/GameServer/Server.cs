@@ -139,6 +139,12 @@ namespace GameServer
       lock (gate) return fights.Values.LastOrDefault(f => f.Chars.ContainsKey(battleTag))?.Chars[battleTag];
     }
 
+    /// <summary>The guest's decks keep only their first n abilities.</summary>
+    public void TrimDecks(int n)
+    {
+      lock (gate) foreach (var cr in accs[0].Creatures) cr.ActiveAbilities = cr.ActiveAbilities.Take(n).ToList();
+    }
+
     /// <summary>That player concedes the latest fight that has the tag (a test plays the other player's part).</summary>
     public void Concede(string battleTag)
     {

@@ -62,7 +62,7 @@ namespace UniRx
             Rx.Create<T>(o =>
             {
                 var live = new BooleanDisposable();
-                Action<Action> post = a => EngineLoop.Post(() => { if (!live.IsDisposed) a(); });
+                Action<Action> post = a => EngineLoop.Post(EngineLoop.ThisRun(() => { if (!live.IsDisposed) a(); }));
                 return StableCompositeDisposable.Create(live, source.Subscribe(x => post(() => o.OnNext(x)), e => post(() => o.OnError(e)), () => post(o.OnCompleted)));
             });
     }

@@ -22,11 +22,11 @@ namespace UniRx
                 Func<IScheduler, TState, IDisposable> action)
             {
                 var work = new SingleAssignmentDisposable();
-                Action run = () =>
+                Action run = EngineLoop.ThisRun(() =>
                 {
                     if (!work.IsDisposed)
                         work.Disposable = action(this, state);
-                };
+                });
                 if (dueTime <= TimeSpan.Zero)
                 {
                     EngineLoop.Post(run);

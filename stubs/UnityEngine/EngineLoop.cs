@@ -87,8 +87,18 @@ namespace UnityEngine
       return done();
     }
 
+    private static int runs;
+
+    // Work that a run left behind (a thread-pool timer, a late reply) does nothing in a later run.
+    internal static Action ThisRun(Action action)
+    {
+      var run = runs;
+      return () => { if (run == runs) action(); };
+    }
+
     public static void Reset()
     {
+      runs++;
       foreach (var g in Engine.Roots()) Engine.Safe(() => Engine.DestroyNow(g));
       Engine.Clear();
       SceneManager.Clear();

@@ -77,11 +77,12 @@ namespace UnityEngine.Networking
     // Runs the request on a worker thread and hands (status, body, error) to the main thread.
     internal static void Run(HttpRequestMessage message, Action<long, byte[], string> done)
     {
+      long code = 0;
+      byte[] body = null;
+      string err = null;
+      var finish = EngineLoop.ThisRun(() => done(code, body, err));
       Task.Run(async () =>
       {
-        long code = 0;
-        byte[] body = null;
-        string err = null;
         try
         {
           var host = message.RequestUri.Host;
@@ -103,7 +104,7 @@ namespace UnityEngine.Networking
         {
           err = e is HttpRequestException ? "Cannot connect to destination host" : e.Message;
         }
-        EngineLoop.Post(() => done(code, body, err));
+        EngineLoop.Post(finish);
       });
     }
   }

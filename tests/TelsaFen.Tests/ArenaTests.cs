@@ -6,6 +6,7 @@ using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
 using Kudan.AR;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace TelsaFen.Tests
@@ -21,8 +22,14 @@ namespace TelsaFen.Tests
       game.RunToScene("Main", 30);
       game.Tap("OnBattleClick");
       game.RunToScene("Arena");
-      Assert.True(game.RunUntil(() => GameObject.Find("battleLayout") != null, 10), "the countdown did not end");
+      CountDown(game);
       return game;
+    }
+
+    private static void CountDown(Game game)
+    {
+      Assert.NotNull(GameObject.Find("countdownBg"));
+      Assert.True(game.RunUntil(() => GameObject.Find("countdownBg") == null, 10), "the countdown did not end");
     }
 
     private static void Play(Game game, ActiveCardBehaviour card)
@@ -88,7 +95,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Story", 5);
         game.Tap("OnStoryEnding");
         game.RunToScene("Arena", 20);
-        Assert.True(game.RunUntil(() => GameObject.Find("battleLayout") != null, 10), "the countdown did not end");
+        CountDown(game);
         Assert.True(game.RunUntil(() => game.Screen().Contains("Tap an Ability to cast it."), 5), game.Screen());
         var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
         Assert.Contains(card.SpecEntity.Id, new[] { 1, 2, 13 });
@@ -112,7 +119,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Main", 30);
         game.Tap("OnTutorialBattleClick");
         game.RunToScene("Arena");
-        Assert.True(game.RunUntil(() => GameObject.Find("battleLayout") != null, 10), "the countdown did not end");
+        CountDown(game);
         GameObject.Find("ActiveCardPrefab(Clone)").name = "first";
         GameObject.Find("ActiveCardPrefab(Clone)").name = "second";
         Input.mousePosition = new Vector3(100, 100, 0);
@@ -142,6 +149,60 @@ namespace TelsaFen.Tests
         Assert.True(tracker.IsTracking);
         game.Tap("OnTakePhotoClick");
         Assert.True(game.RunUntil(() => game.Server.Requests.Contains("PUT /v1/reward/type/4"), 5), "no photo reward asked");
+      }
+    }
+
+    [Fact]
+    public void ASmallDeckAlertsInsteadOfQueueingAndCancelDequeuesBackToMain()
+    {
+      using (var game = new Game())
+      {
+        game.Server.TrimDecks(4);
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.Run(0.5);
+        var alert = GameObject.Find("AlertLayer(Clone)");
+        Assert.Contains("You need to have 8 cards in your deck to fight!", alert.GetComponentsInChildren<Text>(true).Select(t => t.text));
+        Assert.Equal("Main", game.Scene);
+        Assert.DoesNotContain("POST /v1/battle/enqueue", game.Server.Requests);
+      }
+      using (var game = new Game())
+      {
+        game.Server.QueueWait = 1000;
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.RunToScene("Loading");
+        Assert.True(game.RunUntil(() => game.Server.Requests.Contains("GET /v1/battle/queue/query"), 5), "no polling");
+        game.Tap("OnActionButtonClick");
+        game.RunToScene("Main");
+        Assert.Contains("PUT /v1/battle/dequeue", game.Server.Requests);
+      }
+    }
+
+    [Fact]
+    public void ConcedingEndsInYouConcededAndTheLostPanelWithTheServersRewards()
+    {
+      using (var game = ToArena())
+      {
+        game.Tap("ConcedeRequest");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 10), "no result panel: " + game.Screen());
+        Assert.Contains("You Conceded!", game.Screen());
+        Assert.Contains("GET /v1/encounter/", string.Join("\n", game.Server.Requests));
+      }
+    }
+
+    [Fact]
+    public void WhenTheTimeRunsOutTheFinalPacketComparesHealthAndShowsDefeat()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.BattleTime = 5000;
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.RunToScene("Arena");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Defeat!"), 10), "no defeat: " + game.Screen());
+        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 5), "no result panel: " + game.Screen());
       }
     }
   }
