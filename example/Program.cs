@@ -4,6 +4,7 @@
 // stands in for the touch screen and the display:
 //   tap HANDLER [ARG]   calls the public handler of that name on the front scene's behaviours
 //   press NAME / release NAME   presses or releases the pointer-handling object of that name
+//   enter NAME          the pointer moves onto that object;  move X Y   the pointer's screen position
 //   type TEXT           types into the front scene's input field
 //   screen              prints the visible texts of the front scene
 //   wait SECONDS        lets the frames run
@@ -83,9 +84,12 @@ namespace Example
 
     public static bool Pointer(string name, bool down)
     {
-      foreach (var target in InFront<Transform>().Where(t => t.name == name))
+      // A prefab instance the code made itself may sit outside the front scene's hierarchy.
+      var made = GameObject.Find(name);
+      foreach (var target in InFront<Transform>().Where(t => t.name == name).Concat(made == null ? new Transform[0] : new[] { made.transform }).Take(1))
       {
         var data = new PointerEventData(EventSystem.current);
+        Input.SetMouseButton(0, down);
         foreach (var handler in target.GetComponents<MonoBehaviour>())
         {
           if (down && handler is IPointerDownHandler) ((IPointerDownHandler)handler).OnPointerDown(data);
@@ -94,6 +98,15 @@ namespace Example
         return true;
       }
       return false;
+    }
+
+    public static bool Enter(string name)
+    {
+      var target = GameObject.Find(name);
+      if (target == null) return false;
+      var data = new PointerEventData(EventSystem.current) { pointerEnter = target };
+      foreach (var handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(data);
+      return true;
     }
 
     public static bool Type(string text)
@@ -152,6 +165,10 @@ namespace Example
             done = Host.Tap(tapArgs[0], tapArgs.Length > 1 ? tapArgs[1] : null); break;
           case "press": done = Host.Pointer(rest, true); break;
           case "release": done = Host.Pointer(rest, false); break;
+          case "enter": done = Host.Enter(rest); break;
+          case "move":
+            var xy = (rest ?? "0 0").Split(' ');
+            Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0); break;
           case "type": done = Host.Type(rest ?? ""); break;
           case "screen":
             Console.WriteLine("--- " + HudStateController.CurrentSceneName + " ---");

@@ -91,8 +91,18 @@ namespace UnityEngine
       return done();
     }
 
+    private static int runs;
+
+    // Work that a run left behind (a thread-pool timer, a late reply) does nothing in a later run.
+    internal static Action ThisRun(Action action)
+    {
+      var run = runs;
+      return () => { if (run == runs) action(); };
+    }
+
     public static void Reset()
     {
+      runs++;
       foreach (var g in Engine.Roots()) Engine.Safe(() => Engine.DestroyNow(g));
       Engine.Clear();
       SceneManager.Clear();
@@ -742,8 +752,25 @@ namespace UnityEngine
       if (f.GetValue(c) != null) return;
       var t = f.FieldType;
       if (t == typeof(string)) f.SetValue(c, "");
-      else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-      else if (t.IsGenericType) f.SetValue(c, Activator.CreateInstance(t));
+      else if (t.IsArray || t.IsGenericType)
+      {
+        // An inspector array of engine objects or serializable entries holds ten blank ones (pips, digits,
+        // icons), a list of engine objects four (slots).
+        var e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+        var engine = typeof(Object).IsAssignableFrom(e) && (Own(e) || (depth > 0 && !filling.Contains(e)));
+        var plain = t.IsArray && !typeof(Object).IsAssignableFrom(e) && e.IsDefined(typeof(SerializableAttribute), false) && !filling.Contains(e);
+        var n = engine ? (t.IsArray ? 10 : 4) : plain ? 10 : 0;
+        var items = t.IsArray ? Array.CreateInstance(e, n) : Activator.CreateInstance(t);
+        var holder = engine ? NewPlaceholder(f.Name, owner) : null;
+        for (var i = 0; i < n; i++)
+        {
+          object item = engine ? Blank(e, holder, f.Name + i, depth, false) : Activator.CreateInstance(e);
+          if (plain) Fill(item, depth, owner);
+          if (t.IsArray) ((IList) items)[i] = item;
+          else ((IList) items).Add(item);
+        }
+        f.SetValue(c, items);
+      }
       else if (typeof(Object).IsAssignableFrom(t))
       {
         if (Own(t) || (depth > 0 && !filling.Contains(t))) f.SetValue(c, Blank(t, owner, f.Name, depth));
@@ -756,7 +783,7 @@ namespace UnityEngine
       }
     }
 
-    internal static GameObject NewPlaceholder(string name, GameObject owner)
+    internal static GameObject NewPlaceholder(string name, GameObject owner, bool panel = true)
     {
       var g = new GameObject(name, true) { placeholder = true };
       if (owner == null)
@@ -764,20 +791,23 @@ namespace UnityEngine
         g.asset = true;
         return g;
       }
-      g.transform.parentT = owner.transform;
-      owner.transform.children.Add(g.transform);
+      // It sits in a blank panel of its own, not straight under the component that names it (items of
+      // an inspector list sit side by side in theirs).
+      var parent = panel ? NewPlaceholder(name + "Panel", owner, false) : owner;
+      g.transform.parentT = parent.transform;
+      parent.transform.children.Add(g.transform);
       g.asset = owner.asset;
       return g;
     }
 
-    private static Object Blank(Type t, GameObject owner, string name, int depth)
+    private static Object Blank(Type t, GameObject owner, string name, int depth, bool panel = true)
     {
-      if (t == typeof(GameObject)) return NewPlaceholder(name, owner);
-      if (typeof(Transform).IsAssignableFrom(t)) return NewPlaceholder(name, owner).transform;
+      if (t == typeof(GameObject)) return NewPlaceholder(name, owner, panel);
+      if (typeof(Transform).IsAssignableFrom(t)) return NewPlaceholder(name, owner, panel).transform;
       if (typeof(Component).IsAssignableFrom(t))
       {
         if (t.IsAbstract) return null;
-        return AddComponent(NewPlaceholder(name, owner), t, depth - 1);
+        return AddComponent(NewPlaceholder(name, owner, panel), t, depth - 1);
       }
       var asset = BlankAsset(t);
       if (asset != null) asset.name = name;

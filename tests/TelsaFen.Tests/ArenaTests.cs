@@ -1,0 +1,209 @@
+using System.Linq;
+using Example;
+using TelsaFen.MeldaVel.Client.Scenes.Arena;
+using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
+using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
+using Kudan.AR;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class ArenaTests
+  {
+    private static Game ToArena(bool ar = false)
+    {
+      var game = new Game(start: false);
+      StorageImpl.Instance.ArBattleOn = ar;
+      StorageImpl.Instance.SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType.CAMERA, ar);
+      game.Start();
+      game.RunToScene("Main", 30);
+      game.Tap("OnBattleClick");
+      game.RunToScene("Arena");
+      CountDown(game);
+      return game;
+    }
+
+    private static void CountDown(Game game)
+    {
+      Assert.NotNull(GameObject.Find("countdownBg"));
+      Assert.True(game.RunUntil(() => GameObject.Find("countdownBg") == null, 10), "the countdown did not end");
+    }
+
+    private static void Play(Game game, ActiveCardBehaviour card)
+    {
+      card.name = "played";
+      Host.Pointer("played", true);
+      game.Run(0.03);
+      Host.Pointer("played", false);
+    }
+
+    [Fact]
+    public void TheBattleButtonQueuesPollsAndOpensTheArena()
+    {
+      using (var game = new Game())
+      {
+        game.Server.QueueWait = 2;
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.RunToScene("Loading");
+        game.RunToScene("Arena", 10);
+        var requests = game.Server.Requests;
+        Assert.Contains("POST /v1/battle/enqueue", requests);
+        Assert.Equal(3, requests.Count(r => r == "GET /v1/battle/queue/query"));
+      }
+    }
+
+    [Fact]
+    public void ACardPlayedEmoteAndOpponentsConcedeEndInTheRewardsReadBackAndMain()
+    {
+      using (var game = ToArena())
+      {
+        var tag = StorageImpl.Instance.BattleTag;
+        var ui = game.Find<UILayerBehaviour>();
+        var arenaId = StorageImpl.Instance.ArenaId;
+        var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
+        var skill = card.SpecEntity.Id;
+        Play(game, card);
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == skill), 5), "no cast sent");
+        game.Run(0.5);
+        foreach (var c in ui.MetaCharacters)
+          Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
+
+        game.Tap("OnEmoteRoflClick");
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -5 && a.OptFlags == 1), 5), "no emote sent");
+
+        game.Server.Concede(ui.MetaCharacters.Keys.First(k => k != tag));
+        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 10"), 10), "no rewards shown: " + game.Screen());
+        Assert.Contains("Enemy Conceded!", game.Screen());
+        Assert.Contains("GET /v1/player/self", game.Server.Requests);
+        Assert.Contains("GET /v1/encounter/" + arenaId, game.Server.Requests);
+        game.Tap("LoadMenu");
+        game.RunToScene("Main");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("1050"), 10), "resources not updated: " + game.Screen());
+      }
+    }
+
+    [Fact]
+    public void AFreshGuestFightsTutorialBattleOneWithTheScriptedHandHintsAndPuppetMoves()
+    {
+      using (var game = new Game(returningPlayer: false))
+      {
+        game.Server.BattleTime = 6000;
+        game.RunToScene("Story", 5);
+        game.Tap("OnStoryEnding");
+        game.RunToScene("Arena", 20);
+        CountDown(game);
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Tap an Ability to cast it."), 5), game.Screen());
+        var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
+        Assert.Contains(card.SpecEntity.Id, new[] { 1, 2, 13 });
+        Play(game, card);
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -4), 5), "no puppet move sent");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("1 / 5"), 10), "no training result: " + game.Screen());
+        Assert.True(StorageImpl.Instance.TutorialStepCompleted(4) && StorageImpl.Instance.TutorialStepCompleted(15));
+        Assert.Equal(2, TutorialScenarios.BattleIdCurrent);
+      }
+    }
+
+    [Fact]
+    public void ASidewaysSwipeAcrossIdenticalCardsInTutorialBattleFourSendsACombo()
+    {
+      using (var game = new Game(returningPlayer: false, start: false))
+      {
+        StorageImpl.Instance.IsMainStoryWatched = true;
+        foreach (var step in new[] { 4, 15, 6, 0, 17, 25, 1, 19 }) StorageImpl.Instance.CompleteTutorialStep(step);
+        TutorialScenarios.BattleIdCurrent = 4;
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnTutorialBattleClick");
+        game.RunToScene("Arena");
+        CountDown(game);
+        GameObject.Find("ActiveCardPrefab(Clone)").name = "first";
+        GameObject.Find("ActiveCardPrefab(Clone)").name = "second";
+        Input.mousePosition = new Vector3(100, 100, 0);
+        Host.Pointer("first", true);
+        game.Run(0.03);
+        Input.mousePosition = new Vector3(400, 100, 0);
+        game.Run(0.03);
+        Host.Enter("second");
+        game.Run(0.03);
+        Host.Pointer("first", false);
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -6 && a.OptFlags == 2), 5), "no combo sent");
+        game.Run(0.5);
+        var ui = game.Find<UILayerBehaviour>();
+        foreach (var c in ui.MetaCharacters)
+          Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
+      }
+    }
+
+    [Fact]
+    public void AnArBattleTracksTheFloorAndAPhotoEarnsItsReward()
+    {
+      using (var game = ToArena(ar: true))
+      {
+        var tracker = Object.FindObjectOfType<KudanTracker>();
+        Assert.NotNull(tracker.CurrentTrackingMethod);
+        Object.FindObjectOfType<ArenaArBehaviour>().StartTracking();
+        Assert.True(tracker.IsTracking);
+        game.Tap("OnTakePhotoClick");
+        Assert.True(game.RunUntil(() => game.Server.Requests.Contains("PUT /v1/reward/type/4"), 5), "no photo reward asked");
+      }
+    }
+
+    [Fact]
+    public void ASmallDeckAlertsInsteadOfQueueingAndCancelDequeuesBackToMain()
+    {
+      using (var game = new Game())
+      {
+        game.Server.TrimDecks(4);
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.Run(0.5);
+        var alert = GameObject.Find("AlertLayer(Clone)");
+        Assert.Contains("You need to have 8 cards in your deck to fight!", alert.GetComponentsInChildren<Text>(true).Select(t => t.text));
+        Assert.Equal("Main", game.Scene);
+        Assert.DoesNotContain("POST /v1/battle/enqueue", game.Server.Requests);
+      }
+      using (var game = new Game())
+      {
+        game.Server.QueueWait = 1000;
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.RunToScene("Loading");
+        Assert.True(game.RunUntil(() => game.Server.Requests.Contains("GET /v1/battle/queue/query"), 5), "no polling");
+        game.Tap("OnActionButtonClick");
+        game.RunToScene("Main");
+        Assert.Contains("PUT /v1/battle/dequeue", game.Server.Requests);
+      }
+    }
+
+    [Fact]
+    public void ConcedingEndsInYouConcededAndTheLostPanelWithTheServersRewards()
+    {
+      using (var game = ToArena())
+      {
+        game.Tap("ConcedeRequest");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 10), "no result panel: " + game.Screen());
+        Assert.Contains("You Conceded!", game.Screen());
+        Assert.Contains("GET /v1/encounter/", string.Join("\n", game.Server.Requests));
+      }
+    }
+
+    [Fact]
+    public void WhenTheTimeRunsOutTheFinalPacketComparesHealthAndShowsDefeat()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.BattleTime = 5000;
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnBattleClick");
+        game.RunToScene("Arena");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Defeat!"), 10), "no defeat: " + game.Screen());
+        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 5), "no result panel: " + game.Screen());
+      }
+    }
+  }
+}
