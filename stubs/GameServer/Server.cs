@@ -59,7 +59,6 @@ namespace GameServer
     private readonly List<string> requests = new List<string>();
     private PassEntity queued;
     private int waitsLeft;
-    private readonly List<string> requests = new List<string>();
     private readonly List<ActionEntity> actions = new List<ActionEntity>();
     private long seq = 100;
     private string lastToken;
@@ -130,9 +129,6 @@ namespace GameServer
       double[] m = { 0.0002, 0, 0, 0.001, -0.003, 0.002 };
       for (int r = 1; r <= 3; r++) marks.Add(NewMark(r, m[2 * r - 2], m[2 * r - 1]));
     }
-
-    /// <summary>"VERB /path" of every HTTP request so far, in order.</summary>
-    public string[] Requests { get { lock (gate) return requests.ToArray(); } }
 
     /// <summary>Every battle action received so far, in order.</summary>
     public ActionEntity[] Actions { get { lock (gate) return actions.ToArray(); } }

@@ -50,7 +50,7 @@ namespace TelsaFen.Tests
         game.Tap("OnBattleClick");
         game.RunToScene("Loading");
         game.RunToScene("Arena", 10);
-        var requests = game.Server.Requests;
+        var requests = game.Server.Requests();
         Assert.Contains("POST /v1/battle/enqueue", requests);
         Assert.Equal(3, requests.Count(r => r == "GET /v1/battle/queue/query"));
       }
@@ -78,8 +78,8 @@ namespace TelsaFen.Tests
         game.Server.Concede(ui.MetaCharacters.Keys.First(k => k != tag));
         Assert.True(game.RunUntil(() => game.Screen().Contains("+ 10"), 10), "no rewards shown: " + game.Screen());
         Assert.Contains("Enemy Conceded!", game.Screen());
-        Assert.Contains("GET /v1/player/self", game.Server.Requests);
-        Assert.Contains("GET /v1/encounter/" + arenaId, game.Server.Requests);
+        Assert.Contains("GET /v1/player/self", game.Server.Requests());
+        Assert.Contains("GET /v1/encounter/" + arenaId, game.Server.Requests());
         game.Tap("LoadMenu");
         game.RunToScene("Main");
         Assert.True(game.RunUntil(() => game.Screen().Contains("1050"), 10), "resources not updated: " + game.Screen());
@@ -148,7 +148,7 @@ namespace TelsaFen.Tests
         Object.FindObjectOfType<ArenaArBehaviour>().StartTracking();
         Assert.True(tracker.IsTracking);
         game.Tap("OnTakePhotoClick");
-        Assert.True(game.RunUntil(() => game.Server.Requests.Contains("PUT /v1/reward/type/4"), 5), "no photo reward asked");
+        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/reward/type/4"), 5), "no photo reward asked");
       }
     }
 
@@ -164,7 +164,7 @@ namespace TelsaFen.Tests
         var alert = GameObject.Find("AlertLayer(Clone)");
         Assert.Contains("You need to have 8 cards in your deck to fight!", alert.GetComponentsInChildren<Text>(true).Select(t => t.text));
         Assert.Equal("Main", game.Scene);
-        Assert.DoesNotContain("POST /v1/battle/enqueue", game.Server.Requests);
+        Assert.DoesNotContain("POST /v1/battle/enqueue", game.Server.Requests());
       }
       using (var game = new Game())
       {
@@ -172,10 +172,10 @@ namespace TelsaFen.Tests
         game.RunToScene("Main", 30);
         game.Tap("OnBattleClick");
         game.RunToScene("Loading");
-        Assert.True(game.RunUntil(() => game.Server.Requests.Contains("GET /v1/battle/queue/query"), 5), "no polling");
+        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("GET /v1/battle/queue/query"), 5), "no polling");
         game.Tap("OnActionButtonClick");
         game.RunToScene("Main");
-        Assert.Contains("PUT /v1/battle/dequeue", game.Server.Requests);
+        Assert.Contains("PUT /v1/battle/dequeue", game.Server.Requests());
       }
     }
 
@@ -187,7 +187,7 @@ namespace TelsaFen.Tests
         game.Tap("ConcedeRequest");
         Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 10), "no result panel: " + game.Screen());
         Assert.Contains("You Conceded!", game.Screen());
-        Assert.Contains("GET /v1/encounter/", string.Join("\n", game.Server.Requests));
+        Assert.Contains("GET /v1/encounter/", string.Join("\n", game.Server.Requests()));
       }
     }
 

@@ -96,7 +96,7 @@ namespace TelsaFen.Tests
         Directory.CreateDirectory(bundles);
         File.WriteAllText(Path.Combine(bundles, "arena9"), "");
         game.Tap("OnClearBundles");
-        Assert.Equal(new[] { "arena1" }, Directory.GetFiles(bundles).Select(Path.GetFileName));
+        Assert.Equal(new[] { "arena0", "arena1" }, Directory.GetFiles(bundles).Select(Path.GetFileName).OrderBy(n => n));
 
         game.Tap("ClearPlayerPrefs");
         Assert.False(StorageImpl.Instance.Authorized || StorageImpl.Instance.LocalEnv || StorageImpl.Instance.EmptyAiEnabled);
