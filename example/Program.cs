@@ -41,9 +41,21 @@ namespace Example
           if (name == "Init")
             new GameObject("HudStateController").AddComponent<HudStateController>();
           root.AddComponent(type);
+          foreach (var row in SceneRows.Where(r => r[0] == name))
+            for (var i = 0; i < int.Parse(row[3]); i++)
+              new GameObject(row[2]).AddComponent(typeof(HudStateController).Assembly.GetTypes().First(t => t.Name == row[2]))
+                .transform.SetParent(root.transform.Find(row[1]), false);
         };
       }
     }
+
+    // Rows of cells that a scene file holds under a layout: scene, path below the scene's root, cell behaviour, count.
+    private static readonly string[][] SceneRows =
+    {
+      new[] { "Purchases", "rootLayer/boxesSectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
+      new[] { "Purchases", "rootLayer/resource1SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
+      new[] { "Purchases", "rootLayer/resource2SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "6" },
+    };
 
     public static void UseLocalServer(int port)
     {

@@ -104,6 +104,7 @@ namespace GameServer
       me.P.Resource1 = 1000;
       me.P.Resource2 = 100;
       me.Selected = me.Creatures[0].Id;
+      me.Abilities.Add(Ability(99, 3, 1, 3)); // in the collection, not in the deck
       accs.Add(me);
       accs.Add(NewAcc(2, "p-2", "Ayla", "US", 120, 2));
       accs.Add(NewAcc(3, "p-3", "Borin", "DE", 80, 3));
@@ -142,6 +143,12 @@ namespace GameServer
       }
       try { http.Close(); } catch (Exception) { }
       try { battle.Stop(); } catch (Exception) { }
+    }
+
+    /// <summary>Runs a change on the guest account (its player, creatures and abilities) under the server's lock; tests set up their cases with it.</summary>
+    public void Guest(Action<PlayerEntity, List<CreatureEntity>, List<AbilityEntity>> change)
+    {
+      lock (gate) change(accs[0].P, accs[0].Creatures, accs[0].Abilities);
     }
 
     #region Seed
@@ -495,7 +502,7 @@ namespace GameServer
         int rank = a.NextRank.Rank;
         a.CurrentRank = Rank(rank);
         a.NextRank = rank < 5 ? Rank(rank + 1) : null;
-        return AbilitiesOf(me, null);
+        return new AbilitiesListEntity { Abilities = new List<AbilityEntity> { a }, NonExistentOpt = new List<AbilityEntity>(), ComboSpecs = Combos() };
       }
 
       // Purchases with in-game currency; real money (inner and store receipts) is never granted.
@@ -624,7 +631,8 @@ namespace GameServer
 
     private static RewardsListEntity Rewards(Acc a)
     {
-      return new RewardsListEntity { Current = a.Rewards, Specs = a.Rewards.Select(x => x.Spec).ToList() };
+      // Current: the rewards the player has made progress on; Specs: the ones not begun.
+      return new RewardsListEntity { Current = a.Rewards.Where(x => x.Current > 0).ToList(), Specs = a.Rewards.Where(x => x.Current == 0).Select(x => x.Spec).ToList() };
     }
 
     private PlayersListEntity Top(IEnumerable<Acc> from)

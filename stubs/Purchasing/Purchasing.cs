@@ -124,7 +124,7 @@ namespace UnityEngine.Purchasing
                 controller.products.byId[id] = new Product
                 {
                     definition = new ProductDefinition { storeSpecificId = id },
-                    metadata = new ProductMetadata { localizedPriceString = string.Empty }
+                    metadata = new ProductMetadata { localizedPriceString = "$0.01" } // the local test store's price for every product
                 };
             }
 
