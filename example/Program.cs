@@ -42,19 +42,37 @@ namespace Example
             new GameObject("HudStateController").AddComponent<HudStateController>();
           root.AddComponent(type);
           foreach (var row in SceneRows.Where(r => r[0] == name))
-            for (var i = 0; i < int.Parse(row[3]); i++)
-              new GameObject(row[2]).AddComponent(typeof(HudStateController).Assembly.GetTypes().First(t => t.Name == row[2]))
-                .transform.SetParent(root.transform.Find(row[1]), false);
+          {
+            var at = root.transform.Find(row[1]);
+            var cells = Array.CreateInstance(ClientType(row[2]), int.Parse(row[3]));
+            for (var i = 0; i < cells.Length; i++)
+            {
+              var cell = new GameObject(row[2]);
+              cell.transform.SetParent(at, false);
+              cells.SetValue(cell.AddComponent(ClientType(row[2])), i);
+            }
+            if (row.Length < 5) continue;
+            var owner = row[4].Split('.');
+            var component = at.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == owner[0]) ?? at.gameObject.AddComponent(ClientType(owner[0]));
+            component.GetType().GetField(owner[1], BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(component, cells);
+          }
         };
       }
     }
 
-    // Rows of cells that a scene file holds under a layout: scene, path below the scene's root, cell behaviour, count.
+    private static Type ClientType(string name)
+    {
+      return typeof(HudStateController).Assembly.GetTypes().First(t => t.Name == name);
+    }
+
+    // Cells that a scene file holds under a layout: scene, path below the scene's root, cell behaviour,
+    // count, and the Behaviour.field of the layout's object that lists them (if one does).
     private static readonly string[][] SceneRows =
     {
       new[] { "Purchases", "rootLayer/boxesSectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource1SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource2SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "6" },
+      new[] { "Achievements", "rootLayer/cellPrefab", "RankStarViewBehaviour", "3", "AchievementCellBehaviour.rankThreeItems" },
     };
 
     public static void UseLocalServer(int port)

@@ -46,32 +46,80 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game(start: false))
       {
+        long removed = 0;
         List<long> saved = null;
-        game.Server.Guest((p, cs, abs) => cs[0].ActiveAbilities.Remove(cs[0].ActiveAbilities.Last()));
+        game.Server.Guest((p, cs, abs) => { removed = cs[0].ActiveAbilities.Last(); cs[0].ActiveAbilities.Remove(removed); });
         game.Start();
         game.RunToScene("Main", 30);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 4));
-        var before = Deck();
-        Assert.Single(Front.Under<EmptyCardViewBehaviour>("editLayer/currentDeckLayout"));
+        var first = Deck()[0];
 
-        // Ability 99 (type 3) goes into the empty slot.
+        // The collection's ability 99 (type 3, an attack) goes into the empty slot; its details show rank, type and effects.
         Card("collectionDeckLayout", 99).OnInnerButtonClick();
         game.Run(0.3);
         Assert.Equal("Rank 1", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal("Attack", Front.Text("abilityDetailsLayer/typeText"));
-        Assert.Single(Front.Under<AbilityEffectViewBehaviour>("abilityDetailsLayer/effectsContentLayout"));
+        Assert.Equal("ENEMY", Front.Under<AbilityEffectViewBehaviour>("abilityDetailsLayer/effectsContentLayout").Single().transform.Find("targetValueText").GetComponent<Text>().text);
         game.Tap("OnInnerActionClick");
         Front.Under<EmptyCardViewBehaviour>("editLayer/currentDeckLayout").Single().OnInnerButtonClick();
         game.Run(0.5);
-        Assert.Equal(before.Concat(new long[] { 99 }), Deck().OrderBy(x => x == 99 ? 1 : 0));
+        Assert.Equal(5, Deck().Count);
+        Assert.Contains(99L, Deck());
 
-        System.Console.WriteLine(game.Screen());
+        // The removed one takes the first card's place.
+        Card("collectionDeckLayout", removed).OnInnerButtonClick();
+        game.Run(0.3);
+        game.Tap("OnInnerActionClick");
+        Card("currentDeckLayout", first).OnInnerButtonClick();
+        game.Run(0.5);
+        Assert.Equal(removed, Deck()[0]);
+
         game.Tap("OnBackButtonClick");
         game.RunToScene("Main");
         game.Server.Guest((p, cs, abs) => saved = cs[0].ActiveAbilities.ToList());
+        Assert.DoesNotContain(first, saved);
+        Assert.Contains(removed, saved);
         Assert.Contains(99L, saved);
+
+        game.Tap("OnCollectionClick");
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        Assert.Equal(saved.OrderBy(x => x), Deck().OrderBy(x => x));
+      }
+    }
+
+    [Fact]
+    public void UpgradeShortOfGoldBuysTheMissingGoldWithGemsThenPaysTheUpgrade()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.Guest((p, cs, abs) => p.Resource1 = 50);
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnCollectionClick");
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        var id = Deck()[1];
+
+        Card("currentDeckLayout", id).OnInnerButtonClick();
+        game.Run(0.3);
+        Assert.Equal("100", Front.Text("abilityDetailsLayer/upgradePriceText"));
+        game.Tap("OnInnerUpgradeButtonClick");
+        Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/buyInstantGoldBehavior/priceInGemsText") == "5"));
+        game.Tap("OnBuyButtonClick");
+        Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/resource2Text") == "95"));
+        Assert.Equal("100", Front.Text("abilityDetailsLayer/resource1Text"));
+
+        game.Tap("OnInnerUpgradeButtonClick");
+        Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/resource1Text") == "0"));
+        game.Run(0.5);
+        Assert.Equal("Rank 2", Front.Text("abilityDetailsLayer/rankText"));
+        var rank = 0;
+        game.Server.Guest((p, cs, abs) => rank = abs.Single(a => a.Id == id).CurrentRank.Rank);
+        Assert.Equal(2, rank);
+        System.Console.WriteLine(game.Screen());
       }
     }
   }

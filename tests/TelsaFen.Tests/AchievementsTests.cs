@@ -1,0 +1,37 @@
+using System.Linq;
+using TelsaFen.MeldaVel.Client.Scenes.Achievements;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class AchievementsTests
+  {
+    private static AchievementCellBehaviour Cell(string title)
+    {
+      return Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Single(c => c.RewardSpecEntity.Title == title);
+    }
+
+    [Fact]
+    public void CollectingAReadyRewardAppliesItsRankAndShowsTheGemsAndAStar()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Tap("OnAchievementsClick");
+        game.RunToScene("Achievements");
+        Assert.Equal(new[] { "Winner", "Photographer", "Critic" }, Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Select(c => c.RewardSpecEntity.Title));
+        Assert.False(Cell("Photographer").transform.Find("applyButton").gameObject.activeSelf);
+        Assert.True(Cell("Winner").transform.Find("applyButton").gameObject.activeSelf);
+
+        Cell("Winner").InnerOnCollectReceiver();
+        Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "105"));
+        Assert.True(Front.At("gemsPrefab").gameObject.activeSelf);
+        var winner = Cell("Winner");
+        Assert.Equal("1/5", winner.transform.Find("progressText").GetComponent<Text>().text);
+        Assert.Equal(new[] { true, false, false }, winner.GetComponentsInChildren<RankStarViewBehaviour>().Where(s => s.name == "RankStarViewBehaviour")
+          .Select(s => s.transform.Find("activeImage").gameObject.activeSelf));
+      }
+    }
+  }
+}
