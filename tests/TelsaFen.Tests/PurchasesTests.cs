@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using TelsaFen.MeldaVel.Client.Scenes.Purchases.Views;
 using TelsaFen.MeldaVel.Client.Settings;
@@ -65,9 +67,17 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource1Text") == "1300"));
         Assert.Equal("14", Front.Text("rootLayer/resource2Text"));
 
-        // 80 gems for money: the store declines, nothing is granted.
-        Cells("resource2SectionBehaviour")[0].OnInnerItemClick();
-        game.Run(1);
+        // 80 gems for money: the store declines, the failure is logged and nothing is granted.
+        var log = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+          Cells("resource2SectionBehaviour")[0].OnInnerItemClick();
+          game.Run(1);
+        }
+        finally { Console.SetOut(console); }
+        Assert.Contains("Store::Purchase::Failure", log.ToString());
         Assert.True(Front.At("rootLayer/scrollViewLayout").gameObject.activeSelf);
         Assert.Equal("14", Front.Text("rootLayer/resource2Text"));
         Assert.Equal(new[] { 1300, 14 }, Wallet(game));

@@ -1,0 +1,42 @@
+using System.Linq;
+using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class RanksTests
+  {
+    private static string Texts<T>(string layout, string field) where T : Component
+    {
+      return string.Join(" ", Front.Under<T>(layout).Select(c => c.transform.Find(field).GetComponent<Text>().text));
+    }
+
+    [Fact]
+    public void RanksListTheLeaguesWithTheirPointsThenTheCollectionRanksWithThePlayersProgress()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.Guest((p, cs, abs) => p.CollectionRank.CurrentPoints = 40);
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnLeaguesClick");
+        game.RunToScene("Ranks");
+        Assert.Equal("League Of Forest League Of Frost League Of Fire League Of Sands League Of Poison League Of Water Coming Soon",
+          Texts<LeagueCellViewBehaviour>("leaguesLayer/scrollViewContent", "titleText"));
+        Assert.StartsWith("0+ 100+ 200+ 300+ 400+ 500+", Texts<LeagueCellViewBehaviour>("leaguesLayer/scrollViewContent", "battleExpValueText"));
+
+        game.Tap("OnCollectionRanksButtonClick");
+        Assert.True(game.RunUntil(() => Front.At("collectionRanksLayer").gameObject.activeSelf && !Front.At("leaguesLayer").gameObject.activeSelf));
+        game.Run(0.2);
+        Assert.Equal("1", Texts<CurrentCollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "rankText"));
+        Assert.Equal("40/100", Texts<CurrentCollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "pointsSliderText"));
+        Assert.Equal("100+ 200+ 300+ 400+", Texts<CollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "subtitlePointsText"));
+
+        game.Tap("OnBackButtonClick");
+        game.RunToScene("Main");
+      }
+    }
+  }
+}
