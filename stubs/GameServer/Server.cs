@@ -37,6 +37,10 @@ namespace GameServer
     public int BattleTime = 90000;
     public int HttpPort { get; private set; }
     public int BattlePort { get; private set; }
+    /// <summary>The guest's account, for tests to read.</summary>
+    public Acc Me { get { return accs[0]; } }
+    /// <summary>Every HTTP call received, as "VERB /path".</summary>
+    public readonly List<string> Calls = new List<string>();
 
     private static readonly int[] OwnedTypes = { 1, 2, 5, 12, 13 };
     private static readonly int[] AllTypes = { 1, 2, 3, 4, 5, 12, 13 };
@@ -57,7 +61,7 @@ namespace GameServer
     private string lastToken;
     private bool stopped;
 
-    private sealed class Acc
+    public sealed class Acc
     {
       public PlayerEntity P;
       public List<CreatureEntity> Creatures = new List<CreatureEntity>();
@@ -143,12 +147,6 @@ namespace GameServer
       }
       try { http.Close(); } catch (Exception) { }
       try { battle.Stop(); } catch (Exception) { }
-    }
-
-    /// <summary>Runs a change on the guest account (its player, creatures and abilities) under the server's lock; tests set up their cases with it.</summary>
-    public void Guest(Action<PlayerEntity, List<CreatureEntity>, List<AbilityEntity>> change)
-    {
-      lock (gate) change(accs[0].P, accs[0].Creatures, accs[0].Abilities);
     }
 
     #region Seed
@@ -299,6 +297,7 @@ namespace GameServer
         lock (gate)
         {
           var call = new Call(req.HttpMethod, req.Url.AbsolutePath, req.QueryString, input.ToArray(), auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring(7)));
+          Calls.Add(call.Verb + " " + req.Url.AbsolutePath);
           r = Route(call);
         }
         if (r is TBase t) reply = Bytes(t);

@@ -731,6 +731,10 @@ namespace UnityEngine
 
     private static void FillField(object c, FieldInfo f, int depth, GameObject owner)
     {
+      // A list of scene objects holds as many blank ones as the component's serialized `<name>Count` says.
+      var count = c.GetType().GetField(f.Name + "Count", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+      if (f.GetValue(c) is List<GameObject> list && list.Count == 0 && count != null && count.FieldType == typeof(int))
+        while (list.Count < (int) count.GetValue(c)) list.Add(NewPlaceholder(f.Name + list.Count, owner));
       if (f.GetValue(c) != null) return;
       var t = f.FieldType;
       if (t == typeof(string)) f.SetValue(c, "");

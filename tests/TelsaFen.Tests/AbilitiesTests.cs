@@ -46,9 +46,9 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game(start: false))
       {
-        long removed = 0;
-        List<long> saved = null;
-        game.Server.Guest((p, cs, abs) => { removed = cs[0].ActiveAbilities.Last(); cs[0].ActiveAbilities.Remove(removed); });
+        var deck = game.Server.Me.Creatures[0].ActiveAbilities;
+        var removed = deck.Last();
+        deck.Remove(removed);
         game.Start();
         game.RunToScene("Main", 30);
         game.Tap("OnCollectionClick");
@@ -78,7 +78,7 @@ namespace TelsaFen.Tests
 
         game.Tap("OnBackButtonClick");
         game.RunToScene("Main");
-        game.Server.Guest((p, cs, abs) => saved = cs[0].ActiveAbilities.ToList());
+        var saved = game.Server.Me.Creatures[0].ActiveAbilities;
         Assert.DoesNotContain(first, saved);
         Assert.Contains(removed, saved);
         Assert.Contains(99L, saved);
@@ -95,7 +95,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game(start: false))
       {
-        game.Server.Guest((p, cs, abs) => p.Resource1 = 50);
+        game.Server.Me.P.Resource1 = 50;
         game.Start();
         game.RunToScene("Main", 30);
         game.Tap("OnCollectionClick");
@@ -116,9 +116,7 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/resource1Text") == "0"));
         game.Run(0.5);
         Assert.Equal("Rank 2", Front.Text("abilityDetailsLayer/rankText"));
-        var rank = 0;
-        game.Server.Guest((p, cs, abs) => rank = abs.Single(a => a.Id == id).CurrentRank.Rank);
-        Assert.Equal(2, rank);
+        Assert.Equal(2, game.Server.Me.Abilities.Single(a => a.Id == id).CurrentRank.Rank);
         System.Console.WriteLine(game.Screen());
       }
     }

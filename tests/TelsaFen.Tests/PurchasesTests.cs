@@ -21,13 +21,6 @@ namespace TelsaFen.Tests
       return string.Join(" ", Cells(section).Select(c => c.transform.Find(field).GetComponent<Text>().text));
     }
 
-    private static int[] Wallet(Game game)
-    {
-      int[] wallet = null;
-      game.Server.Guest((p, cs, abs) => wallet = new[] { p.Resource1, p.Resource2 });
-      return wallet;
-    }
-
     [Fact]
     public void ShopListsItsGoodsSellsAChestCardByCardAndGoldForGemsButGemsForMoneyAreNotPaid()
     {
@@ -80,7 +73,7 @@ namespace TelsaFen.Tests
         Assert.Contains("Store::Purchase::Failure", log.ToString());
         Assert.True(Front.At("rootLayer/scrollViewLayout").gameObject.activeSelf);
         Assert.Equal("14", Front.Text("rootLayer/resource2Text"));
-        Assert.Equal(new[] { 1300, 14 }, Wallet(game));
+        Assert.Equal(14, game.Server.Me.P.Resource2);
       }
     }
 

@@ -18,7 +18,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game(start: false))
       {
-        game.Server.Guest((p, cs, abs) => p.CollectionRank.CurrentPoints = 40);
+        game.Server.Me.P.CollectionRank.CurrentPoints = 40;
         game.Start();
         game.RunToScene("Main", 30);
         game.Tap("OnLeaguesClick");
