@@ -44,6 +44,11 @@ namespace Example
           foreach (var row in SceneRows.Where(r => r[0] == name))
           {
             var at = root.transform.Find(row[1]);
+            if (row.Length == 3)
+            {
+              at.SetParent(root.transform.Find(row[2]), false);
+              continue;
+            }
             var cells = Array.CreateInstance(ClientType(row[2]), int.Parse(row[3]));
             for (var i = 0; i < cells.Length; i++)
             {
@@ -65,14 +70,17 @@ namespace Example
       return typeof(HudStateController).Assembly.GetTypes().First(t => t.Name == name);
     }
 
-    // Cells that a scene file holds under a layout: scene, path below the scene's root, cell behaviour,
-    // count, and the Behaviour.field of the layout's object that lists them (if one does).
+    // What a scene file holds beyond blank placeholders: an object nested in another (scene, path below
+    // the scene's root, new parent's path), or cells under a layout (scene, path, cell behaviour, count,
+    // and the Behaviour.field of the layout's object that lists them, if one does).
     private static readonly string[][] SceneRows =
     {
       new[] { "Purchases", "rootLayer/boxesSectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource1SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource2SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "6" },
       new[] { "Achievements", "rootLayer/cellPrefab", "RankStarViewBehaviour", "3", "AchievementCellBehaviour.rankThreeItems" },
+      new[] { "Abilities", "editLayer/currentDeckLayout", "editLayer/contentScrollViewLayout" },
+      new[] { "Abilities", "editLayer/collectionDeckLayout", "editLayer/contentScrollViewLayout" },
     };
 
     public static void UseLocalServer(int port)

@@ -33,12 +33,12 @@ namespace TelsaFen.Tests
   {
     private static StandardCardViewBehaviour Card(string layout, long abilityId)
     {
-      return Front.Under<StandardCardViewBehaviour>("editLayer/" + layout).Single(c => c.CurrentAbility.Id == abilityId);
+      return Front.Under<StandardCardViewBehaviour>("editLayer/contentScrollViewLayout/" + layout).Single(c => c.CurrentAbility.Id == abilityId);
     }
 
     private static List<long> Deck()
     {
-      return Front.Under<StandardCardViewBehaviour>("editLayer/currentDeckLayout").Select(c => c.CurrentAbility.Id).ToList();
+      return Front.Under<StandardCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout").Select(c => c.CurrentAbility.Id).ToList();
     }
 
     [Fact]
@@ -63,7 +63,7 @@ namespace TelsaFen.Tests
         Assert.Equal("Attack", Front.Text("abilityDetailsLayer/typeText"));
         Assert.Equal("ENEMY", Front.Under<AbilityEffectViewBehaviour>("abilityDetailsLayer/effectsContentLayout").Single().transform.Find("targetValueText").GetComponent<Text>().text);
         game.Tap("OnInnerActionClick");
-        Front.Under<EmptyCardViewBehaviour>("editLayer/currentDeckLayout").Single().OnInnerButtonClick();
+        Front.Under<EmptyCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout").Single().OnInnerButtonClick();
         game.Run(0.5);
         Assert.Equal(5, Deck().Count);
         Assert.Contains(99L, Deck());

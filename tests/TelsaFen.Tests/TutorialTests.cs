@@ -1,42 +1,70 @@
 using System.Linq;
 using System.Reflection;
-using Example;
+using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace TelsaFen.Tests
 {
   public class TutorialTests
   {
-    private readonly ITestOutputHelper output;
-    public TutorialTests(ITestOutputHelper output) { this.output = output; }
-
-    /// <summary>The overlay's bubble text ("" when hidden) and the name of the object its pointer is on ("" when none).</summary>
-    private static string Overlay(string layer)
+    /// <summary>The overlay's bubble text ("" when hidden) and the object its pointer is on (null when none), or null when the overlay is hidden.</summary>
+    private static (string Text, UnityEngine.GameObject Target)? Overlay(string layer)
     {
-      var tutorial = Front.At(layer).GetComponent<TutorialLayerBehaviour>();
+      if (!Front.At(layer + "/root").gameObject.activeInHierarchy) return null;
       var bubble = Front.At(layer + "/bubbleObject").gameObject.activeInHierarchy ? Front.Text(layer + "/tutorialText") : "";
-      var pointer = Front.At(layer + "/pointerBehaviour");
-      var target = (PointerTargetEntity)typeof(TutorialPointerLayerBehaviour).GetField("currentTarget", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pointer.GetComponent<TutorialPointerLayerBehaviour>());
-      return bubble + " -> " + (Front.At(layer + "/pointerObject").gameObject.activeInHierarchy && target != null ? target.SenderGameobject.name : "");
+      var pointer = Front.At(layer + "/pointerBehaviour").GetComponent<TutorialPointerLayerBehaviour>();
+      var target = (PointerTargetEntity)typeof(TutorialPointerLayerBehaviour).GetField("currentTarget", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pointer);
+      return (bubble, Front.At(layer + "/pointerObject").gameObject.activeInHierarchy ? target?.SenderGameobject : null);
     }
 
     [Fact]
-    public void Explore()
+    public void RootStepsOfMainAndTheDeckShowTheirTextsAndPointersInOrderAndAreStoredAsDone()
     {
       using (var game = new Game(start: false))
       {
+        // After the first tutorial battle, with an ability that the starter box did not hold.
         StorageImpl.Instance.TutorialComplete = false;
         StorageImpl.Instance.CompleteTutorialStep(4);
         StorageImpl.Instance.CompleteTutorialStep(15);
         TutorialScenarios.BattleIdCurrent = 2;
         game.Start();
         game.RunToScene("Main", 30);
-        game.Run(1);
-        output.WriteLine(game.Screen());
-        foreach (var t in Host.FrontScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<TutorialLayerBehaviour>(true))) output.WriteLine("TL " + t.name + " " + t.transform.parent?.name + " " + t.transform.parent?.parent?.name);
+        StorageImpl.Instance.CurrentAbilitiesIds = StorageImpl.Instance.CurrentAbilitiesIds.Where(id => id != 99).ToList();
+        var main = Overlay("rootLayer/tutorialLayerBehaviour").Value;
+        Assert.Equal("Let’s go on a treasure hunt!", main.Text);
+        Assert.Equal("mapButton", main.Target.name);
+
+        // The map's chest stores step 5; back in Main the next step points at the deck.
+        StorageImpl.Instance.CompleteTutorialStep(5);
+        game.Tap("OnLeaguesClick");
+        game.RunToScene("Ranks");
+        game.Tap("OnBackButtonClick");
+        game.RunToScene("Main");
+        main = Overlay("rootLayer/tutorialLayerBehaviour").Value;
+        Assert.Equal("You got a new Ability! Learn what it’s capable of in the description.", main.Text);
+        Assert.Equal("editCurrentDeckButton", main.Target.name);
+        game.Tap("OnCollectionClick");
+        Assert.True(StorageImpl.Instance.TutorialStepCompleted(6));
+
+        // In the deck the pointer is on the new ability; its details store step 25.
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Overlay("editLayer/tutorialLayerbehaviour")?.Target != null));
+        var card = Overlay("editLayer/tutorialLayerbehaviour").Value.Target.GetComponent<StandardCardViewBehaviour>();
+        Assert.Equal(99, card.CurrentAbility.Id);
+        card.OnInnerButtonClick();
+        Assert.True(StorageImpl.Instance.TutorialStepCompleted(TutorialScenarios.DeckStep1Id));
+        game.Run(0.3);
+        game.Tap("OnInnerBackButtonClick");
+
+        // Then it points at a card that can be upgraded; the upgrade stores step 27 (and 9).
+        Assert.True(game.RunUntil(() => Overlay("editLayer/tutorialLayerbehaviour")?.Target != null));
+        Overlay("editLayer/tutorialLayerbehaviour").Value.Target.GetComponent<StandardCardViewBehaviour>().OnInnerButtonClick();
+        game.Run(0.3);
+        game.Tap("OnInnerUpgradeButtonClick");
+        Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(TutorialScenarios.DeckStep2Id)));
+        Assert.True(StorageImpl.Instance.TutorialStepCompleted(9));
       }
     }
   }
