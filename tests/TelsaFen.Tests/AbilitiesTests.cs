@@ -5,6 +5,7 @@ using TelsaFen.MeldaVel.Client.Scenes.Abilities;
 using TelsaFen.MeldaVel.Client.Scenes.Abilities.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -118,6 +119,35 @@ namespace TelsaFen.Tests
         Assert.Equal("Rank 2", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal(2, game.Server.Me.Abilities.Single(a => a.Id == id).CurrentRank.Rank);
         System.Console.WriteLine(game.Screen());
+      }
+    }
+
+    [Fact]
+    public void UpgradeShortOfGoldAndGemsOpensTheShop()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.Me.P.Resource1 = 50;
+        game.Server.Me.P.Resource2 = 1;
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnCollectionClick");
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        Card("currentDeckLayout", Deck()[0]).OnInnerButtonClick();
+        game.Run(0.3);
+        game.Tap("OnInnerUpgradeButtonClick");
+        Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/buyInstantGoldBehavior/priceInGemsText") == "5"));
+        Assert.Equal("Buy gems", Front.Text("abilityDetailsLayer/buyInstantGoldBehavior/buttonText"));
+        game.Tap("OnBuyButtonClick");
+
+        // The popup loads the shop by itself (not through HudStateController), in place of every scene.
+        Assert.True(game.RunUntil(() => SceneManager.GetSceneByName("Purchases").isLoaded && SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].transform.Find("rootLayer/resource2Text").GetComponent<Text>().text == "1"));
+        Assert.False(SceneManager.GetSceneByName("Abilities").isLoaded);
+        Assert.Equal(50, game.Server.Me.P.Resource1);
+        SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].GetComponent<TelsaFen.MeldaVel.Client.Scenes.Purchases.PurchasesBehaviour>().OnBackButtonClick();
+        game.RunToScene("Main");
+        Assert.Contains("Guest", game.Screen());
       }
     }
   }
