@@ -4,6 +4,7 @@ using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Abilities;
 using TelsaFen.MeldaVel.Client.Scenes.Abilities.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
+using TelsaFen.MeldaVel.Client.Util;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -148,6 +149,28 @@ namespace TelsaFen.Tests
         SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].GetComponent<TelsaFen.MeldaVel.Client.Scenes.Purchases.PurchasesBehaviour>().OnBackButtonClick();
         game.RunToScene("Main");
         Assert.Contains("Guest", game.Screen());
+      }
+    }
+
+    [Fact]
+    public void ErrorAfterTheDetailsOffersCancelAndRetryAndCancelGoesBackToMain()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Tap("OnCollectionClick");
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        Card("currentDeckLayout", Deck()[0]).OnInnerButtonClick();
+        game.Run(0.3);
+        game.Server.Dispose();
+        game.Tap("OnInnerBackButtonClick");
+        AlertLayerBehaviour alert = null;
+        Assert.True(game.RunUntil(() => (alert = SceneManager.GetSceneByName("Init").GetRootGameObjects().SelectMany(g => g.GetComponents<AlertLayerBehaviour>()).LastOrDefault()) != null));
+        var buttons = alert.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeSelf).ToList();
+        Assert.Equal(new[] { "Cancel", "Retry" }, buttons.Select(b => b.GetComponentInChildren<Text>().text));
+        buttons.First(b => b.GetComponentInChildren<Text>().text == "Cancel").onClick.Invoke();
+        game.RunToScene("Main");
       }
     }
   }

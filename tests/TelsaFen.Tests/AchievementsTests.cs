@@ -33,5 +33,21 @@ namespace TelsaFen.Tests
           .Select(s => s.transform.Find("activeImage").gameObject.activeSelf));
       }
     }
+
+    [Fact]
+    public void WhenEveryAchievementIsBegunTheyAreStillListed()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.Me.Rewards.ForEach(r => r.Current = 1);
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Tap("OnAchievementsClick");
+        game.RunToScene("Achievements");
+        Assert.True(Front.At("rootLayer/scrollViewContent").gameObject.activeSelf);
+        Assert.Equal(3, Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count(c => c.RewardEntity != null));
+        Assert.DoesNotContain("No Achievments.", game.Screen());
+      }
+    }
   }
 }

@@ -47,10 +47,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 
 		private void Start()
 		{
-			// Both handlers subscribe to RetryReceiver, so one retry click runs both and loads the
-			// main scene twice.
 			rootLayer.RetryReceiver.Subscribe(OnRootLayerRetryClick);
-			rootLayer.RetryReceiver.Subscribe(OnRootLayerCancelClick);
+			rootLayer.CancelReceiver.Subscribe(OnRootLayerCancelClick);
 
 			editLayer.BackReceiver.Subscribe(OnEditLayerBackClick);
 			editLayer.DetailsReceiver.Subscribe(OnEditLayerDetailsClick);

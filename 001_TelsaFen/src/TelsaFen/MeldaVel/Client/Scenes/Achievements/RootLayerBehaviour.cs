@@ -98,10 +98,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Achievements
                     RenderRewardCell(null, spec);
                 }
             }
-            else
+            else if (null == rewards || rewards.Current.IsNullOrEmpty())
             {
-                // The placeholder depends only on Specs: with no specs it shows even when the
-                // Current rewards were listed above.
+                // The placeholder shows only when neither list has a reward.
                 RenderError(gt.GetString("No Achievments."));
             }
         }
