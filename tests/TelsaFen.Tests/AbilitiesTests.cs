@@ -29,6 +29,13 @@ namespace TelsaFen.Tests
     {
       return At(path).GetComponentsInChildren<T>(false).ToList();
     }
+
+    /// <summary>The buttons of the alert last shown (alerts open in the first scene, Init), or null while none is.</summary>
+    public static List<Button> AlertButtons()
+    {
+      var alert = SceneManager.GetSceneByName("Init").GetRootGameObjects().SelectMany(g => g.GetComponents<AlertLayerBehaviour>()).LastOrDefault();
+      return alert == null ? null : alert.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeSelf).ToList();
+    }
   }
 
   public class AbilitiesTests
@@ -165,12 +172,29 @@ namespace TelsaFen.Tests
         game.Run(0.3);
         game.Server.Dispose();
         game.Tap("OnInnerBackButtonClick");
-        AlertLayerBehaviour alert = null;
-        Assert.True(game.RunUntil(() => (alert = SceneManager.GetSceneByName("Init").GetRootGameObjects().SelectMany(g => g.GetComponents<AlertLayerBehaviour>()).LastOrDefault()) != null));
-        var buttons = alert.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeSelf).ToList();
+        List<Button> buttons = null;
+        Assert.True(game.RunUntil(() => (buttons = Front.AlertButtons()) != null));
         Assert.Equal(new[] { "Cancel", "Retry" }, buttons.Select(b => b.GetComponentInChildren<Text>().text));
-        buttons.First(b => b.GetComponentInChildren<Text>().text == "Cancel").onClick.Invoke();
+        buttons[0].onClick.Invoke();
         game.RunToScene("Main");
+      }
+    }
+
+    [Fact]
+    public void DetailsOfAnAbilityNotOwnedShowRankOneWithoutProgressOrToDeck()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Tap("OnCollectionClick");
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        Card("collectionDeckLayout", 1004).OnInnerButtonClick();
+        game.Run(0.3);
+        Assert.Equal("Rank 1", Front.Text("abilityDetailsLayer/rankText"));
+        Assert.Equal("Debuff", Front.Text("abilityDetailsLayer/typeText"));
+        Assert.False(Front.At("abilityDetailsLayer/rankSlider").gameObject.activeSelf);
+        Assert.False(Front.At("abilityDetailsLayer/actionButton").gameObject.activeSelf);
       }
     }
   }

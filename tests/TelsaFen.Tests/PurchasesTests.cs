@@ -99,5 +99,25 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "100"));
       }
     }
+
+    [Fact]
+    public void AFailedPurchaseOffersCancelAndRetryAndCancelLeavesTheShop()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Tap("OnShopClick");
+        game.RunToScene("Purchases");
+        Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "100"));
+        game.Server.Dispose();
+        Cells("resource1SectionBehaviour")[0].OnInnerItemClick();
+        game.Tap("OnInnerPurchaseRewardClick");
+        List<Button> buttons = null;
+        Assert.True(game.RunUntil(() => (buttons = Front.AlertButtons()) != null));
+        Assert.Equal(new[] { "Cancel", "Retry" }, buttons.Select(b => b.GetComponentInChildren<Text>().text));
+        buttons[0].onClick.Invoke();
+        game.RunToScene("Main");
+      }
+    }
   }
 }

@@ -47,6 +47,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Purchases
         {
             rootLayer.PurchaseReceiver.Subscribe(OnPurchaseReceive);
             rootLayer.RefreshReceiver.Subscribe(unit => Refresh());
+            rootLayer.RetryReceiver.Subscribe(unit => Refresh());
+            rootLayer.CancelReceiver.Subscribe(unit => OnBackButtonClick());
             rewardLayer.CloseReceiver.Subscribe(OnRewardLayerCloseClick);
         }
 
