@@ -15,6 +15,13 @@ namespace TelsaFen.Tests
   /// <summary>The front scene's objects by their path below the scene's root (scene placeholders are named after their fields).</summary>
   internal static class Front
   {
+    /// <summary>Runs from the start to Main with its player shown.</summary>
+    public static void ToMain(Game game)
+    {
+      game.RunToScene("Main", 30);
+      Assert.True(game.RunUntil(() => game.Screen().Contains("Guest")));
+    }
+
     public static Transform At(string path)
     {
       return Host.FrontScene().GetRootGameObjects().Select(r => r.transform.Find(path)).First(t => t != null);
@@ -59,7 +66,7 @@ namespace TelsaFen.Tests
         var removed = deck.Last();
         deck.Remove(removed);
         game.Start();
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 4));
@@ -85,6 +92,7 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         Assert.Equal(removed, Deck()[0]);
 
+        var shown = Front.Under<StandardCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout");
         game.Tap("OnBackButtonClick");
         game.RunToScene("Main");
         var saved = game.Server.Me.Creatures[0].ActiveAbilities;
@@ -94,7 +102,7 @@ namespace TelsaFen.Tests
 
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
-        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        Assert.True(game.RunUntil(() => Front.Under<StandardCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout").Count(c => !shown.Contains(c)) == 5));
         Assert.Equal(saved.OrderBy(x => x), Deck().OrderBy(x => x));
       }
     }
@@ -106,7 +114,7 @@ namespace TelsaFen.Tests
       {
         game.Server.Me.P.Resource1 = 50;
         game.Start();
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 5));
@@ -138,7 +146,7 @@ namespace TelsaFen.Tests
         game.Server.Me.P.Resource1 = 50;
         game.Server.Me.P.Resource2 = 1;
         game.Start();
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 5));
@@ -164,7 +172,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 5));
@@ -185,7 +193,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 5));

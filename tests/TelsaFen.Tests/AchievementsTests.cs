@@ -17,9 +17,10 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnAchievementsClick");
         game.RunToScene("Achievements");
+        Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count == 3));
         Assert.Equal(new[] { "Winner", "Photographer", "Critic" }, Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Select(c => c.RewardSpecEntity.Title));
         Assert.False(Cell("Photographer").transform.Find("applyButton").gameObject.activeSelf);
         Assert.True(Cell("Winner").transform.Find("applyButton").gameObject.activeSelf);
@@ -41,11 +42,12 @@ namespace TelsaFen.Tests
       {
         game.Server.Me.Rewards.ForEach(r => r.Current = 1);
         game.Start();
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnAchievementsClick");
         game.RunToScene("Achievements");
+        Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count(c => c.RewardEntity != null) == 3));
+        game.Run(0.2);
         Assert.True(Front.At("rootLayer/scrollViewContent").gameObject.activeSelf);
-        Assert.Equal(3, Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count(c => c.RewardEntity != null));
         Assert.DoesNotContain("No Achievments.", game.Screen());
       }
     }

@@ -26,7 +26,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnShopClick");
         game.RunToScene("Purchases");
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "100"));
@@ -82,7 +82,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         StorageImpl.Instance.TutorialComplete = false;
         game.Tap("OnShopClick");
         game.RunToScene("Purchases");
@@ -105,7 +105,7 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnShopClick");
         game.RunToScene("Purchases");
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "100"));

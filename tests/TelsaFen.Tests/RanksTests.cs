@@ -20,9 +20,10 @@ namespace TelsaFen.Tests
       {
         game.Server.Me.P.CollectionRank.CurrentPoints = 40;
         game.Start();
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         game.Tap("OnLeaguesClick");
         game.RunToScene("Ranks");
+        Assert.True(game.RunUntil(() => Front.Under<LeagueCellViewBehaviour>("leaguesLayer/scrollViewContent").Count == 7));
         Assert.Equal("League Of Forest League Of Frost League Of Fire League Of Sands League Of Poison League Of Water Coming Soon",
           Texts<LeagueCellViewBehaviour>("leaguesLayer/scrollViewContent", "titleText"));
         Assert.StartsWith("0+ 100+ 200+ 300+ 400+ 500+", Texts<LeagueCellViewBehaviour>("leaguesLayer/scrollViewContent", "battleExpValueText"));

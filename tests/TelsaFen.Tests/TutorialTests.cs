@@ -30,8 +30,9 @@ namespace TelsaFen.Tests
         StorageImpl.Instance.CompleteTutorialStep(15);
         TutorialScenarios.BattleIdCurrent = 2;
         game.Start();
-        game.RunToScene("Main", 30);
+        Front.ToMain(game);
         StorageImpl.Instance.CurrentAbilitiesIds = StorageImpl.Instance.CurrentAbilitiesIds.Where(id => id != 99).ToList();
+        Assert.True(game.RunUntil(() => Overlay("rootLayer/tutorialLayerBehaviour")?.Target != null));
         var main = Overlay("rootLayer/tutorialLayerBehaviour").Value;
         Assert.Equal("Let’s go on a treasure hunt!", main.Text);
         Assert.Equal("mapButton", main.Target.name);
@@ -42,6 +43,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Ranks");
         game.Tap("OnBackButtonClick");
         game.RunToScene("Main");
+        Assert.True(game.RunUntil(() => Overlay("rootLayer/tutorialLayerBehaviour")?.Target?.name == "editCurrentDeckButton"));
         main = Overlay("rootLayer/tutorialLayerBehaviour").Value;
         Assert.Equal("You got a new Ability! Learn what it’s capable of in the description.", main.Text);
         Assert.Equal("editCurrentDeckButton", main.Target.name);
