@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Example;
-using TelsaFen.MeldaVel.Client.Scenes.Abilities;
 using TelsaFen.MeldaVel.Client.Scenes.Abilities.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
 using TelsaFen.MeldaVel.Client.Util;
@@ -134,7 +133,6 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         Assert.Equal("Rank 2", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal(2, game.Server.Me.Abilities.Single(a => a.Id == id).CurrentRank.Rank);
-        System.Console.WriteLine(game.Screen());
       }
     }
 
