@@ -111,6 +111,7 @@ namespace GameServer
       me.P.Resource1 = 1000;
       me.P.Resource2 = 100;
       me.Selected = me.Creatures[0].Id;
+      me.Abilities.Add(Ability(99, 3, 1, 3)); // in the collection, not in the deck
       accs.Add(me);
       accs.Add(NewAcc(2, "p-2", "Ayla", "US", 120, 2));
       accs.Add(NewAcc(3, "p-3", "Borin", "DE", 80, 3));
@@ -536,7 +537,7 @@ namespace GameServer
         int rank = a.NextRank.Rank;
         a.CurrentRank = Rank(rank);
         a.NextRank = rank < 5 ? Rank(rank + 1) : null;
-        return AbilitiesOf(me, null);
+        return new AbilitiesListEntity { Abilities = new List<AbilityEntity> { a }, NonExistentOpt = new List<AbilityEntity>(), ComboSpecs = Combos() };
       }
 
       // Purchases with in-game currency; real money (inner and store receipts) is never granted.
@@ -669,7 +670,8 @@ namespace GameServer
 
     private static RewardsListEntity Rewards(Acc a)
     {
-      return new RewardsListEntity { Current = a.Rewards, Specs = a.Rewards.Select(x => x.Spec).ToList() };
+      // Current: the rewards the player has made progress on; Specs: the ones not begun.
+      return new RewardsListEntity { Current = a.Rewards.Where(x => x.Current > 0).ToList(), Specs = a.Rewards.Where(x => x.Current == 0).Select(x => x.Spec).ToList() };
     }
 
     /// <summary>SelfIndex is the player's place in the list (first is 1), or -1 when the player is not in it.</summary>

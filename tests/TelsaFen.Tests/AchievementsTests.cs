@@ -1,0 +1,55 @@
+using System.Linq;
+using TelsaFen.MeldaVel.Client.Scenes.Achievements;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class AchievementsTests
+  {
+    private static AchievementCellBehaviour Cell(string title)
+    {
+      return Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Single(c => c.RewardSpecEntity.Title == title);
+    }
+
+    [Fact]
+    public void CollectingAReadyRewardAppliesItsRankAndShowsTheGemsAndAStar()
+    {
+      using (var game = new Game())
+      {
+        Front.ToMain(game);
+        game.Tap("OnAchievementsClick");
+        game.RunToScene("Achievements");
+        Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count == 3));
+        Assert.Equal(new[] { "Winner", "Photographer", "Critic" }, Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Select(c => c.RewardSpecEntity.Title));
+        Assert.False(Cell("Photographer").transform.Find("applyButton").gameObject.activeSelf);
+        Assert.True(Cell("Winner").transform.Find("applyButton").gameObject.activeSelf);
+
+        Cell("Winner").InnerOnCollectReceiver();
+        Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "105"));
+        Assert.True(Front.At("gemsPrefab").gameObject.activeSelf);
+        var winner = Cell("Winner");
+        Assert.Equal("1/5", winner.transform.Find("progressText").GetComponent<Text>().text);
+        Assert.Equal(new[] { true, false, false }, winner.GetComponentsInChildren<RankStarViewBehaviour>().Where(s => s.name == "RankStarViewBehaviour")
+          .Select(s => s.transform.Find("activeImage").gameObject.activeSelf));
+      }
+    }
+
+    [Fact]
+    public void WhenEveryAchievementIsBegunTheyAreStillListed()
+    {
+      using (var game = new Game(start: false))
+      {
+        game.Server.Me.Rewards.ForEach(r => r.Current = 1);
+        game.Start();
+        Front.ToMain(game);
+        game.Tap("OnAchievementsClick");
+        game.RunToScene("Achievements");
+        Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count(c => c.RewardEntity != null) == 3));
+        game.Run(0.2);
+        Assert.True(Front.At("rootLayer/scrollViewContent").gameObject.activeSelf);
+        Assert.DoesNotContain("No Achievments.", game.Screen());
+      }
+    }
+  }
+}
