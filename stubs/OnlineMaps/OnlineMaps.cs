@@ -31,6 +31,12 @@ public class OnlineMaps : MonoBehaviour
                 current = FindObjectOfType<OnlineMaps>();
             }
 
+            // Asked before its scene's behaviours looked it up: the scene file holds it on the newest scene's root.
+            if (current == null && Engine.scenes.Count > 0 && Engine.scenes[^1].roots.Count > 0)
+            {
+                current = Engine.scenes[^1].roots[0].GetComponent<OnlineMaps>();
+            }
+
             return current;
         }
     }

@@ -125,6 +125,7 @@ namespace UnityEngine
 
     public GameObject(string name) : this(name, false)
     {
+      placeholder = Engine.Building; // a scene's own objects hold what its scene file would
       Engine.AddRoot(this, Engine.SceneForNewRoot());
     }
 

@@ -1,0 +1,76 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using TelsaFen.MeldaVel.Client.Settings;
+using UnityEngine;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class MapTests
+  {
+    private const float Lat = 52.52f, Lng = 13.405f;
+
+    /// <summary>A field of the server stand-in's state (its own player is accs[0]).</summary>
+    internal static object State(object o, string name)
+    {
+      return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+    }
+
+    internal static object Me(Game game)
+    {
+      return ((IList) State(game.Server, "accs"))[0];
+    }
+
+    internal static void Walk(float lat, float lng)
+    {
+      Input.location.lastData = new LocationInfo { latitude = lat, longitude = lng };
+    }
+
+    private static Game OpenMap()
+    {
+      Walk(Lat, Lng);
+      var game = new Game();
+      game.RunToScene("Main", 30);
+      game.Tap("OnMapClick");
+      game.RunToScene("Map");
+      game.Run(2.5);
+      return game;
+    }
+
+    private static int Shown(int layer)
+    {
+      return OnlineMaps.instance.markers.Count(m => m.layer == layer);
+    }
+
+    [Fact]
+    public void MapSendsThePositionShowsChestsAndPlayersRefetchesAfterAWalkAndSendsTheVisibility()
+    {
+      using (var game = OpenMap())
+      {
+        var me = Me(game);
+        Assert.Equal(Lat, (double) State(me, "Lat"), 3);
+        Assert.Equal(Lng, (double) State(me, "Lng"), 3);
+        Assert.Equal(3, Shown(1));
+        Assert.Equal(3, Shown(2));
+
+        // A new chest on the server shows only once the player has walked more than 10 m.
+        var marks = (IList) State(game.Server, "marks");
+        marks.Add(game.Server.GetType().GetMethod("NewMark", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Server, new object[] { 1, 0.0001, 0.0001 }));
+        Walk(Lat + 0.00005f, Lng);
+        game.Run(2);
+        Assert.Equal(3, Shown(1));
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Assert.Equal(4, Shown(1));
+
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().IsVisible = false;
+        game.Tap("OnVisibilityToggleValueChanged");
+        game.Run(1);
+        Assert.False(StorageImpl.Instance.VisibleOnMap);
+        Assert.False((bool) State(me, "Visible"));
+        Assert.Equal(0, Shown(2));
+      }
+    }
+  }
+}
