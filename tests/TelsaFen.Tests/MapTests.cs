@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +15,9 @@ namespace TelsaFen.Tests
     /// <summary>A field of the server stand-in's state (its own player is accs[0]).</summary>
     internal static object State(object o, string name)
     {
-      return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+      const BindingFlags all = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+      var f = o.GetType().GetField(name, all);
+      return f != null ? f.GetValue(o) : o.GetType().GetProperty(name, all).GetValue(o);
     }
 
     internal static object Me(Game game)
@@ -70,6 +73,48 @@ namespace TelsaFen.Tests
         Assert.False(StorageImpl.Instance.VisibleOnMap);
         Assert.False((bool) State(me, "Visible"));
         Assert.Equal(0, Shown(2));
+      }
+    }
+
+    internal static OnlineMapsMarker MarkerAt(float lat, float lng)
+    {
+      return OnlineMaps.instance.markers.Where(m => m.layer == 1)
+        .OrderBy(m => OnlineMapsUtils.DistanceBetweenPointsD(m.position, new Vector2(lng, lat))).First();
+    }
+
+    internal static void Click(OnlineMapsMarker marker)
+    {
+      marker.OnClick(marker);
+    }
+
+    [Fact]
+    public void AChestInRangeOpensThroughArAndItsRewardIsShownCardByCard()
+    {
+      using (var game = OpenMap())
+      {
+        var chest = State(((IList) State(game.Server, "marks"))[0], "M");
+        var uuid = (string) State(chest, "Uuid");
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        Assert.Contains("Find", game.Screen());
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnStartTrackingEvent");
+        game.Tap("OnTakeRewardEvent");
+        game.Run(1);
+        var me = State(Me(game), "P");
+        Assert.True((int) State(me, "Resource1") > 1000);
+        game.Tap("OnChestClick");
+        Assert.Contains("Gold", game.Screen());
+        game.Tap("OnChestClick");
+        Assert.Contains("Ability 1", game.Screen());
+        game.Tap("OnChestClick");
+        game.Run(1);
+        var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        Assert.False(layer.ContainsMarker(uuid));
       }
     }
   }
