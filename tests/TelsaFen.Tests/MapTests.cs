@@ -117,5 +117,32 @@ namespace TelsaFen.Tests
         Assert.False(layer.ContainsMarker(uuid));
       }
     }
+
+    [Fact]
+    public void AnOutOfRangeChestIsClaimedWithTheSelectedCreatureAndTheClaimSpedUpWithGems()
+    {
+      using (var game = OpenMap())
+      {
+        var chest = State(((IList) State(game.Server, "marks"))[1], "M");
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        Assert.Contains("Send", game.Screen());
+        game.Tap("OnInnerClaimClick");
+        game.Run(1);
+        var claimer = State(chest, "CurrentClaimer");
+        Assert.Equal(StorageImpl.Instance.LastSelectedCreatureId, (long) State(claimer, "CreatureIndexId"));
+
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        Assert.Contains("Speed Up", game.Screen());
+        var me = State(Me(game), "P");
+        var gold = (int) State(me, "Resource1");
+        game.Tap("OnInnerClaimClick");
+        game.Run(1.5);
+        Assert.Equal(80, (int) State(me, "Resource2"));
+        Assert.True((int) State(me, "Resource1") > gold);
+        Assert.False(game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
+      }
+    }
   }
 }
