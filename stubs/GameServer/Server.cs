@@ -371,7 +371,7 @@ namespace GameServer
       if (c.Is("GET", "/xml/{ip}", false)) return "<Response><IP>" + c.S("ip") + "</IP><CountryCode>" + p.CountryCode + "</CountryCode></Response>";
 
       // The player.
-      if (c.Is("GET", "/v1/player/self")) return p;
+      if (c.Is("GET", "/v1/player/self")) { p.Energy.RefreshesIn = 300L * (p.Energy.RootEnergy - p.Energy.CurrentEnergy); return p; }
       if (c.Is("PUT", "/v1/player/point/self"))
       {
         me.Lat = c.D("lat"); me.Lng = c.D("lng"); me.HasPos = true; me.Visible = c.S("is_visible") != "false";
@@ -392,7 +392,7 @@ namespace GameServer
       if (c.Is("PUT", "/v1/player/energy/refresh/amount/{amount}"))
       {
         int amount = Positive(c.I("amount"));
-        Pay(amount, 0);
+        Pay(0, amount);
         p.Energy.CurrentEnergy += amount;
         return new IntEntity { Id = amount };
       }

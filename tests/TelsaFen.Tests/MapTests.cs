@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Linq;
 using System.Reflection;
+using TelsaFen.MeldaVel.Client.Scenes.Map.Views;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
 using UnityEngine;
@@ -30,15 +31,22 @@ namespace TelsaFen.Tests
       Input.location.lastData = new LocationInfo { latitude = lat, longitude = lng };
     }
 
-    private static Game OpenMap()
+    private static Game OpenMap(int energy = 20)
     {
       Walk(Lat, Lng);
       var game = new Game();
+      SetEnergy(game, energy);
       game.RunToScene("Main", 30);
       game.Tap("OnMapClick");
       game.RunToScene("Map");
       game.Run(2.5);
       return game;
+    }
+
+    internal static void SetEnergy(Game game, int energy)
+    {
+      var e = State(State(Me(game), "P"), "Energy");
+      e.GetType().GetProperty("CurrentEnergy").SetValue(e, energy);
     }
 
     private static int Shown(int layer)
@@ -142,6 +150,35 @@ namespace TelsaFen.Tests
         Assert.Equal(80, (int) State(me, "Resource2"));
         Assert.True((int) State(me, "Resource1") > gold);
         Assert.False(game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
+      }
+    }
+
+    [Fact]
+    public void MissingEnergyIsBoughtWithGemsOrAnAdAndItsRechargeNotificationScheduled()
+    {
+      UTNotifications.Manager.Instance.CancelNotification(8192);
+      using (var game = OpenMap(0))
+      {
+        var me = State(Me(game), "P");
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        Assert.Contains("You need 2 more energy to open this rewards chest.", game.Screen());
+        game.Find<NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        game.Run(1);
+        Assert.Equal(98, (int) State(me, "Resource2"));
+        Assert.Equal(2, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Value.id == 8192 && n.Key == 300 * 18);
+
+        SetEnergy(game, 0);
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().RefreshPlayerSelf();
+        game.Run(0.5);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
+        game.Run(1);
+        Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
     }
   }
