@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Linq;
 using System.Reflection;
+using TelsaFen.MeldaVel.Client.Scenes.Inbox;
 using TelsaFen.MeldaVel.Client.Scenes.Map.Views;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
@@ -179,6 +180,31 @@ namespace TelsaFen.Tests
         game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
         game.Run(1);
         Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
+      }
+    }
+
+    [Fact]
+    public void ANearbyPlayerGetsAMessageInTheirInboxOrAChallengeThroughTheQueue()
+    {
+      using (var game = OpenMap())
+      {
+        var ayla = ((IList) State(game.Server, "accs"))[1];
+        var players = OnlineMaps.instance.markers.Where(m => m.layer == 2).ToList();
+        var near = players.OrderBy(m => OnlineMapsUtils.DistanceBetweenPointsD(m.position, new Vector2(Lng + 0.0003f, Lat + 0.0005f))).First();
+        Click(near);
+        game.Run(0.5);
+        game.Find<PlayerMarkerBehaviour>().OnInnerMessageClick();
+        Assert.True(Example.Host.Type("See you at the fountain"));
+        game.Find<MessageLayerBehaviour>().OnInnerApplyClick();
+        game.Run(1);
+        Assert.Contains(((IList) State(ayla, "Inbox")).Cast<object>(), m => (string) State(m, "Message") == "See you at the fountain");
+
+        Click(near);
+        game.Run(0.5);
+        game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
+        game.RunToScene("Loading");
+        var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
+        Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
       }
     }
   }
