@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using TelsaFen.MeldaVel.Client.Scenes.Inbox;
 using TelsaFen.MeldaVel.Client.Scenes.Map.Views;
+using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
 using UnityEngine;
@@ -32,12 +33,17 @@ namespace TelsaFen.Tests
       Input.location.lastData = new LocationInfo { latitude = lat, longitude = lng };
     }
 
-    private static Game OpenMap(int energy = 20)
+    private static Game OpenMap(int energy = 20, int tutorialBattle = 0)
     {
       Walk(Lat, Lng);
       var game = new Game();
       SetEnergy(game, energy);
       game.RunToScene("Main", 30);
+      if (tutorialBattle > 0)
+      {
+        StorageImpl.Instance.TutorialComplete = false;
+        TutorialScenarios.BattleIdCurrent = tutorialBattle;
+      }
       game.Tap("OnMapClick");
       game.RunToScene("Map");
       game.Run(2.5);
@@ -205,6 +211,26 @@ namespace TelsaFen.Tests
         game.RunToScene("Loading");
         var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
         Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
+      }
+    }
+
+    [Fact]
+    public void TheTutorialChestIsPlacedBesideThePlayerAndBoughtAsTheTutorialBox()
+    {
+      using (var game = OpenMap(tutorialBattle: 2))
+      {
+        var chest = OnlineMaps.instance.markers.Single(m => m.layer == 1);
+        Assert.Equal(16, OnlineMapsUtils.DistanceBetweenPointsD(chest.position, new Vector2(Lng, Lat)) * 1000, 0);
+        var me = State(Me(game), "P");
+        Click(chest);
+        game.Run(0.5);
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnTakeRewardEvent");
+        game.Run(1);
+        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
     }
   }
