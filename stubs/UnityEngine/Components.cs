@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public Ray ScreenPointToRay(Vector3 position)
     {
-      return default(Ray);
+      return new Ray(position, Vector3.forward);
     }
   }
 
@@ -61,11 +61,13 @@ namespace UnityEngine
   public class Collider : Component
   {
     public bool enabled { get; set; } = true;
+    internal virtual float Reach { get { return 0.5f; } }
   }
 
   public class CapsuleCollider : Collider
   {
     public float radius { get; set; } = 0.5f;
+    internal override float Reach { get { return radius; } }
   }
 
   public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }

@@ -65,6 +65,7 @@ namespace UnityEngine
           Engine.Call(b, "Start");
         }
       Engine.CallStarted(behaviours, "FixedUpdate");
+      Physics.StepTriggers();
       Engine.CallStarted(behaviours, "Update");
       Engine.RunInvokes();
       Engine.StepCoroutines(false);
@@ -95,6 +96,7 @@ namespace UnityEngine
       lock (gate) posted.Clear();
       PlayerPrefs.Clear();
       Resources.cache.Clear();
+      Physics.Clear();
     }
   }
 
@@ -442,6 +444,14 @@ namespace UnityEngine
         if (b.started && b.enableCalled && !b.destroyed) Call(b, name);
     }
 
+    internal static void Call(MonoBehaviour b, string name, object arg)
+    {
+      var m = Find(b.GetType(), name, 1);
+      if (m == null || b.destroyed) return;
+      try { m.Invoke(b, new[] { arg }); }
+      catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+    }
+
     internal static void Call(MonoBehaviour b, string name)
     {
       var m = Find(b.GetType(), name, 0);
@@ -627,7 +637,7 @@ namespace UnityEngine
     {
       var g = new GameObject(src.name, src.transform is RectTransform)
       {
-        self = src.self, tag = src.tag, placeholder = src.placeholder
+        self = src.self, tag = src.tag, placeholder = src.placeholder, layer = src.layer
       };
       map[src] = g;
       map[src.transform] = g.transform;

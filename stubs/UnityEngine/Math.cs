@@ -1,5 +1,6 @@
 // Stand-in for Unity's math types: Vector2/3, Quaternion, Mathf, Color, Color32, ColorUtility, Rect, Random, Ray and Physics.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -79,6 +80,11 @@ namespace UnityEngine
     {
       t = Mathf.Clamp01(t);
       return a + (b - a) * t;
+    }
+
+    public static float Dot(Vector3 a, Vector3 b)
+    {
+      return a.x * b.x + a.y * b.y + a.z * b.z;
     }
 
     public static float Distance(Vector3 a, Vector3 b)
@@ -388,6 +394,14 @@ namespace UnityEngine
 
   public struct Ray
   {
+    public Vector3 origin;
+    public Vector3 direction;
+
+    public Ray(Vector3 origin, Vector3 direction)
+    {
+      this.origin = origin;
+      this.direction = direction.normalized;
+    }
   }
 
   public struct RaycastHit
@@ -396,34 +410,85 @@ namespace UnityEngine
     public Transform transform { get { return collider == null ? null : collider.transform; } }
   }
 
+  // Colliders are spheres of Collider.Reach around their object's position. A ray hits the nearest
+  // one it passes within reach of; two that overlap send OnTriggerEnter/Exit(other) to the
+  // behaviours of each collider's object and its parents (as to a Rigidbody holding child colliders).
   public static class Physics
   {
+    private static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
+
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
     {
-      hitInfo = default(RaycastHit);
-      return false;
+      return Raycast(ray, out hitInfo, maxDistance, -1, QueryTriggerInteraction.UseGlobal);
     }
 
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
     {
-      hitInfo = default(RaycastHit);
-      return false;
+      return Raycast(ray, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
     }
 
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
     {
       hitInfo = default(RaycastHit);
-      return false;
+      var best = maxDistance;
+      foreach (Collider c in Engine.LiveObjects(typeof(Collider)))
+      {
+        if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+        var d = c.transform.position - ray.origin;
+        var along = Vector3.Dot(d, ray.direction);
+        if (along < 0 || along > best || (d - ray.direction * along).magnitude > c.Reach) continue;
+        best = along;
+        hitInfo.collider = c;
+      }
+      return hitInfo.collider != null;
+    }
+
+    internal static void StepTriggers()
+    {
+      var all = new List<Collider>();
+      foreach (Collider c in Engine.LiveObjects(typeof(Collider))) if (c.enabled) all.Add(c);
+      var now = new HashSet<Tuple<Collider, Collider>>();
+      for (var i = 0; i < all.Count; i++)
+        for (var j = i + 1; j < all.Count; j++)
+          if (all[i].gameObject != all[j].gameObject && Vector3.Distance(all[i].transform.position, all[j].transform.position) < all[i].Reach + all[j].Reach)
+            now.Add(Tuple.Create(all[i], all[j]));
+      var was = touching;
+      touching = now;
+      foreach (var p in now) if (!was.Contains(p)) Send(p, "OnTriggerEnter");
+      foreach (var p in was) if (!now.Contains(p) && !p.Item1.destroyed && !p.Item2.destroyed) Send(p, "OnTriggerExit");
+    }
+
+    internal static void Clear()
+    {
+      touching.Clear();
+    }
+
+    private static void Send(Tuple<Collider, Collider> pair, string message)
+    {
+      for (var t = pair.Item1.transform; t != null; t = t.parent)
+        foreach (var b in t.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(b, message, pair.Item2);
+      for (var t = pair.Item2.transform; t != null; t = t.parent)
+        foreach (var b in t.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(b, message, pair.Item1);
     }
   }
 
   public struct LayerMask
   {
+    private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+
     public int value;
+
+    public static int NameToLayer(string layerName)
+    {
+      if (!names.Contains(layerName)) names.Add(layerName);
+      return names.IndexOf(layerName);
+    }
 
     public static int GetMask(params string[] layerNames)
     {
-      return 0;
+      var mask = 0;
+      foreach (var n in layerNames) mask |= 1 << NameToLayer(n);
+      return mask;
     }
 
     public static implicit operator int(LayerMask mask) { return mask.value; }

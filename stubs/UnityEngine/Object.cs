@@ -141,6 +141,7 @@ namespace UnityEngine
     public Transform transform { get { return tr; } }
     public GameObject gameObject { get { return this; } }
     public string tag { get; set; }
+    public int layer { get; set; }
     public bool activeSelf { get { return self; } }
     public bool activeInHierarchy { get { return Engine.ActiveInHierarchy(this); } }
 

@@ -1,0 +1,76 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using TelsaFen.MeldaVel.Client.Scenes.MapBox;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static TelsaFen.Tests.MapTests;
+
+namespace TelsaFen.Tests
+{
+  public class MapBoxTests
+  {
+    private const float Lat = 52.52f, Lng = 13.405f;
+
+    internal static T[] All<T>()
+    {
+      return SceneManager.GetSceneByName(HudStateController.CurrentSceneName).GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<T>(true)).ToArray();
+    }
+
+    private static T Field<T>(object o, string name)
+    {
+      return (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    /// <summary>
+    /// What the MapBox scene file holds beyond blank placeholders: the prefabs' physics layers, the
+    /// tile tiers (a 611.5-unit tile at zoom 16 is one unit per metre) and the chest detector riding
+    /// on the player.
+    /// </summary>
+    private static void MapBoxSceneData()
+    {
+      var build = SceneManager.SceneBuilders["MapBox"];
+      SceneManager.SceneBuilders["MapBox"] = () =>
+      {
+        build();
+        var map = Object.FindObjectOfType<MapBoxBehaviour>();
+        Field<MapMarkerView>(map, "markerPrefab").gameObject.layer = LayerMask.NameToLayer("MapMarker");
+        Field<MapPlayerView>(map, "playerPrefab").gameObject.layer = LayerMask.NameToLayer("MapPlayer");
+        var tiles = Field<TileController>(map, "tileController");
+        foreach (var tier in new[] { "topSettings", "midSettings", "lowSettings" })
+        {
+          var t = Field<MapDetailsTierConfig>(tiles, tier);
+          t.TileSize = 611.5f;
+          t.Zoom = 16;
+          t.MetersToHorizon = 600;
+        }
+        Field<Detector>(map, "markersDetector").transform.SetParent(Field<Transform>(map, "playerPositionRoot"), false);
+      };
+    }
+
+    private static Game OpenMapBox()
+    {
+      Walk(Lat, Lng);
+      var game = new Game();
+      MapBoxSceneData();
+      game.RunToScene("Main", 30);
+      HudStateController.LoadScene(typeof(MapBoxBehaviour));
+      game.RunToScene("MapBox");
+      game.Run(2);
+      return game;
+    }
+
+    [Fact]
+    public void Probe()
+    {
+      using (var game = OpenMapBox())
+      {
+        foreach (var v in All<MapMarkerView>()) System.Console.WriteLine("marker " + v.Id + " " + v.transform.position + " " + v.MarkerCollider);
+        foreach (var v in All<MapPlayerView>()) System.Console.WriteLine("player " + v.transform.position);
+        foreach (var v in All<CapsuleCollider>()) System.Console.WriteLine("capsule " + v.radius + " " + v.transform.position);
+        System.Console.WriteLine("screen " + game.Screen());
+      }
+    }
+  }
+}
