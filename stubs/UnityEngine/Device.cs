@@ -215,6 +215,7 @@ namespace UnityEngine
   public static class Input
   {
     private static readonly bool[] held = new bool[3];
+    private static readonly bool[] now = new bool[3];
     private static readonly bool[] before = new bool[3];
     private static int seenFrame;
 
@@ -226,32 +227,34 @@ namespace UnityEngine
 
     public static void SetMouseButton(int button, bool down)
     {
-      Sync();
       held[button] = down;
     }
 
+    // A frame sees the buttons as they were set before it, and compares them with the frame before.
     private static void Sync()
     {
       if (seenFrame == Time.frameCount) return;
       seenFrame = Time.frameCount;
-      Array.Copy(held, before, held.Length);
+      Array.Copy(now, before, now.Length);
+      Array.Copy(held, now, held.Length);
     }
 
     public static bool GetMouseButton(int button)
     {
-      return held[button];
+      Sync();
+      return now[button];
     }
 
     public static bool GetMouseButtonDown(int button)
     {
       Sync();
-      return held[button] && !before[button];
+      return now[button] && !before[button];
     }
 
     public static bool GetMouseButtonUp(int button)
     {
       Sync();
-      return !held[button] && before[button];
+      return !now[button] && before[button];
     }
 
     public static bool GetKey(KeyCode key)

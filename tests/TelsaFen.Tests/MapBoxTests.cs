@@ -61,6 +61,45 @@ namespace TelsaFen.Tests
       return game;
     }
 
+    private static void TapAt(Game game, Vector3 world)
+    {
+      Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+      Input.SetMouseButton(0, true);
+      game.Run(0.1);
+      Input.SetMouseButton(0, false);
+      game.Run(0.5);
+    }
+
+    private static MapMarkerView Chest(string uuid)
+    {
+      return All<MapMarkerView>().Single(v => v.Id == uuid);
+    }
+
+    private static string Uuid(Game game, int i)
+    {
+      return (string) State(State(((IList) State(game.Server, "marks"))[i], "M"), "Uuid");
+    }
+
+    [Fact]
+    public void AChestInRangeOpensThroughTheClaimPanelAndTheArScene()
+    {
+      using (var game = OpenMapBox())
+      {
+        var uuid = Uuid(game, 0);
+        var pos = Chest(uuid).transform.position;
+        RaycastHit hit;
+        System.Console.WriteLine("ray " + Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(pos)), out hit, 512, LayerMask.GetMask("MapMarker"), QueryTriggerInteraction.Collide) + " " + hit.collider + " es " + UnityEngine.EventSystems.EventSystem.current + " layer " + Chest(uuid).gameObject.layer);
+        TapAt(game, Chest(uuid).transform.position);
+        Assert.Contains("Find", game.Screen());
+        game.Tap("OnClaimReward");
+        game.Run(1);
+        System.Console.WriteLine("scene " + game.Scene + "\n" + game.Screen());
+        game.Find<TelsaFen.MeldaVel.Client.Sources.Scenes.Main.PermissionsLayerBehaviour>()?.OnInnerApplyClick();
+        game.Run(2);
+        System.Console.WriteLine("scene " + game.Scene + "\n" + game.Screen());
+      }
+    }
+
     [Fact]
     public void Probe()
     {
