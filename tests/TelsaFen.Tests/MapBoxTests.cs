@@ -81,22 +81,32 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
-    public void AChestInRangeOpensThroughTheClaimPanelAndTheArScene()
+    public void AChestInRangeOpensThroughTheClaimPanelTheArSceneAndTheRewardScene()
     {
       using (var game = OpenMapBox())
       {
         var uuid = Uuid(game, 0);
-        var pos = Chest(uuid).transform.position;
-        RaycastHit hit;
-        System.Console.WriteLine("ray " + Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(pos)), out hit, 512, LayerMask.GetMask("MapMarker"), QueryTriggerInteraction.Collide) + " " + hit.collider + " es " + UnityEngine.EventSystems.EventSystem.current + " layer " + Chest(uuid).gameObject.layer);
         TapAt(game, Chest(uuid).transform.position);
         Assert.Contains("Find", game.Screen());
         game.Tap("OnClaimReward");
+        game.Run(0.5);
+        game.Tap("OnInnerApplyClick");
+        game.RunToScene("TreasureAR");
+        game.Tap("OnStartTrackingEvent");
         game.Run(1);
-        System.Console.WriteLine("scene " + game.Scene + "\n" + game.Screen());
-        game.Find<TelsaFen.MeldaVel.Client.Sources.Scenes.Main.PermissionsLayerBehaviour>()?.OnInnerApplyClick();
-        game.Run(2);
-        System.Console.WriteLine("scene " + game.Scene + "\n" + game.Screen());
+        game.Tap("OnTakeRewardEvent");
+        game.RunToScene("BoxReward");
+        var me = State(Me(game), "P");
+        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.Equal(18, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        game.Tap("OnChestClick");
+        Assert.Contains("Gold", game.Screen());
+        game.Tap("OnChestClick");
+        Assert.Contains("Ability 1", game.Screen());
+        game.Tap("OnChestClick");
+        game.RunToScene("MapBox");
+        Assert.DoesNotContain(All<MapMarkerView>(), v => v.Id == uuid);
+        Assert.DoesNotContain("Allow access to camera", game.Screen());
       }
     }
 

@@ -94,6 +94,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
                     // The save and the scene load run one after the other without waiting, so the
                     // AR scene may load before the Android permission callback runs.
                     SavePermissionResponse(permissionResult);
+                    GameObjects.NotActive(permissionsLayerBehaviour.gameObject);
                     HudStateController.LoadAugmentedTreasureSceneIfAllowed(reward, typeof(MapBoxBehaviour));
                 });
             }
