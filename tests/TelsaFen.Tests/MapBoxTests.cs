@@ -43,7 +43,7 @@ namespace TelsaFen.Tests
           var t = Field<MapDetailsTierConfig>(tiles, tier);
           t.TileSize = 611.5f;
           t.Zoom = 16;
-          t.MetersToHorizon = 600;
+          t.MetersToHorizon = 700;
         }
         Field<Detector>(map, "markersDetector").transform.SetParent(Field<Transform>(map, "playerPositionRoot"), false);
       };
@@ -107,6 +107,28 @@ namespace TelsaFen.Tests
         game.RunToScene("MapBox");
         Assert.DoesNotContain(All<MapMarkerView>(), v => v.Id == uuid);
         Assert.DoesNotContain("Allow access to camera", game.Screen());
+      }
+    }
+
+    [Fact]
+    public void WalkingMovesThePlayerAndTheTilesAndFetchesMarkersWithTheAdaptingRadius()
+    {
+      using (var game = OpenMapBox())
+      {
+        var map = game.Find<MapBoxBehaviour>();
+        var player = Field<Transform>(map, "playerPositionRoot");
+        var start = player.position;
+        var tile = All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x);
+        Assert.Equal(384f, (float) State(Field<object>(map, "markerController"), "ScanRadius"));
+        Assert.Equal(3, All<MapMarkerView>().Count(v => v.Id != null));
+        Assert.Equal(3, All<MapPlayerView>().Count(v => v.Id != null));
+
+        Walk(Lat, Lng + 0.01f);
+        game.Run(3);
+        Assert.InRange(player.position.x - start.x, 1000, 1100);
+        Assert.Equal(tile + 2, All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x));
+        Assert.Equal(Lng + 0.01f, (double) State(Me(game), "Lng"), 4);
+        Assert.InRange(Vector3.Distance(Chest(Uuid(game, 0)).transform.position, player.position), 0, 50);
       }
     }
 

@@ -147,10 +147,10 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 
             // Too few markers: the radius doubles, which quadruples the area, and a new request is
             // sent. Unlike the overflow branch, the current result is still applied below.
-            if (MarkersSeen < 20)
+            if (MarkersSeen < 20 && ScanRadius * 2 <= maxMarkerRadius)
             {
-                // Growth has no upper bound. Each sparse response doubles the radius again, for
-                // example 100 → 200 → 400.
+                // Each sparse response doubles the radius again while it stays within
+                // maxMarkerRadius, for example 100 → 200 → 400.
                 ScanRadius *= 2;
                 RefreshMarkers(true);
             }
