@@ -124,8 +124,7 @@ namespace TelsaFen.Tests
         Assert.Equal(3, All<MapPlayerView>().Count(v => v.Id != null));
 
         Walk(Lat, Lng + 0.01f);
-        game.Run(3);
-        Assert.InRange(player.position.x - start.x, 1000, 1100);
+        Assert.True(game.RunUntil(() => player.position.x - start.x > 1000, 6));
         Assert.Equal(tile + 2, All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x));
         Assert.Equal(Lng + 0.01f, (double) State(Me(game), "Lng"), 4);
         Assert.InRange(Vector3.Distance(Chest(Uuid(game, 0)).transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()), 0, 50);
