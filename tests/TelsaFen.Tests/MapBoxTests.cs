@@ -125,6 +125,7 @@ namespace TelsaFen.Tests
 
         Walk(Lat, Lng + 0.01f);
         Assert.True(game.RunUntil(() => player.position.x - start.x > 1000, 6));
+        game.Run(0.5);
         Assert.Equal(tile + 2, All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x));
         Assert.Equal(Lng + 0.01f, (double) State(Me(game), "Lng"), 4);
         Assert.InRange(Vector3.Distance(Chest(Uuid(game, 0)).transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()), 0, 50);
