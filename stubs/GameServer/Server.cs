@@ -439,8 +439,10 @@ namespace GameServer
       {
         var k = Marker(c.S("uuid"));
         var creature = Creature(me, c.L("creatureId"));
-        if (k.M.CurrentClaimer != null) throw new Fail(403);
-        Pay(0, 0, k.M.RankedContents.BoxContents.EnergyDiff);
+        // A rival's claim is taken over for the gems it is worth; an unclaimed chest costs energy.
+        var rival = k.M.CurrentClaimer;
+        if (rival != null && rival.PlayerIndexId == p.Id) throw new Fail(403);
+        Pay(0, rival == null ? 0 : rival.Resource2, rival == null ? k.M.RankedContents.BoxContents.EnergyDiff : 0);
         k.M.CurrentClaimer = new MarkerClaimerEntity { PlayerId = p.PlayerId, PlayerIndexId = p.Id, CharacterType = creature.TypeId, CreatureIndexId = creature.Id, EndsAt = Now() + k.M.RankedContents.BoxContents.ClaimsInMunutes * 60000L, Resource2 = 10 * k.M.RankId };
         creature.CurrentClaim = new CreatureClaimEntity { EndsAt = k.M.CurrentClaimer.EndsAt, MarkerEntity = k.M };
         return new MarkersEntity { Markers = new List<MarkerEntity> { k.M }, Players = new List<PlayerMarkerEntity>() };

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using TelsaFen.MeldaVel.Client.Scenes.MapBox;
+using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -49,10 +50,11 @@ namespace TelsaFen.Tests
       };
     }
 
-    private static Game OpenMapBox()
+    private static Game OpenMapBox(System.Action<Game> serverState = null)
     {
       Walk(Lat, Lng);
       var game = new Game();
+      serverState?.Invoke(game);
       MapBoxSceneData();
       game.RunToScene("Main", 30);
       HudStateController.LoadScene(typeof(MapBoxBehaviour));
@@ -129,6 +131,58 @@ namespace TelsaFen.Tests
         Assert.Equal(tile + 2, All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x));
         Assert.Equal(Lng + 0.01f, (double) State(Me(game), "Lng"), 4);
         Assert.InRange(Vector3.Distance(Chest(Uuid(game, 0)).transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()), 0, 50);
+      }
+    }
+
+    [Fact]
+    public void AFarChestStartsAMissionWithAFreeCreatureWhoseClaimIsSpedUpWithGemsAndOpened()
+    {
+      using (var game = OpenMapBox())
+      {
+        var uuid = Uuid(game, 1);
+        TapAt(game, Chest(uuid).transform.position);
+        game.Run(0.5);
+        Assert.Contains("Send", game.Screen());
+        game.Tap("OnStartMissionClick");
+        game.Run(1);
+        var claimer = State(State(((IList) State(game.Server, "marks"))[1], "M"), "CurrentClaimer");
+        Assert.Equal(StorageImpl.Instance.LastSelectedCreatureId, (long) State(claimer, "CreatureIndexId"));
+
+        // The claim's countdown shows the real time left of the 10-minute mission.
+        TapAt(game, Chest(uuid).transform.position);
+        game.Run(1);
+        Assert.Contains("Speed Up", game.Screen());
+        Assert.Contains("00:09:5", game.Screen());
+        game.Tap("OnFinishMissionClick");
+        game.RunToScene("BoxReward");
+        var me = State(Me(game), "P");
+        Assert.Equal(80, (int) State(me, "Resource2"));
+        Assert.True((int) State(me, "Resource1") > 1000);
+      }
+    }
+
+    [Fact]
+    public void ARivalsClaimIsTakenOverForItsGems()
+    {
+      object chest = null;
+      using (var game = OpenMapBox(g =>
+      {
+        chest = State(((IList) State(g.Server, "marks"))[2], "M");
+        chest.GetType().GetProperty("CurrentClaimer").SetValue(chest, new TelsaFen.MeldaVel.Protocol.Markers.MarkerClaimerEntity
+        {
+          PlayerId = "p-2", PlayerIndexId = 2, CharacterType = 2, CreatureIndexId = 99, EndsAt = TelsaFen.MeldaVel.Client.Util.RichTime.UnixTime() + 600000, Resource2 = 30
+        });
+      }))
+      {
+        var view = Chest((string) State(chest, "Uuid"));
+        Assert.True(Field<Component>(view, "claimerAvatar").gameObject.activeSelf);
+        TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
+        game.Run(0.5);
+        game.Tap("OnStartMissionClick");
+        game.Run(1);
+        var me = State(Me(game), "P");
+        Assert.Equal(70, (int) State(me, "Resource2"));
+        Assert.Equal("g-1", State(State(chest, "CurrentClaimer"), "PlayerId"));
       }
     }
 
