@@ -25,7 +25,7 @@ namespace TelsaFen.Tests
     }
 
     /// <summary>
-    /// What the MapBox scene file holds beyond blank placeholders: the prefabs' physics layers, the
+    /// What the MapBox scene file holds beyond blank placeholders: the prefabs' physics layers and the player's collider, the
     /// tile tiers (a 611.5-unit tile at zoom 16 is one unit per metre) and the chest detector riding
     /// on the player.
     /// </summary>
@@ -38,6 +38,7 @@ namespace TelsaFen.Tests
         var map = Object.FindObjectOfType<MapBoxBehaviour>();
         Field<MapMarkerView>(map, "markerPrefab").gameObject.layer = LayerMask.NameToLayer("MapMarker");
         Field<MapPlayerView>(map, "playerPrefab").gameObject.layer = LayerMask.NameToLayer("MapPlayer");
+        Field<MapPlayerView>(map, "playerPrefab").gameObject.AddComponent<CapsuleCollider>();
         var tiles = Field<TileController>(map, "tileController");
         foreach (var tier in new[] { "topSettings", "midSettings", "lowSettings" })
         {
@@ -187,14 +188,45 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
-    public void Probe()
+    public void MissingEnergyIsToppedUpWithGemsAndTheChestOpened()
+    {
+      using (var game = OpenMapBox(g => SetEnergy(g, 0)))
+      {
+        TapAt(game, Chest(Uuid(game, 0)).transform.position);
+        game.Tap("OnClaimReward");
+        game.Run(0.5);
+        Assert.Contains("You need 2 more energy to open this rewards chest.", game.Screen());
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.Views.NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        game.Run(1);
+        Assert.Contains("Find", game.Screen());
+        game.Tap("OnClaimReward");
+        game.Run(1);
+        var me = State(Me(game), "P");
+        Assert.Equal(98, (int) State(me, "Resource2"));
+        Assert.Equal(0, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        Assert.True((int) State(me, "Resource1") > 1000);
+      }
+    }
+
+    [Fact]
+    public void ANearbyPlayerIsSentAMessageOrChallenged()
     {
       using (var game = OpenMapBox())
       {
-        foreach (var v in All<MapMarkerView>()) System.Console.WriteLine("marker " + v.Id + " " + v.transform.position + " " + v.MarkerCollider);
-        foreach (var v in All<MapPlayerView>()) System.Console.WriteLine("player " + v.transform.position);
-        foreach (var v in All<CapsuleCollider>()) System.Console.WriteLine("capsule " + v.radius + " " + v.transform.position);
-        System.Console.WriteLine("screen " + game.Screen());
+        var ayla = All<MapPlayerView>().Single(v => v.Id == "p-2");
+        TapAt(game, ayla.transform.position);
+        game.Find<PlayerMarkerBehaviour>().OnInnerMessageClick();
+        Assert.True(Example.Host.Type("Meet at the bridge"));
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Inbox.MessageLayerBehaviour>().OnInnerApplyClick();
+        game.Run(1);
+        var inbox = ((IList) State(((IList) State(game.Server, "accs"))[1], "Inbox")).Cast<object>();
+        Assert.Contains(inbox, m => (string) State(m, "Message") == "Meet at the bridge");
+
+        TapAt(game, ayla.transform.position);
+        game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
+        game.RunToScene("Loading");
+        var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
+        Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
       }
     }
   }
