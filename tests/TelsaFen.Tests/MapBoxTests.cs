@@ -229,5 +229,48 @@ namespace TelsaFen.Tests
         Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
       }
     }
+
+    [Fact]
+    public void AnEnergyTopUpWithTooFewGemsSendsToTheShop()
+    {
+      using (var game = OpenMapBox(g =>
+      {
+        SetEnergy(g, 0);
+        State(Me(g), "P").GetType().GetProperty("Resource2").SetValue(State(Me(g), "P"), 1);
+      }))
+      {
+        TapAt(game, Chest(Uuid(game, 0)).transform.position);
+        game.Tap("OnClaimReward");
+        game.Run(0.5);
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.Views.NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        Assert.Equal("You’re out of Gems. Visit the Shop to get some more", Alert("Ok"));
+        game.RunToScene("Purchases");
+        Assert.Equal(0, (int) State(State(State(Me(game), "P"), "Energy"), "CurrentEnergy"));
+      }
+    }
+
+    [Fact]
+    public void AFinishedMissionOpensWithoutTheSpeedUpPrice()
+    {
+      object chest = null;
+      using (var game = OpenMapBox(g =>
+      {
+        chest = State(((IList) State(g.Server, "marks"))[1], "M");
+        chest.GetType().GetProperty("CurrentClaimer").SetValue(chest, new TelsaFen.MeldaVel.Protocol.Markers.MarkerClaimerEntity
+        {
+          PlayerId = "g-1", PlayerIndexId = 1, CharacterType = 1, CreatureIndexId = 105, EndsAt = TelsaFen.MeldaVel.Client.Util.RichTime.UnixTime() - 1000, Resource2 = 20
+        });
+      }))
+      {
+        TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
+        game.Run(0.5);
+        Assert.Contains("Open", game.Screen());
+        game.Tap("OnFinishMissionClick");
+        game.RunToScene("BoxReward");
+        var me = State(Me(game), "P");
+        Assert.Equal(100, (int) State(me, "Resource2"));
+        Assert.True((int) State(me, "Resource1") > 1000);
+      }
+    }
   }
 }

@@ -5,6 +5,7 @@ using TelsaFen.MeldaVel.Client.Scenes.Inbox;
 using TelsaFen.MeldaVel.Client.Scenes.Map.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Util;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
 using UnityEngine;
 using Xunit;
@@ -231,6 +232,54 @@ namespace TelsaFen.Tests
         game.Run(1);
         Assert.True((int) State(me, "Resource1") > 1000);
         Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
+      }
+    }
+
+    /// <summary>The open alert's message, after pressing its button of that caption when one is given.</summary>
+    internal static string Alert(string press = null)
+    {
+      var alert = Object.FindObjectOfType<AlertLayerBehaviour>();
+      if (alert == null) return null;
+      var text = alert.GetComponentInChildren<UnityEngine.UI.Text>().text;
+      if (press != null) alert.GetComponentsInChildren<UnityEngine.UI.Button>(false).First(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == press).onClick.Invoke();
+      return text;
+    }
+
+    [Fact]
+    public void ASpeedUpWithTooFewGemsOpensTheShop()
+    {
+      using (var game = OpenMap())
+      {
+        State(Me(game), "P").GetType().GetProperty("Resource2").SetValue(State(Me(game), "P"), 10);
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        game.Tap("OnInnerClaimClick");
+        game.Run(1);
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        Assert.Contains("Speed Up", game.Screen());
+        game.Tap("OnInnerClaimClick");
+        game.RunToScene("Purchases");
+      }
+    }
+
+    [Fact]
+    public void AChestTheServerRefusesEndsInTheMovingTooFastAlert()
+    {
+      using (var game = OpenMap())
+      {
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        SetEnergy(game, 0);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnTakeRewardEvent");
+        game.Run(2);
+        Assert.Equal("Ooops. Maybe you are moving too fast or too far from the chest. Try again.", Alert("Close"));
+        Assert.Equal(1000, (int) State(State(Me(game), "P"), "Resource1"));
       }
     }
   }
