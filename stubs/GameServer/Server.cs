@@ -413,7 +413,7 @@ namespace GameServer
       if (c.Is("GET", "/xml/{ip}", false)) return "<Response><IP>" + c.S("ip") + "</IP><CountryCode>" + p.CountryCode + "</CountryCode></Response>";
 
       // The player.
-      if (c.Is("GET", "/v1/player/self")) return p;
+      if (c.Is("GET", "/v1/player/self")) { p.Energy.RefreshesIn = 300L * (p.Energy.RootEnergy - p.Energy.CurrentEnergy); return p; }
       if (c.Is("PUT", "/v1/player/point/self"))
       {
         me.Lat = c.D("lat"); me.Lng = c.D("lng"); me.HasPos = true; me.Visible = c.S("is_visible") != "false";
@@ -434,7 +434,7 @@ namespace GameServer
       if (c.Is("PUT", "/v1/player/energy/refresh/amount/{amount}"))
       {
         int amount = Positive(c.I("amount"));
-        Pay(amount, 0);
+        Pay(0, amount);
         p.Energy.CurrentEnergy += amount;
         return new IntEntity { Id = amount };
       }
@@ -481,8 +481,10 @@ namespace GameServer
       {
         var k = Marker(c.S("uuid"));
         var creature = Creature(me, c.L("creatureId"));
-        if (k.M.CurrentClaimer != null) throw new Fail(403);
-        Pay(0, 0, k.M.RankedContents.BoxContents.EnergyDiff);
+        // A rival's claim is taken over for the gems it is worth; an unclaimed chest costs energy.
+        var rival = k.M.CurrentClaimer;
+        if (rival != null && rival.PlayerIndexId == p.Id) throw new Fail(403);
+        Pay(0, rival == null ? 0 : rival.Resource2, rival == null ? k.M.RankedContents.BoxContents.EnergyDiff : 0);
         k.M.CurrentClaimer = new MarkerClaimerEntity { PlayerId = p.PlayerId, PlayerIndexId = p.Id, CharacterType = creature.TypeId, CreatureIndexId = creature.Id, EndsAt = Now() + k.M.RankedContents.BoxContents.ClaimsInMunutes * 60000L, Resource2 = 10 * k.M.RankId };
         creature.CurrentClaim = new CreatureClaimEntity { EndsAt = k.M.CurrentClaimer.EndsAt, MarkerEntity = k.M };
         return new MarkersEntity { Markers = new List<MarkerEntity> { k.M }, Players = new List<PlayerMarkerEntity>() };

@@ -1,0 +1,276 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using TelsaFen.MeldaVel.Client.Scenes.MapBox;
+using TelsaFen.MeldaVel.Client.Settings;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static TelsaFen.Tests.MapTests;
+
+namespace TelsaFen.Tests
+{
+  public class MapBoxTests
+  {
+    private const float Lat = 52.52f, Lng = 13.405f;
+
+    internal static T[] All<T>()
+    {
+      return SceneManager.GetSceneByName(HudStateController.CurrentSceneName).GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<T>(true)).ToArray();
+    }
+
+    private static T Field<T>(object o, string name)
+    {
+      return (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    /// <summary>
+    /// What the MapBox scene file holds beyond blank placeholders: the prefabs' physics layers and the player's collider, the
+    /// tile tiers (a 611.5-unit tile at zoom 16 is one unit per metre) and the chest detector riding
+    /// on the player.
+    /// </summary>
+    private static void MapBoxSceneData()
+    {
+      var build = SceneManager.SceneBuilders["MapBox"];
+      SceneManager.SceneBuilders["MapBox"] = () =>
+      {
+        build();
+        var map = Object.FindObjectOfType<MapBoxBehaviour>();
+        Field<MapMarkerView>(map, "markerPrefab").gameObject.layer = LayerMask.NameToLayer("MapMarker");
+        Field<MapPlayerView>(map, "playerPrefab").gameObject.layer = LayerMask.NameToLayer("MapPlayer");
+        Field<MapPlayerView>(map, "playerPrefab").gameObject.AddComponent<CapsuleCollider>();
+        var tiles = Field<TileController>(map, "tileController");
+        foreach (var tier in new[] { "topSettings", "midSettings", "lowSettings" })
+        {
+          var t = Field<MapDetailsTierConfig>(tiles, tier);
+          t.TileSize = 611.5f;
+          t.Zoom = 16;
+          t.MetersToHorizon = 700;
+        }
+        Field<Detector>(map, "markersDetector").transform.SetParent(Field<Transform>(map, "playerPositionRoot"), false);
+      };
+    }
+
+    private static Game OpenMapBox(System.Action<Game> serverState = null)
+    {
+      Walk(Lat, Lng);
+      var game = new Game();
+      serverState?.Invoke(game);
+      MapBoxSceneData();
+      game.RunToScene("Main", 30);
+      HudStateController.LoadScene(typeof(MapBoxBehaviour));
+      game.RunToScene("MapBox");
+      game.Run(2);
+      return game;
+    }
+
+    private static void TapAt(Game game, Vector3 world)
+    {
+      Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+      Input.SetMouseButton(0, true);
+      game.Run(0.1);
+      Input.SetMouseButton(0, false);
+      game.Run(0.5);
+    }
+
+    private static MapMarkerView Chest(string uuid)
+    {
+      return All<MapMarkerView>().Single(v => v.Id == uuid);
+    }
+
+    private static string Uuid(Game game, int i)
+    {
+      return (string) State(State(((IList) State(game.Server, "marks"))[i], "M"), "Uuid");
+    }
+
+    [Fact]
+    public void AChestInRangeOpensThroughTheClaimPanelTheArSceneAndTheRewardScene()
+    {
+      using (var game = OpenMapBox())
+      {
+        var uuid = Uuid(game, 0);
+        TapAt(game, Chest(uuid).transform.position);
+        Assert.Contains("Find", game.Screen());
+        game.Tap("OnClaimReward");
+        game.Run(0.5);
+        game.Tap("OnInnerApplyClick");
+        game.RunToScene("TreasureAR");
+        game.Tap("OnStartTrackingEvent");
+        game.Run(1);
+        game.Tap("OnTakeRewardEvent");
+        game.RunToScene("BoxReward");
+        var me = State(Me(game), "P");
+        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.Equal(18, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        game.Tap("OnChestClick");
+        Assert.Contains("Gold", game.Screen());
+        game.Tap("OnChestClick");
+        Assert.Contains("Ability 1", game.Screen());
+        game.Tap("OnChestClick");
+        game.RunToScene("MapBox");
+        Assert.DoesNotContain(All<MapMarkerView>(), v => v.Id == uuid);
+        Assert.DoesNotContain("Allow access to camera", game.Screen());
+      }
+    }
+
+    [Fact]
+    public void WalkingMovesThePlayerAndTheTilesAndFetchesMarkersWithTheAdaptingRadius()
+    {
+      using (var game = OpenMapBox())
+      {
+        var map = game.Find<MapBoxBehaviour>();
+        var player = Field<Transform>(map, "playerPositionRoot");
+        var start = player.position;
+        var tile = All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x);
+        Assert.Equal(384f, (float) State(Field<object>(map, "markerController"), "ScanRadius"));
+        Assert.Equal(3, All<MapMarkerView>().Count(v => v.Id != null));
+        Assert.Equal(3, All<MapPlayerView>().Count(v => v.Id != null));
+
+        Walk(Lat, Lng + 0.01f);
+        Assert.True(game.RunUntil(() => player.position.x - start.x > 1000, 6));
+        game.Run(0.5);
+        Assert.Equal(tile + 2, All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x));
+        Assert.Equal(Lng + 0.01f, (double) State(Me(game), "Lng"), 4);
+        Assert.InRange(Vector3.Distance(Chest(Uuid(game, 0)).transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()), 0, 50);
+      }
+    }
+
+    [Fact]
+    public void AFarChestStartsAMissionWithAFreeCreatureWhoseClaimIsSpedUpWithGemsAndOpened()
+    {
+      using (var game = OpenMapBox())
+      {
+        var uuid = Uuid(game, 1);
+        TapAt(game, Chest(uuid).transform.position);
+        game.Run(0.5);
+        Assert.Contains("Send", game.Screen());
+        game.Tap("OnStartMissionClick");
+        game.Run(1);
+        var claimer = State(State(((IList) State(game.Server, "marks"))[1], "M"), "CurrentClaimer");
+        Assert.Equal(StorageImpl.Instance.LastSelectedCreatureId, (long) State(claimer, "CreatureIndexId"));
+
+        // The claim's countdown shows the real time left of the 10-minute mission.
+        TapAt(game, Chest(uuid).transform.position);
+        game.Run(1);
+        Assert.Contains("Speed Up", game.Screen());
+        Assert.Contains("00:09:5", game.Screen());
+        game.Tap("OnFinishMissionClick");
+        game.RunToScene("BoxReward");
+        var me = State(Me(game), "P");
+        Assert.Equal(80, (int) State(me, "Resource2"));
+        Assert.True((int) State(me, "Resource1") > 1000);
+      }
+    }
+
+    [Fact]
+    public void ARivalsClaimIsTakenOverForItsGems()
+    {
+      object chest = null;
+      using (var game = OpenMapBox(g =>
+      {
+        chest = State(((IList) State(g.Server, "marks"))[2], "M");
+        chest.GetType().GetProperty("CurrentClaimer").SetValue(chest, new TelsaFen.MeldaVel.Protocol.Markers.MarkerClaimerEntity
+        {
+          PlayerId = "p-2", PlayerIndexId = 2, CharacterType = 2, CreatureIndexId = 99, EndsAt = TelsaFen.MeldaVel.Client.Util.RichTime.UnixTime() + 600000, Resource2 = 30
+        });
+      }))
+      {
+        var view = Chest((string) State(chest, "Uuid"));
+        Assert.True(Field<Component>(view, "claimerAvatar").gameObject.activeSelf);
+        TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
+        game.Run(0.5);
+        game.Tap("OnStartMissionClick");
+        game.Run(1);
+        var me = State(Me(game), "P");
+        Assert.Equal(70, (int) State(me, "Resource2"));
+        Assert.Equal("g-1", State(State(chest, "CurrentClaimer"), "PlayerId"));
+      }
+    }
+
+    [Fact]
+    public void MissingEnergyIsToppedUpWithGemsAndTheChestOpened()
+    {
+      using (var game = OpenMapBox(g => SetEnergy(g, 0)))
+      {
+        TapAt(game, Chest(Uuid(game, 0)).transform.position);
+        game.Tap("OnClaimReward");
+        game.Run(0.5);
+        Assert.Contains("You need 2 more energy to open this rewards chest.", game.Screen());
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.Views.NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        game.Run(1);
+        Assert.Contains("Find", game.Screen());
+        game.Tap("OnClaimReward");
+        game.Run(1);
+        var me = State(Me(game), "P");
+        Assert.Equal(98, (int) State(me, "Resource2"));
+        Assert.Equal(0, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        Assert.True((int) State(me, "Resource1") > 1000);
+      }
+    }
+
+    [Fact]
+    public void ANearbyPlayerIsSentAMessageOrChallenged()
+    {
+      using (var game = OpenMapBox())
+      {
+        var ayla = All<MapPlayerView>().Single(v => v.Id == "p-2");
+        TapAt(game, ayla.transform.position);
+        game.Find<PlayerMarkerBehaviour>().OnInnerMessageClick();
+        Assert.True(Example.Host.Type("Meet at the bridge"));
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Inbox.MessageLayerBehaviour>().OnInnerApplyClick();
+        game.Run(1);
+        var inbox = ((IList) State(((IList) State(game.Server, "accs"))[1], "Inbox")).Cast<object>();
+        Assert.Contains(inbox, m => (string) State(m, "Message") == "Meet at the bridge");
+
+        TapAt(game, ayla.transform.position);
+        game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
+        game.RunToScene("Loading");
+        var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
+        Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
+      }
+    }
+
+    [Fact]
+    public void AnEnergyTopUpWithTooFewGemsSendsToTheShop()
+    {
+      using (var game = OpenMapBox(g =>
+      {
+        SetEnergy(g, 0);
+        State(Me(g), "P").GetType().GetProperty("Resource2").SetValue(State(Me(g), "P"), 1);
+      }))
+      {
+        TapAt(game, Chest(Uuid(game, 0)).transform.position);
+        game.Tap("OnClaimReward");
+        game.Run(0.5);
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.Views.NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        Assert.Equal("You’re out of Gems. Visit the Shop to get some more", Alert("Ok"));
+        game.RunToScene("Purchases");
+        Assert.Equal(0, (int) State(State(State(Me(game), "P"), "Energy"), "CurrentEnergy"));
+      }
+    }
+
+    [Fact]
+    public void AFinishedMissionOpensWithoutTheSpeedUpPrice()
+    {
+      object chest = null;
+      using (var game = OpenMapBox(g =>
+      {
+        chest = State(((IList) State(g.Server, "marks"))[1], "M");
+        chest.GetType().GetProperty("CurrentClaimer").SetValue(chest, new TelsaFen.MeldaVel.Protocol.Markers.MarkerClaimerEntity
+        {
+          PlayerId = "g-1", PlayerIndexId = 1, CharacterType = 1, CreatureIndexId = 105, EndsAt = TelsaFen.MeldaVel.Client.Util.RichTime.UnixTime() - 1000, Resource2 = 20
+        });
+      }))
+      {
+        TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
+        game.Run(0.5);
+        Assert.Contains("Open", game.Screen());
+        game.Tap("OnFinishMissionClick");
+        game.RunToScene("BoxReward");
+        var me = State(Me(game), "P");
+        Assert.Equal(100, (int) State(me, "Resource2"));
+        Assert.True((int) State(me, "Resource1") > 1000);
+      }
+    }
+  }
+}

@@ -1,0 +1,286 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using TelsaFen.MeldaVel.Client.Scenes.Inbox;
+using TelsaFen.MeldaVel.Client.Scenes.Map.Views;
+using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
+using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Util;
+using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
+using UnityEngine;
+using Xunit;
+
+namespace TelsaFen.Tests
+{
+  public class MapTests
+  {
+    private const float Lat = 52.52f, Lng = 13.405f;
+
+    /// <summary>A field of the server stand-in's state (its own player is accs[0]).</summary>
+    internal static object State(object o, string name)
+    {
+      const BindingFlags all = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+      var f = o.GetType().GetField(name, all);
+      return f != null ? f.GetValue(o) : o.GetType().GetProperty(name, all).GetValue(o);
+    }
+
+    internal static object Me(Game game)
+    {
+      return ((IList) State(game.Server, "accs"))[0];
+    }
+
+    internal static void Walk(float lat, float lng)
+    {
+      Input.location.lastData = new LocationInfo { latitude = lat, longitude = lng };
+    }
+
+    private static Game OpenMap(int energy = 20, int tutorialBattle = 0)
+    {
+      Walk(Lat, Lng);
+      var game = new Game();
+      SetEnergy(game, energy);
+      game.RunToScene("Main", 30);
+      if (tutorialBattle > 0)
+      {
+        StorageImpl.Instance.TutorialComplete = false;
+        TutorialScenarios.BattleIdCurrent = tutorialBattle;
+      }
+      game.Tap("OnMapClick");
+      game.RunToScene("Map");
+      game.Run(2.5);
+      return game;
+    }
+
+    internal static void SetEnergy(Game game, int energy)
+    {
+      var e = State(State(Me(game), "P"), "Energy");
+      e.GetType().GetProperty("CurrentEnergy").SetValue(e, energy);
+    }
+
+    private static int Shown(int layer)
+    {
+      return OnlineMaps.instance.markers.Count(m => m.layer == layer);
+    }
+
+    [Fact]
+    public void MapSendsThePositionShowsChestsAndPlayersRefetchesAfterAWalkAndSendsTheVisibility()
+    {
+      using (var game = OpenMap())
+      {
+        var me = Me(game);
+        Assert.Equal(Lat, (double) State(me, "Lat"), 3);
+        Assert.Equal(Lng, (double) State(me, "Lng"), 3);
+        Assert.Equal(3, Shown(1));
+        Assert.Equal(3, Shown(2));
+
+        // A new chest on the server shows only once the player has walked more than 10 m.
+        var marks = (IList) State(game.Server, "marks");
+        marks.Add(game.Server.GetType().GetMethod("NewMark", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Server, new object[] { 1, 0.0001, 0.0001 }));
+        Walk(Lat + 0.00005f, Lng);
+        game.Run(2);
+        Assert.Equal(3, Shown(1));
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Assert.Equal(4, Shown(1));
+
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().IsVisible = false;
+        game.Tap("OnVisibilityToggleValueChanged");
+        game.Run(1);
+        Assert.False(StorageImpl.Instance.VisibleOnMap);
+        Assert.False((bool) State(me, "Visible"));
+        Assert.Equal(0, Shown(2));
+      }
+    }
+
+    internal static OnlineMapsMarker MarkerAt(float lat, float lng)
+    {
+      return OnlineMaps.instance.markers.Where(m => m.layer == 1)
+        .OrderBy(m => OnlineMapsUtils.DistanceBetweenPointsD(m.position, new Vector2(lng, lat))).First();
+    }
+
+    internal static void Click(OnlineMapsMarker marker)
+    {
+      marker.OnClick(marker);
+    }
+
+    [Fact]
+    public void AChestInRangeOpensThroughArAndItsRewardIsShownCardByCard()
+    {
+      using (var game = OpenMap())
+      {
+        var chest = State(((IList) State(game.Server, "marks"))[0], "M");
+        var uuid = (string) State(chest, "Uuid");
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        Assert.Contains("Find", game.Screen());
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnStartTrackingEvent");
+        game.Tap("OnTakeRewardEvent");
+        game.Run(1);
+        var me = State(Me(game), "P");
+        Assert.True((int) State(me, "Resource1") > 1000);
+        game.Tap("OnChestClick");
+        Assert.Contains("Gold", game.Screen());
+        game.Tap("OnChestClick");
+        Assert.Contains("Ability 1", game.Screen());
+        game.Tap("OnChestClick");
+        game.Run(1);
+        var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        Assert.False(layer.ContainsMarker(uuid));
+      }
+    }
+
+    [Fact]
+    public void AnOutOfRangeChestIsClaimedWithTheSelectedCreatureAndTheClaimSpedUpWithGems()
+    {
+      using (var game = OpenMap())
+      {
+        var chest = State(((IList) State(game.Server, "marks"))[1], "M");
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        Assert.Contains("Send", game.Screen());
+        game.Tap("OnInnerClaimClick");
+        game.Run(1);
+        var claimer = State(chest, "CurrentClaimer");
+        Assert.Equal(StorageImpl.Instance.LastSelectedCreatureId, (long) State(claimer, "CreatureIndexId"));
+
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        Assert.Contains("Speed Up", game.Screen());
+        var me = State(Me(game), "P");
+        var gold = (int) State(me, "Resource1");
+        game.Tap("OnInnerClaimClick");
+        game.Run(1.5);
+        Assert.Equal(80, (int) State(me, "Resource2"));
+        Assert.True((int) State(me, "Resource1") > gold);
+        Assert.False(game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
+      }
+    }
+
+    [Fact]
+    public void MissingEnergyIsBoughtWithGemsOrAnAdAndItsRechargeNotificationScheduled()
+    {
+      UTNotifications.Manager.Instance.CancelNotification(8192);
+      using (var game = OpenMap(0))
+      {
+        var me = State(Me(game), "P");
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        Assert.Contains("You need 2 more energy to open this rewards chest.", game.Screen());
+        game.Find<NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        game.Run(1);
+        Assert.Equal(98, (int) State(me, "Resource2"));
+        Assert.Equal(2, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Value.id == 8192 && n.Key == 300 * 18);
+
+        SetEnergy(game, 0);
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().RefreshPlayerSelf();
+        game.Run(0.5);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
+        game.Run(1);
+        Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
+      }
+    }
+
+    [Fact]
+    public void ANearbyPlayerGetsAMessageInTheirInboxOrAChallengeThroughTheQueue()
+    {
+      using (var game = OpenMap())
+      {
+        var ayla = ((IList) State(game.Server, "accs"))[1];
+        var players = OnlineMaps.instance.markers.Where(m => m.layer == 2).ToList();
+        var near = players.OrderBy(m => OnlineMapsUtils.DistanceBetweenPointsD(m.position, new Vector2(Lng + 0.0003f, Lat + 0.0005f))).First();
+        Click(near);
+        game.Run(0.5);
+        game.Find<PlayerMarkerBehaviour>().OnInnerMessageClick();
+        Assert.True(Example.Host.Type("See you at the fountain"));
+        game.Find<MessageLayerBehaviour>().OnInnerApplyClick();
+        game.Run(1);
+        Assert.Contains(((IList) State(ayla, "Inbox")).Cast<object>(), m => (string) State(m, "Message") == "See you at the fountain");
+
+        Click(near);
+        game.Run(0.5);
+        game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
+        game.RunToScene("Loading");
+        var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
+        Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
+      }
+    }
+
+    [Fact]
+    public void TheTutorialChestIsPlacedBesideThePlayerAndBoughtAsTheTutorialBox()
+    {
+      using (var game = OpenMap(tutorialBattle: 2))
+      {
+        var chest = OnlineMaps.instance.markers.Single(m => m.layer == 1);
+        Assert.Equal(16, OnlineMapsUtils.DistanceBetweenPointsD(chest.position, new Vector2(Lng, Lat)) * 1000, 0);
+        var me = State(Me(game), "P");
+        Click(chest);
+        game.Run(0.5);
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnTakeRewardEvent");
+        game.Run(1);
+        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
+      }
+    }
+
+    /// <summary>The open alert's message, after pressing its button of that caption when one is given.</summary>
+    internal static string Alert(string press = null)
+    {
+      var alert = Object.FindObjectOfType<AlertLayerBehaviour>();
+      if (alert == null) return null;
+      var text = alert.GetComponentInChildren<UnityEngine.UI.Text>().text;
+      if (press != null) alert.GetComponentsInChildren<UnityEngine.UI.Button>(false).First(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == press).onClick.Invoke();
+      return text;
+    }
+
+    [Fact]
+    public void ASpeedUpWithTooFewGemsOpensTheShop()
+    {
+      using (var game = OpenMap())
+      {
+        State(Me(game), "P").GetType().GetProperty("Resource2").SetValue(State(Me(game), "P"), 10);
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        game.Tap("OnInnerClaimClick");
+        game.Run(1);
+        Click(MarkerAt(Lat, Lng + 0.001f));
+        game.Run(0.5);
+        Assert.Contains("Speed Up", game.Screen());
+        game.Tap("OnInnerClaimClick");
+        game.RunToScene("Purchases");
+      }
+    }
+
+    [Fact]
+    public void AChestTheServerRefusesEndsInTheMovingTooFastAlert()
+    {
+      using (var game = OpenMap())
+      {
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        SetEnergy(game, 0);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnTakeRewardEvent");
+        game.Run(2);
+        Assert.Equal("Ooops. Maybe you are moving too fast or too far from the chest. Try again.", Alert("Close"));
+        Assert.Equal(1000, (int) State(State(Me(game), "P"), "Resource1"));
+      }
+    }
+  }
+}
