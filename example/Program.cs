@@ -46,26 +46,29 @@ namespace Example
           root.AddComponent(type);
           foreach (var row in SceneRows.Where(r => r[0] == name))
           {
-            var at = root.transform.Find(row[1]);
+            var at = Find(root.transform, row[1]);
             if (row.Length == 3)
             {
-              at.SetParent(root.transform.Find(row[2]), false);
+              at.SetParent(Find(root.transform, row[2]), false);
               continue;
             }
-            var cells = Array.CreateInstance(ClientType(row[2]), int.Parse(row[3]));
-            for (var i = 0; i < cells.Length; i++)
+            for (var i = 0; i < int.Parse(row[3]); i++)
             {
               var cell = new GameObject(row[2]);
               cell.transform.SetParent(at, false);
-              cells.SetValue(cell.AddComponent(ClientType(row[2])), i);
+              cell.AddComponent(ClientType(row[2]));
             }
-            if (row.Length < 5) continue;
-            var owner = row[4].Split('.');
-            var component = at.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == owner[0]) ?? at.gameObject.AddComponent(ClientType(owner[0]));
-            component.GetType().GetField(owner[1], BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(component, cells);
           }
         };
       }
+    }
+
+    // A placeholder sits in a panel of its own ("<name>Panel/<name>"); a path names only the placeholders.
+    public static Transform Find(Transform at, string path)
+    {
+      foreach (var name in path.Split('/'))
+        if (at != null) at = at.Find(name) ?? at.Find(name + "Panel/" + name);
+      return at;
     }
 
     private static Type ClientType(string name)
@@ -74,14 +77,12 @@ namespace Example
     }
 
     // What a scene file holds beyond blank placeholders: an object nested in another (scene, path below
-    // the scene's root, new parent's path), or cells under a layout (scene, path, cell behaviour, count,
-    // and the Behaviour.field of the layout's object that lists them, if one does).
+    // the scene's root, new parent's path), or cells under a layout (scene, path, cell behaviour, count).
     private static readonly string[][] SceneRows =
     {
       new[] { "Purchases", "rootLayer/boxesSectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource1SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource2SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "6" },
-      new[] { "Achievements", "rootLayer/cellPrefab", "RankStarViewBehaviour", "3", "AchievementCellBehaviour.rankThreeItems" },
       new[] { "Abilities", "editLayer/currentDeckLayout", "editLayer/contentScrollViewLayout" },
       new[] { "Abilities", "editLayer/collectionDeckLayout", "editLayer/contentScrollViewLayout" },
     };

@@ -23,7 +23,7 @@ namespace TelsaFen.Tests
 
     public static Transform At(string path)
     {
-      return Host.FrontScene().GetRootGameObjects().Select(r => r.transform.Find(path)).First(t => t != null);
+      return Host.FrontScene().GetRootGameObjects().Select(r => Host.Find(r.transform, path)).First(t => t != null);
     }
 
     public static string Text(string path)
@@ -76,7 +76,7 @@ namespace TelsaFen.Tests
         game.Run(0.3);
         Assert.Equal("Rank 1", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal("Attack", Front.Text("abilityDetailsLayer/typeText"));
-        Assert.Equal("ENEMY", Front.Under<AbilityEffectViewBehaviour>("abilityDetailsLayer/effectsContentLayout").Single().transform.Find("targetValueText").GetComponent<Text>().text);
+        Assert.Equal("ENEMY", Host.Find(Front.Under<AbilityEffectViewBehaviour>("abilityDetailsLayer/effectsContentLayout").Single().transform, "targetValueText").GetComponent<Text>().text);
         game.Tap("OnInnerActionClick");
         Front.Under<EmptyCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout").Single().OnInnerButtonClick();
         game.Run(0.5);
@@ -156,7 +156,7 @@ namespace TelsaFen.Tests
         game.Tap("OnBuyButtonClick");
 
         // The popup loads the shop by itself (not through HudStateController), in place of every scene.
-        Assert.True(game.RunUntil(() => SceneManager.GetSceneByName("Purchases").isLoaded && SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].transform.Find("rootLayer/resource2Text").GetComponent<Text>().text == "1"));
+        Assert.True(game.RunUntil(() => SceneManager.GetSceneByName("Purchases").isLoaded && Host.Find(SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].transform, "rootLayer/resource2Text").GetComponent<Text>().text == "1"));
         Assert.False(SceneManager.GetSceneByName("Abilities").isLoaded);
         Assert.Equal(50, game.Server.Me.P.Resource1);
         SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].GetComponent<TelsaFen.MeldaVel.Client.Scenes.Purchases.PurchasesBehaviour>().OnBackButtonClick();

@@ -1,4 +1,5 @@
 using System.Linq;
+using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Achievements;
 using UnityEngine.UI;
 using Xunit;
@@ -22,16 +23,16 @@ namespace TelsaFen.Tests
         game.RunToScene("Achievements");
         Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count == 3));
         Assert.Equal(new[] { "Winner", "Photographer", "Critic" }, Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Select(c => c.RewardSpecEntity.Title));
-        Assert.False(Cell("Photographer").transform.Find("applyButton").gameObject.activeSelf);
-        Assert.True(Cell("Winner").transform.Find("applyButton").gameObject.activeSelf);
+        Assert.False(Host.Find(Cell("Photographer").transform, "applyButton").gameObject.activeSelf);
+        Assert.True(Host.Find(Cell("Winner").transform, "applyButton").gameObject.activeSelf);
 
         Cell("Winner").InnerOnCollectReceiver();
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "105"));
         Assert.True(Front.At("gemsPrefab").gameObject.activeSelf);
         var winner = Cell("Winner");
-        Assert.Equal("1/5", winner.transform.Find("progressText").GetComponent<Text>().text);
-        Assert.Equal(new[] { true, false, false }, winner.GetComponentsInChildren<RankStarViewBehaviour>().Where(s => s.name == "RankStarViewBehaviour")
-          .Select(s => s.transform.Find("activeImage").gameObject.activeSelf));
+        Assert.Equal("1/5", Host.Find(winner.transform, "progressText").GetComponent<Text>().text);
+        Assert.Equal(new[] { true, false, false }, winner.GetComponentsInChildren<RankStarViewBehaviour>().Where(s => s.name.StartsWith("rankThreeItems")).Take(3)
+          .Select(s => Host.Find(s.transform, "activeImage").gameObject.activeSelf));
       }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Purchases.Views;
 using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine.UI;
@@ -18,7 +19,7 @@ namespace TelsaFen.Tests
 
     private static string Texts(string section, string field)
     {
-      return string.Join(" ", Cells(section).Select(c => c.transform.Find(field).GetComponent<Text>().text));
+      return string.Join(" ", Cells(section).Select(c => Host.Find(c.transform, field).GetComponent<Text>().text));
     }
 
     [Fact]
@@ -35,7 +36,7 @@ namespace TelsaFen.Tests
         Assert.Equal("100 500 1200", Texts("resource1SectionBehaviour", "nameText"));
         Assert.Equal("10 45 100", Texts("resource1SectionBehaviour", "priceText"));
         Assert.Equal("80 500 1200 2500 6500 14000", Texts("resource2SectionBehaviour", "nameText"));
-        Assert.All(Cells("resource2SectionBehaviour"), c => Assert.Equal("$0.01", c.transform.Find("priceText").GetComponent<Text>().text));
+        Assert.All(Cells("resource2SectionBehaviour"), c => Assert.Equal("$0.01", Host.Find(c.transform, "priceText").GetComponent<Text>().text));
 
         // A chest for 80 gems opens card by card: 200 gold, 4 gems, then its abilities.
         Cells("boxesSectionBehaviour")[0].OnInnerItemClick();

@@ -1,4 +1,5 @@
 using System.Linq;
+using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +11,7 @@ namespace TelsaFen.Tests
   {
     private static string Texts<T>(string layout, string field) where T : Component
     {
-      return string.Join(" ", Front.Under<T>(layout).Select(c => c.transform.Find(field).GetComponent<Text>().text));
+      return string.Join(" ", Front.Under<T>(layout).Select(c => Host.Find(c.transform, field).GetComponent<Text>().text));
     }
 
     [Fact]
