@@ -3,6 +3,7 @@ using System.Reflection;
 using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
 using Xunit;
 
 namespace TelsaFen.Tests
@@ -20,8 +21,9 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
-    public void RootStepsOfMainAndTheDeckShowTheirTextsAndPointersInOrderAndAreStoredAsDone()
+    public void RootStepsOfMainTheMapAndTheDeckShowTheirTextsAndPointersInOrderAndAreStoredAsDone()
     {
+      MapTests.Walk(52.52f, 13.405f);
       using (var game = new Game(start: false))
       {
         // After the first tutorial battle, with an ability that the starter box did not hold.
@@ -37,11 +39,24 @@ namespace TelsaFen.Tests
         Assert.Equal("Let’s go on a treasure hunt!", main.Text);
         Assert.Equal("mapButton", main.Target.name);
 
-        // The map's chest stores step 5; back in Main the next step points at the deck.
-        StorageImpl.Instance.CompleteTutorialStep(5);
-        game.Tap("OnLeaguesClick");
-        game.RunToScene("Ranks");
-        game.Tap("OnBackButtonClick");
+        // The map's step points at the tutorial chest; its reward stores steps 23 and 5.
+        game.Tap("OnMapClick");
+        game.RunToScene("Map");
+        Assert.True(game.RunUntil(() => Overlay("tutorialLayerBehaviour")?.Target != null));
+        var map = Overlay("tutorialLayerBehaviour").Value;
+        Assert.Equal("There’s a chest right nearby! Tap to open it.", map.Text);
+        Assert.Equal("pulseActivePrefab(Clone)", map.Target.name);
+        MapTests.Click(OnlineMaps.instance.markers.Single(m => m.layer == 1));
+        game.Run(0.5);
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnTakeRewardEvent");
+        Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(TutorialScenarios.MapStep1Id)));
+        Assert.True(StorageImpl.Instance.TutorialStepCompleted(5));
+
+        // Back in Main the next step points at the deck.
+        game.Tap("LoadMenuScene");
         game.RunToScene("Main");
         Assert.True(game.RunUntil(() => Overlay("rootLayer/tutorialLayerBehaviour")?.Target?.name == "editCurrentDeckButton"));
         main = Overlay("rootLayer/tutorialLayerBehaviour").Value;
