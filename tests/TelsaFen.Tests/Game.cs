@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine;
@@ -25,6 +26,7 @@ namespace TelsaFen.Tests
       EngineLoop.Reset();
       File.Delete("playerprefs.json");
       typeof(HudStateController).GetProperty("CurrentSceneName").SetValue(null, null);
+      typeof(HudStateController).GetField("purchasesReturnType", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
       Server = new GameServer.Server(0);
       Server.Start();
       Host.FillSceneTable();
