@@ -27,6 +27,7 @@ namespace TelsaFen.Tests
       File.Delete("playerprefs.json");
       typeof(HudStateController).GetProperty("CurrentSceneName").SetValue(null, null);
       typeof(HudStateController).GetField("purchasesReturnType", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+      UTNotifications.Manager.Instance.Scheduled.Clear();
       Server = new GameServer.Server(0);
       Server.Start();
       Host.FillSceneTable();

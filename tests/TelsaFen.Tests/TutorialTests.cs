@@ -26,8 +26,6 @@ namespace TelsaFen.Tests
       MapTests.Walk(52.52f, 13.405f);
       using (var game = new Game(start: false))
       {
-        // Full energy: the map schedules no recharge notification.
-        MapTests.SetEnergy(game, 20);
         // After the first tutorial battle, with an ability that the starter box did not hold.
         StorageImpl.Instance.TutorialComplete = false;
         StorageImpl.Instance.CompleteTutorialStep(4);
