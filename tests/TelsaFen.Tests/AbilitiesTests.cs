@@ -74,12 +74,14 @@ namespace TelsaFen.Tests
         // The collection's ability 99 (type 3, an attack) goes into the empty slot; its details show rank, type and effects.
         Card("collectionDeckLayout", 99).OnInnerButtonClick();
         game.Run(0.3);
+        game.RunUntil(() => Front.Text("abilityDetailsLayer/rankText") == "Rank 1" && Front.Text("abilityDetailsLayer/typeText") == "Attack");
         Assert.Equal("Rank 1", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal("Attack", Front.Text("abilityDetailsLayer/typeText"));
         Assert.Equal("ENEMY", Host.Find(Front.Under<AbilityEffectViewBehaviour>("abilityDetailsLayer/effectsContentLayout").Single().transform, "targetValueText").GetComponent<Text>().text);
         game.Tap("OnInnerActionClick");
         Front.Under<EmptyCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout").Single().OnInnerButtonClick();
         game.Run(0.5);
+        game.RunUntil(() => Deck().Count == 5 && Deck().Contains(99L));
         Assert.Equal(5, Deck().Count);
         Assert.Contains(99L, Deck());
 
@@ -89,11 +91,13 @@ namespace TelsaFen.Tests
         game.Tap("OnInnerActionClick");
         Card("currentDeckLayout", first).OnInnerButtonClick();
         game.Run(0.5);
+        game.RunUntil(() => Deck().FirstOrDefault() == removed);
         Assert.Equal(removed, Deck()[0]);
 
         var shown = Front.Under<StandardCardViewBehaviour>("editLayer/contentScrollViewLayout/currentDeckLayout");
         game.Tap("OnBackButtonClick");
         game.RunToScene("Main");
+        game.RunUntil(() => !game.Server.Me.Creatures[0].ActiveAbilities.Contains(first) && game.Server.Me.Creatures[0].ActiveAbilities.Contains(removed) && game.Server.Me.Creatures[0].ActiveAbilities.Contains(99L));
         var saved = game.Server.Me.Creatures[0].ActiveAbilities;
         Assert.DoesNotContain(first, saved);
         Assert.Contains(removed, saved);
@@ -121,6 +125,7 @@ namespace TelsaFen.Tests
 
         Card("currentDeckLayout", id).OnInnerButtonClick();
         game.Run(0.3);
+        game.RunUntil(() => Front.Text("abilityDetailsLayer/upgradePriceText") == "100");
         Assert.Equal("100", Front.Text("abilityDetailsLayer/upgradePriceText"));
         game.Tap("OnInnerUpgradeButtonClick");
         Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/buyInstantGoldBehavior/priceInGemsText") == "5"));
@@ -131,6 +136,7 @@ namespace TelsaFen.Tests
         game.Tap("OnInnerUpgradeButtonClick");
         Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/resource1Text") == "0"));
         game.Run(0.5);
+        game.RunUntil(() => Front.Text("abilityDetailsLayer/rankText") == "Rank 2" && game.Server.Me.Abilities.Single(a => a.Id == id).CurrentRank.Rank == 2);
         Assert.Equal("Rank 2", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal(2, game.Server.Me.Abilities.Single(a => a.Id == id).CurrentRank.Rank);
       }
@@ -157,6 +163,7 @@ namespace TelsaFen.Tests
 
         // The popup loads the shop by itself (not through HudStateController), in place of every scene.
         Assert.True(game.RunUntil(() => SceneManager.GetSceneByName("Purchases").isLoaded && Host.Find(SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].transform, "rootLayer/resource2Text").GetComponent<Text>().text == "1"));
+        game.RunUntil(() => !SceneManager.GetSceneByName("Abilities").isLoaded);
         Assert.False(SceneManager.GetSceneByName("Abilities").isLoaded);
         Assert.Equal(50, game.Server.Me.P.Resource1);
         SceneManager.GetSceneByName("Purchases").GetRootGameObjects()[0].GetComponent<TelsaFen.MeldaVel.Client.Scenes.Purchases.PurchasesBehaviour>().OnBackButtonClick();
@@ -197,6 +204,7 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => Deck().Count == 5));
         Card("collectionDeckLayout", 1004).OnInnerButtonClick();
         game.Run(0.3);
+        game.RunUntil(() => Front.Text("abilityDetailsLayer/rankText") == "Rank 1" && Front.Text("abilityDetailsLayer/typeText") == "Debuff");
         Assert.Equal("Rank 1", Front.Text("abilityDetailsLayer/rankText"));
         Assert.Equal("Debuff", Front.Text("abilityDetailsLayer/typeText"));
         Assert.False(Front.At("abilityDetailsLayer/rankSlider").gameObject.activeSelf);

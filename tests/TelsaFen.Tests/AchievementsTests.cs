@@ -28,6 +28,8 @@ namespace TelsaFen.Tests
 
         Cell("Winner").InnerOnCollectReceiver();
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "105"));
+        game.RunUntil(() => Front.At("gemsPrefab").gameObject.activeSelf && Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent")
+          .Any(c => c.RewardSpecEntity.Title == "Winner" && Host.Find(c.transform, "progressText").GetComponent<Text>().text == "1/5"));
         Assert.True(Front.At("gemsPrefab").gameObject.activeSelf);
         var winner = Cell("Winner");
         Assert.Equal("1/5", Host.Find(winner.transform, "progressText").GetComponent<Text>().text);
@@ -48,6 +50,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Achievements");
         Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count(c => c.RewardEntity != null) == 3));
         game.Run(0.2);
+        game.RunUntil(() => Front.At("rootLayer/scrollViewContent").gameObject.activeSelf);
         Assert.True(Front.At("rootLayer/scrollViewContent").gameObject.activeSelf);
         Assert.DoesNotContain("No Achievments.", game.Screen());
       }

@@ -69,6 +69,7 @@ namespace TelsaFen.Tests
         Play(game, card);
         Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == skill), 5), "no cast sent");
         game.Run(0.5);
+        game.RunUntil(() => ui.MetaCharacters.All(c => game.Server.Character(c.Key).Health == c.Value.Current.Health));
         foreach (var c in ui.MetaCharacters)
           Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
 
@@ -77,6 +78,7 @@ namespace TelsaFen.Tests
 
         game.Server.Concede(ui.MetaCharacters.Keys.First(k => k != tag));
         Assert.True(game.RunUntil(() => game.Screen().Contains("+ 10"), 10), "no rewards shown: " + game.Screen());
+        game.RunUntil(() => game.Screen().Contains("Enemy Conceded!") && game.Server.Requests().Contains("GET /v1/player/self") && game.Server.Requests().Contains("GET /v1/encounter/" + arenaId));
         Assert.Contains("Enemy Conceded!", game.Screen());
         Assert.Contains("GET /v1/player/self", game.Server.Requests());
         Assert.Contains("GET /v1/encounter/" + arenaId, game.Server.Requests());
@@ -102,7 +104,8 @@ namespace TelsaFen.Tests
         Play(game, card);
         Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -4), 5), "no puppet move sent");
         Assert.True(game.RunUntil(() => game.Screen().Contains("1 / 5"), 10), "no training result: " + game.Screen());
-        Assert.True(StorageImpl.Instance.TutorialStepCompleted(4) && StorageImpl.Instance.TutorialStepCompleted(15));
+        Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(4) && StorageImpl.Instance.TutorialStepCompleted(15)));
+        game.RunUntil(() => TutorialScenarios.BattleIdCurrent == 2);
         Assert.Equal(2, TutorialScenarios.BattleIdCurrent);
       }
     }
@@ -133,6 +136,7 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -6 && a.OptFlags == 2), 5), "no combo sent");
         game.Run(0.5);
         var ui = game.Find<UILayerBehaviour>();
+        game.RunUntil(() => ui.MetaCharacters.All(c => game.Server.Character(c.Key).Health == c.Value.Current.Health));
         foreach (var c in ui.MetaCharacters)
           Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
       }
@@ -161,6 +165,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Main", 30);
         game.Tap("OnBattleClick");
         game.Run(0.5);
+        game.RunUntil(() => GameObject.Find("AlertLayer(Clone)") != null);
         var alert = GameObject.Find("AlertLayer(Clone)");
         Assert.Contains("You need to have 8 cards in your deck to fight!", alert.GetComponentsInChildren<Text>(true).Select(t => t.text));
         Assert.Equal("Main", game.Scene);
@@ -175,6 +180,7 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => game.Server.Requests().Contains("GET /v1/battle/queue/query"), 5), "no polling");
         game.Tap("OnActionButtonClick");
         game.RunToScene("Main");
+        game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/battle/dequeue"));
         Assert.Contains("PUT /v1/battle/dequeue", game.Server.Requests());
       }
     }

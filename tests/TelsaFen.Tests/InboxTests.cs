@@ -55,10 +55,12 @@ namespace TelsaFen.Tests
         game.Find<InputField>().text = "See you there";
         layer.OnInnerApplyClick();
         game.Run(1);
+        game.RunUntil(() => game.Server.InboxOf("p-3").Any(m => m.SenderPlayerId == "g-1" && m.Message == "See you there"));
         Assert.Contains(game.Server.InboxOf("p-3"), m => m.SenderPlayerId == "g-1" && m.Message == "See you there");
 
         Cells()[0].OnInnerCancelClick();
         game.Run(1);
+        game.RunUntil(() => Cells().Select(c => c.name).SequenceEqual(new[] { "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }));
         Assert.Equal(new[] { "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }, Cells().Select(c => c.name));
 
         Cells()[0].OnInnerApplyClick();
@@ -77,8 +79,10 @@ namespace TelsaFen.Tests
         Open(game);
         Cells()[0].OnInnerCancelClick();
         game.Run(1);
+        game.RunUntil(() => Cells().Length == 1);
         Cells()[0].OnInnerCancelClick();
         game.Run(1);
+        game.RunUntil(() => Cells().Length == 0 && NoticeShown(game));
         Assert.Empty(Cells());
         Assert.True(NoticeShown(game));
 
@@ -87,7 +91,7 @@ namespace TelsaFen.Tests
         game.Server.InboxOf("g-1").Add(new PlayerMessageEntity { MessageType = PlayerMessageType.PrivateType, Message = "Again?", SenderPlayerId = "p-2", MessageUuid = "msg-9", At = 1 });
         game.Tap("OnInboxClick");
         game.RunToScene("Inbox");
-        Assert.Single(Cells());
+        Assert.True(game.RunUntil(() => Cells().Length == 1), "the new message is not listed");
         Assert.False(NoticeShown(game));
       }
     }
@@ -123,6 +127,7 @@ namespace TelsaFen.Tests
         Assert.True(game.RunUntil(() => AlertButtons("Retry").Length > 0));
         AlertButtons("Retry").Single().onClick.Invoke();
         game.Run(1);
+        game.RunUntil(() => AlertButtons("Cancel").Length == 1);
         var cancel = AlertButtons("Cancel").Single();
         cancel.onClick.Invoke();
         game.RunToScene("Main");

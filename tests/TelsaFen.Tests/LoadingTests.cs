@@ -13,6 +13,7 @@ namespace TelsaFen.Tests
       {
         game.RunToScene("Main", 30);
         Assert.Equal(1, game.Server.Requests().Count(c => c == "POST /v1/auth"));
+        game.RunUntil(() => game.Server.Requests().Count(c => c == "PUT /v1/purchase/box/initial") == 1);
         Assert.Equal(1, game.Server.Requests().Count(c => c == "PUT /v1/purchase/box/initial"));
         Assert.Equal(game.Server.Me.P.Id, StorageImpl.Instance.PlayerIndexId);
         Assert.True(StorageImpl.Instance.Authorized);
@@ -21,7 +22,7 @@ namespace TelsaFen.Tests
         game.Restart();
         game.RunToScene("Main", 30);
         Assert.Equal(1, game.Server.Requests().Count(c => c == "POST /v1/auth"));
-        Assert.True(game.Server.Requests().Count(c => c == "GET /v1/player/self") > players);
+        Assert.True(game.RunUntil(() => game.Server.Requests().Count(c => c == "GET /v1/player/self") > players));
       }
     }
 

@@ -22,8 +22,10 @@ namespace TelsaFen.Tests
         StorageImpl.Instance.CompleteTutorialStep(11);
         game.Start();
         game.RunToScene("Main", 30);
+        var texts = new[] { "1000", "100", "Guest", "Forest", "1", "TEDDY" };
+        game.RunUntil(() => texts.All(t => game.Screen().Split('\n').Contains(t)));
         var screen = game.Screen().Split('\n');
-        foreach (var text in new[] { "1000", "100", "Guest", "Forest", "1", "TEDDY" }) Assert.Contains(text, screen);
+        foreach (var text in texts) Assert.Contains(text, screen);
         var first = me.Creatures[0].Id;
         Assert.True(game.RunUntil(() => me.Selected == first));
 
@@ -67,6 +69,7 @@ namespace TelsaFen.Tests
         game.Tap("OnInnerCloseClick");
         Assert.True(game.RunUntil(() => game.Screen().Contains("You have entered")), game.Screen());
         Assert.False(lvlUp.gameObject.activeSelf);
+        game.RunUntil(() => StorageImpl.Instance.LastCollectionRankId == 2 && StorageImpl.Instance.LastLeagueRankId == 2);
         Assert.Equal(2, StorageImpl.Instance.LastCollectionRankId);
         Assert.Equal(2, StorageImpl.Instance.LastLeagueRankId);
       }
@@ -121,6 +124,7 @@ namespace TelsaFen.Tests
         game.Find<RootLayerBehaviour>().NotifyPermissionsLayerBehaviour.OnInnerApplyClick();
         Assert.True(game.RunUntil(() => game.Server.Me.Notify != null));
         Assert.Equal(Manager.RegistrationId, game.Server.Me.Notify.TokenContent);
+        game.RunUntil(() => Manager.Instance.Scheduled.Select(n => n.Key).OrderBy(k => k).SequenceEqual(new[] { 86400, 259200 }));
         Assert.Equal(new[] { 86400, 259200 }, Manager.Instance.Scheduled.Select(n => n.Key).OrderBy(k => k));
 
         Manager.Instance.RaiseNotificationClicked(new ReceivedNotification("Hey", "A message", 1, null, null, 0));
@@ -191,6 +195,7 @@ namespace TelsaFen.Tests
         rateMe.OnNowButtonClick();
         Assert.True(game.RunUntil(() => game.Server.Me.Rewards.Single(r => r.Spec.Id == 10).Current == 1));
         Assert.Contains("PUT /v1/reward/type/10", game.Server.Requests());
+        game.RunUntil(() => !rateMe.gameObject.activeSelf && storage.RateMePopupComplete);
         Assert.False(rateMe.gameObject.activeSelf);
         Assert.True(storage.RateMePopupComplete);
       }

@@ -61,6 +61,7 @@ namespace TelsaFen.Tests
       HudStateController.LoadScene(typeof(MapBoxBehaviour));
       game.RunToScene("MapBox");
       game.Run(2);
+      game.RunUntil(() => All<MapMarkerView>().Count(v => v.Id != null) == 3 && All<MapPlayerView>().Count(v => v.Id != null) == 3);
       return game;
     }
 
@@ -90,6 +91,7 @@ namespace TelsaFen.Tests
       {
         var uuid = Uuid(game, 0);
         TapAt(game, Chest(uuid).transform.position);
+        game.RunUntil(() => game.Screen().Contains("Find"));
         Assert.Contains("Find", game.Screen());
         game.Tap("OnClaimReward");
         game.Run(0.5);
@@ -129,6 +131,8 @@ namespace TelsaFen.Tests
         Walk(Lat, Lng + 0.01f);
         Assert.True(game.RunUntil(() => player.position.x - start.x > 1000, 6));
         game.Run(0.5);
+        game.RunUntil(() => All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x) == tile + 2 && System.Math.Abs((double) State(Me(game), "Lng") - (Lng + 0.01f)) < 0.00005
+          && All<MapMarkerView>().Any(v => v.Id == Uuid(game, 0) && Vector3.Distance(v.transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()) <= 50));
         Assert.Equal(tile + 2, All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x));
         Assert.Equal(Lng + 0.01f, (double) State(Me(game), "Lng"), 4);
         Assert.InRange(Vector3.Distance(Chest(Uuid(game, 0)).transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()), 0, 50);
@@ -143,15 +147,18 @@ namespace TelsaFen.Tests
         var uuid = Uuid(game, 1);
         TapAt(game, Chest(uuid).transform.position);
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("Send"));
         Assert.Contains("Send", game.Screen());
         game.Tap("OnStartMissionClick");
         game.Run(1);
+        game.RunUntil(() => State(State(((IList) State(game.Server, "marks"))[1], "M"), "CurrentClaimer") != null);
         var claimer = State(State(((IList) State(game.Server, "marks"))[1], "M"), "CurrentClaimer");
         Assert.Equal(StorageImpl.Instance.LastSelectedCreatureId, (long) State(claimer, "CreatureIndexId"));
 
         // The claim's countdown shows the real time left of the 10-minute mission.
         TapAt(game, Chest(uuid).transform.position);
         game.Run(1);
+        game.RunUntil(() => game.Screen().Contains("Speed Up") && game.Screen().Contains("00:09:5"));
         Assert.Contains("Speed Up", game.Screen());
         Assert.Contains("00:09:5", game.Screen());
         game.Tap("OnFinishMissionClick");
@@ -176,11 +183,12 @@ namespace TelsaFen.Tests
       }))
       {
         var view = Chest((string) State(chest, "Uuid"));
-        Assert.True(Field<Component>(view, "claimerAvatar").gameObject.activeSelf);
+        Assert.True(game.RunUntil(() => Field<Component>(view, "claimerAvatar").gameObject.activeSelf));
         TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
         game.Run(0.5);
         game.Tap("OnStartMissionClick");
         game.Run(1);
+        game.RunUntil(() => (int) State(State(Me(game), "P"), "Resource2") == 70 && (string) State(State(chest, "CurrentClaimer"), "PlayerId") == "g-1");
         var me = State(Me(game), "P");
         Assert.Equal(70, (int) State(me, "Resource2"));
         Assert.Equal("g-1", State(State(chest, "CurrentClaimer"), "PlayerId"));
@@ -193,14 +201,18 @@ namespace TelsaFen.Tests
       using (var game = OpenMapBox(g => SetEnergy(g, 0)))
       {
         TapAt(game, Chest(Uuid(game, 0)).transform.position);
+        game.RunUntil(() => game.Screen().Contains("Find"));
         game.Tap("OnClaimReward");
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("You need 2 more energy to open this rewards chest."));
         Assert.Contains("You need 2 more energy to open this rewards chest.", game.Screen());
         game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.Views.NoEnergyLayerBehaviour>().OnInnerRefreshClick();
         game.Run(1);
+        game.RunUntil(() => game.Screen().Contains("Find"));
         Assert.Contains("Find", game.Screen());
         game.Tap("OnClaimReward");
         game.Run(1);
+        game.RunUntil(() => (int) State(State(Me(game), "P"), "Resource2") == 98 && (int) State(State(State(Me(game), "P"), "Energy"), "CurrentEnergy") == 0 && (int) State(State(Me(game), "P"), "Resource1") > 1000);
         var me = State(Me(game), "P");
         Assert.Equal(98, (int) State(me, "Resource2"));
         Assert.Equal(0, (int) State(State(me, "Energy"), "CurrentEnergy"));
@@ -219,12 +231,14 @@ namespace TelsaFen.Tests
         Assert.True(Example.Host.Type("Meet at the bridge"));
         game.Find<TelsaFen.MeldaVel.Client.Scenes.Inbox.MessageLayerBehaviour>().OnInnerApplyClick();
         game.Run(1);
+        game.RunUntil(() => game.Server.InboxOf("p-2").Any(m => m.Message == "Meet at the bridge"));
         var inbox = ((IList) State(((IList) State(game.Server, "accs"))[1], "Inbox")).Cast<object>();
         Assert.Contains(inbox, m => (string) State(m, "Message") == "Meet at the bridge");
 
         TapAt(game, ayla.transform.position);
         game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
         game.RunToScene("Loading");
+        game.RunUntil(() => ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>().Any(q => (string) State(State(q, "Player"), "PlayerId") == "p-2"));
         var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
         Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
       }
@@ -240,9 +254,12 @@ namespace TelsaFen.Tests
       }))
       {
         TapAt(game, Chest(Uuid(game, 0)).transform.position);
+        game.RunUntil(() => game.Screen().Contains("Find"));
         game.Tap("OnClaimReward");
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("You need 2 more energy to open this rewards chest."));
         game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.Views.NoEnergyLayerBehaviour>().OnInnerRefreshClick();
+        game.RunUntil(() => Alert() != null);
         Assert.Equal("You’re out of Gems. Visit the Shop to get some more", Alert("Ok"));
         game.RunToScene("Purchases");
         Assert.Equal(0, (int) State(State(State(Me(game), "P"), "Energy"), "CurrentEnergy"));
@@ -264,6 +281,7 @@ namespace TelsaFen.Tests
       {
         TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("Open"));
         Assert.Contains("Open", game.Screen());
         game.Tap("OnFinishMissionClick");
         game.RunToScene("BoxReward");

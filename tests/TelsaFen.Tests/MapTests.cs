@@ -48,6 +48,7 @@ namespace TelsaFen.Tests
       game.Tap("OnMapClick");
       game.RunToScene("Map");
       game.Run(2.5);
+      game.RunUntil(() => Shown(1) > 0);
       return game;
     }
 
@@ -68,6 +69,7 @@ namespace TelsaFen.Tests
       using (var game = OpenMap())
       {
         var me = Me(game);
+        game.RunUntil(() => (bool) State(me, "HasPos") && Shown(1) == 3 && Shown(2) == 3);
         Assert.Equal(Lat, (double) State(me, "Lat"), 3);
         Assert.Equal(Lng, (double) State(me, "Lng"), 3);
         Assert.Equal(3, Shown(1));
@@ -81,11 +83,13 @@ namespace TelsaFen.Tests
         Assert.Equal(3, Shown(1));
         Walk(Lat + 0.0002f, Lng);
         game.Run(2);
+        game.RunUntil(() => Shown(1) == 4);
         Assert.Equal(4, Shown(1));
 
         game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().IsVisible = false;
         game.Tap("OnVisibilityToggleValueChanged");
         game.Run(1);
+        game.RunUntil(() => !(bool) State(me, "Visible") && Shown(2) == 0);
         Assert.False(StorageImpl.Instance.VisibleOnMap);
         Assert.False((bool) State(me, "Visible"));
         Assert.Equal(0, Shown(2));
@@ -114,6 +118,7 @@ namespace TelsaFen.Tests
         game.Run(2);
         Click(MarkerAt(Lat + 0.0002f, Lng));
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("Find"));
         Assert.Contains("Find", game.Screen());
         game.Tap("OnInnerOpenRewardClick");
         game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
@@ -122,6 +127,7 @@ namespace TelsaFen.Tests
         game.Tap("OnTakeRewardEvent");
         game.Run(1);
         var me = State(Me(game), "P");
+        game.RunUntil(() => (int) State(me, "Resource1") > 1000 && game.Screen().Contains("Tap the chest to get rewards"));
         Assert.True((int) State(me, "Resource1") > 1000);
         game.Tap("OnChestClick");
         Assert.Contains("Gold", game.Screen());
@@ -130,6 +136,7 @@ namespace TelsaFen.Tests
         game.Tap("OnChestClick");
         game.Run(1);
         var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        game.RunUntil(() => !layer.ContainsMarker(uuid));
         Assert.False(layer.ContainsMarker(uuid));
       }
     }
@@ -142,19 +149,23 @@ namespace TelsaFen.Tests
         var chest = State(((IList) State(game.Server, "marks"))[1], "M");
         Click(MarkerAt(Lat, Lng + 0.001f));
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("Send"));
         Assert.Contains("Send", game.Screen());
         game.Tap("OnInnerClaimClick");
         game.Run(1);
+        game.RunUntil(() => State(chest, "CurrentClaimer") != null);
         var claimer = State(chest, "CurrentClaimer");
         Assert.Equal(StorageImpl.Instance.LastSelectedCreatureId, (long) State(claimer, "CreatureIndexId"));
 
         Click(MarkerAt(Lat, Lng + 0.001f));
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("Speed Up"));
         Assert.Contains("Speed Up", game.Screen());
         var me = State(Me(game), "P");
         var gold = (int) State(me, "Resource1");
         game.Tap("OnInnerClaimClick");
         game.Run(1.5);
+        game.RunUntil(() => (int) State(me, "Resource2") == 80 && (int) State(me, "Resource1") > gold && !game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
         Assert.Equal(80, (int) State(me, "Resource2"));
         Assert.True((int) State(me, "Resource1") > gold);
         Assert.False(game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
@@ -172,9 +183,11 @@ namespace TelsaFen.Tests
         game.Run(2);
         Click(MarkerAt(Lat + 0.0002f, Lng));
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("You need 2 more energy to open this rewards chest."));
         Assert.Contains("You need 2 more energy to open this rewards chest.", game.Screen());
         game.Find<NoEnergyLayerBehaviour>().OnInnerRefreshClick();
         game.Run(1);
+        game.RunUntil(() => (int) State(me, "Resource2") == 98 && (int) State(State(me, "Energy"), "CurrentEnergy") == 2 && UTNotifications.Manager.Instance.Scheduled.Any(n => n.Value.id == 8192 && n.Key == 300 * 18));
         Assert.Equal(98, (int) State(me, "Resource2"));
         Assert.Equal(2, (int) State(State(me, "Energy"), "CurrentEnergy"));
         Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Value.id == 8192 && n.Key == 300 * 18);
@@ -186,6 +199,7 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
         game.Run(1);
+        game.RunUntil(() => (int) State(State(me, "Energy"), "CurrentEnergy") == 20);
         Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
     }
@@ -196,6 +210,7 @@ namespace TelsaFen.Tests
       using (var game = OpenMap())
       {
         var ayla = ((IList) State(game.Server, "accs"))[1];
+        game.RunUntil(() => Shown(2) == 3);
         var players = OnlineMaps.instance.markers.Where(m => m.layer == 2).ToList();
         var near = players.OrderBy(m => OnlineMapsUtils.DistanceBetweenPointsD(m.position, new Vector2(Lng + 0.0003f, Lat + 0.0005f))).First();
         Click(near);
@@ -204,12 +219,14 @@ namespace TelsaFen.Tests
         Assert.True(Example.Host.Type("See you at the fountain"));
         game.Find<MessageLayerBehaviour>().OnInnerApplyClick();
         game.Run(1);
+        game.RunUntil(() => game.Server.InboxOf("p-2").Any(m => m.Message == "See you at the fountain"));
         Assert.Contains(((IList) State(ayla, "Inbox")).Cast<object>(), m => (string) State(m, "Message") == "See you at the fountain");
 
         Click(near);
         game.Run(0.5);
         game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
         game.RunToScene("Loading");
+        game.RunUntil(() => ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>().Any(q => (string) State(State(q, "Player"), "PlayerId") == "p-2"));
         var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
         Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
       }
@@ -230,6 +247,7 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Tap("OnTakeRewardEvent");
         game.Run(1);
+        game.RunUntil(() => (int) State(me, "Resource1") > 1000);
         Assert.True((int) State(me, "Resource1") > 1000);
         Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
@@ -255,8 +273,10 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Tap("OnInnerClaimClick");
         game.Run(1);
+        game.RunUntil(() => State(State(((IList) State(game.Server, "marks"))[1], "M"), "CurrentClaimer") != null);
         Click(MarkerAt(Lat, Lng + 0.001f));
         game.Run(0.5);
+        game.RunUntil(() => game.Screen().Contains("Speed Up"));
         Assert.Contains("Speed Up", game.Screen());
         game.Tap("OnInnerClaimClick");
         game.RunToScene("Purchases");
@@ -278,6 +298,7 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Tap("OnTakeRewardEvent");
         game.Run(2);
+        game.RunUntil(() => Alert() != null);
         Assert.Equal("Ooops. Maybe you are moving too fast or too far from the chest. Try again.", Alert("Close"));
         Assert.Equal(1000, (int) State(State(Me(game), "P"), "Resource1"));
       }

@@ -69,6 +69,7 @@ namespace TelsaFen.Tests
         {
           Cells("resource2SectionBehaviour")[0].OnInnerItemClick();
           game.Run(1);
+          game.RunUntil(() => log.ToString().Contains("Store::Purchase::Failure"));
         }
         finally { Console.SetOut(console); }
         Assert.Contains("Store::Purchase::Failure", log.ToString());
@@ -87,6 +88,7 @@ namespace TelsaFen.Tests
         StorageImpl.Instance.TutorialComplete = false;
         game.Tap("OnShopClick");
         game.RunToScene("Purchases");
+        game.RunUntil(() => Front.Text("rootLayer/titleText") == "The Shop will become available after you complete the tutorial.");
         Assert.Equal("The Shop will become available after you complete the tutorial.", Front.Text("rootLayer/titleText"));
         Assert.True(Front.At("rootLayer/shopBlockedLayout").gameObject.activeSelf);
         Assert.Equal("", Front.Text("rootLayer/resource2Text"));
@@ -96,6 +98,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Main");
         game.Tap("OnShopClick");
         game.RunToScene("Purchases");
+        game.RunUntil(() => Front.Text("rootLayer/titleText") == "Shop");
         Assert.Equal("Shop", Front.Text("rootLayer/titleText"));
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "100"));
       }

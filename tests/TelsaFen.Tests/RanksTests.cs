@@ -32,6 +32,9 @@ namespace TelsaFen.Tests
         game.Tap("OnCollectionRanksButtonClick");
         Assert.True(game.RunUntil(() => Front.At("collectionRanksLayer").gameObject.activeSelf && !Front.At("leaguesLayer").gameObject.activeSelf));
         game.Run(0.2);
+        game.RunUntil(() => Texts<CurrentCollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "rankText") == "1"
+          && Texts<CurrentCollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "pointsSliderText") == "40/100"
+          && Texts<CollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "subtitlePointsText") == "100+ 200+ 300+ 400+");
         Assert.Equal("1", Texts<CurrentCollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "rankText"));
         Assert.Equal("40/100", Texts<CurrentCollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "pointsSliderText"));
         Assert.Equal("100+ 200+ 300+ 400+", Texts<CollectionRankCellBehaviour>("collectionRanksLayer/scrollViewContentLayout", "subtitlePointsText"));

@@ -35,6 +35,7 @@ namespace TelsaFen.Tests
       {
         try
         {
+          game.RunUntil(() => game.Screen().Contains("1/g-1"));
           Assert.Contains("1/g-1", game.Screen());
           Assert.Contains("Version: 19", game.Screen());
 
@@ -51,6 +52,7 @@ namespace TelsaFen.Tests
 
           game.Tap("OnInnerGameCenterButtonClick");
           game.Run(1);
+          game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/auth/connect/google"));
           Assert.Contains("PUT /v1/auth/connect/google", game.Server.Requests());
 
           var token = StorageImpl.Instance.Token;
@@ -58,10 +60,12 @@ namespace TelsaFen.Tests
           game.Tap("OnInnerFacebookButtonClick");
           game.RunToScene("Loading");
           game.RunToScene("Main");
+          game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/auth/connect/facebook"));
           Assert.Contains("PUT /v1/auth/connect/facebook", game.Server.Requests());
           Assert.Equal(token, StorageImpl.Instance.Token);
           game.Tap("OnSettingsClick");
           game.RunToScene("Settings");
+          game.RunUntil(() => !game.Find<Button>("facebookButton").gameObject.activeSelf);
           Assert.False(game.Find<Button>("facebookButton").gameObject.activeSelf);
         }
         finally
@@ -81,6 +85,7 @@ namespace TelsaFen.Tests
         Assert.False(game.Find<Transform>("rootLayer").gameObject.activeSelf);
         game.Tap("OnVersionTextClick");
         game.Run(0.2);
+        game.RunUntil(() => game.Find<Transform>("rootLayer").gameObject.activeSelf);
         Assert.True(game.Find<Transform>("rootLayer").gameObject.activeSelf);
         Assert.False(game.Find<Transform>("publicRootLayer").gameObject.activeSelf);
 
@@ -118,6 +123,7 @@ namespace TelsaFen.Tests
           game.Server.Dispose();
           game.Tap("OnInnerFacebookButtonClick");
           game.Run(1);
+          game.RunUntil(() => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Button>(false)).Any(b => b.GetComponentInChildren<Text>().text == "Ok"));
           var ok = SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Button>(false))
             .Single(b => b.GetComponentInChildren<Text>().text == "Ok");
           ok.onClick.Invoke();

@@ -14,6 +14,7 @@ namespace TelsaFen.Tests
         game.Server.Me.P.Resource2 = 56;
         game.Start();
         game.RunToScene("Main", 30);
+        game.RunUntil(() => game.Screen().Split('\n').Contains("1234") && game.Screen().Split('\n').Contains("56"));
         var screen = game.Screen().Split('\n');
         Assert.Contains("1234", screen);
         Assert.Contains("56", screen);

@@ -35,12 +35,15 @@ namespace TelsaFen.Tests
         game.Tap("OnLeaderBoardClick");
         game.RunToScene("Top");
         Assert.True(Shown(game, "leaderboardPanel"));
+        game.RunUntil(() => Rows().SequenceEqual(new[] { "1 Ayla", "2 Borin", "3 Cato", "4 Guest*" }));
         Assert.Equal(new[] { "1 Ayla", "2 Borin", "3 Cato", "4 Guest*" }, Rows());
         game.Tap("OnInnerCountryButtonClick");
         game.Run(1);
+        game.RunUntil(() => Rows().SequenceEqual(new[] { "1 Ayla", "2 Cato", "3 Guest*" }));
         Assert.Equal(new[] { "1 Ayla", "2 Cato", "3 Guest*" }, Rows());
         game.Tap("OnInnerWeeklyButtonClick");
         game.Run(1);
+        game.RunUntil(() => Rows().SequenceEqual(new[] { "1 Ayla", "2 Borin", "3 Cato", "4 Guest*" }));
         Assert.Equal(new[] { "1 Ayla", "2 Borin", "3 Cato", "4 Guest*" }, Rows());
         game.Tap("OnInnerRootBackButtonClick");
         game.RunToScene("Main");

@@ -53,7 +53,7 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Tap("OnTakeRewardEvent");
         Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(TutorialScenarios.MapStep1Id)));
-        Assert.True(StorageImpl.Instance.TutorialStepCompleted(5));
+        Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(5)));
 
         // Back in Main the next step points at the deck.
         game.Tap("LoadMenuScene");
@@ -81,7 +81,7 @@ namespace TelsaFen.Tests
         game.Run(0.3);
         game.Tap("OnInnerUpgradeButtonClick");
         Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(TutorialScenarios.DeckStep2Id)));
-        Assert.True(StorageImpl.Instance.TutorialStepCompleted(9));
+        Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(9)));
       }
     }
   }
