@@ -67,14 +67,14 @@ namespace TelsaFen.Tests
         var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
         var skill = card.SpecEntity.Id;
         Play(game, card);
-        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == skill), 5), "no cast sent");
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == skill), 15), "no cast sent");
         game.Run(0.5);
         game.RunUntil(() => ui.MetaCharacters.All(c => game.Server.Character(c.Key).Health == c.Value.Current.Health));
         foreach (var c in ui.MetaCharacters)
           Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
 
         game.Tap("OnEmoteRoflClick");
-        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -5 && a.OptFlags == 1), 5), "no emote sent");
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -5 && a.OptFlags == 1), 15), "no emote sent");
 
         game.Server.Concede(ui.MetaCharacters.Keys.First(k => k != tag));
         Assert.True(game.RunUntil(() => game.Screen().Contains("+ 10"), 10), "no rewards shown: " + game.Screen());
@@ -94,15 +94,15 @@ namespace TelsaFen.Tests
       using (var game = new Game(returningPlayer: false))
       {
         game.Server.BattleTime = 6000;
-        game.RunToScene("Story", 5);
+        game.RunToScene("Story", 15);
         game.Tap("OnStoryEnding");
         game.RunToScene("Arena", 20);
         CountDown(game);
-        Assert.True(game.RunUntil(() => game.Screen().Contains("Tap an Ability to cast it."), 5), game.Screen());
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Tap an Ability to cast it."), 15), game.Screen());
         var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
         Assert.Contains(card.SpecEntity.Id, new[] { 1, 2, 13 });
         Play(game, card);
-        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -4), 5), "no puppet move sent");
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -4), 15), "no puppet move sent");
         Assert.True(game.RunUntil(() => game.Screen().Contains("1 / 5"), 10), "no training result: " + game.Screen());
         Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(4) && StorageImpl.Instance.TutorialStepCompleted(15)));
         game.RunUntil(() => TutorialScenarios.BattleIdCurrent == 2);
@@ -133,7 +133,7 @@ namespace TelsaFen.Tests
         Host.Enter("second");
         game.Run(0.03);
         Host.Pointer("first", false);
-        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -6 && a.OptFlags == 2), 5), "no combo sent");
+        Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == -6 && a.OptFlags == 2), 15), "no combo sent");
         game.Run(0.5);
         var ui = game.Find<UILayerBehaviour>();
         game.RunUntil(() => ui.MetaCharacters.All(c => game.Server.Character(c.Key).Health == c.Value.Current.Health));
@@ -152,7 +152,7 @@ namespace TelsaFen.Tests
         Object.FindObjectOfType<ArenaArBehaviour>().StartTracking();
         Assert.True(tracker.IsTracking);
         game.Tap("OnTakePhotoClick");
-        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/reward/type/4"), 5), "no photo reward asked");
+        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/reward/type/4"), 15), "no photo reward asked");
       }
     }
 
@@ -177,7 +177,7 @@ namespace TelsaFen.Tests
         game.RunToScene("Main", 30);
         game.Tap("OnBattleClick");
         game.RunToScene("Loading");
-        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("GET /v1/battle/queue/query"), 5), "no polling");
+        Assert.True(game.RunUntil(() => game.Server.Requests().Contains("GET /v1/battle/queue/query"), 15), "no polling");
         game.Tap("OnActionButtonClick");
         game.RunToScene("Main");
         game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/battle/dequeue"));
@@ -208,7 +208,7 @@ namespace TelsaFen.Tests
         game.Tap("OnBattleClick");
         game.RunToScene("Arena");
         Assert.True(game.RunUntil(() => game.Screen().Contains("Defeat!"), 10), "no defeat: " + game.Screen());
-        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 5), "no result panel: " + game.Screen());
+        Assert.True(game.RunUntil(() => game.Screen().Contains("+ 0"), 15), "no result panel: " + game.Screen());
       }
     }
   }

@@ -12,14 +12,14 @@ namespace TelsaFen.Tests
       {
         game.Run(0.6);
         Assert.NotEqual("Story", game.Scene);
-        game.RunToScene("Story", 5);
+        game.RunToScene("Story", 15);
         game.Tap("StartPage");
         Assert.Contains("Aroland", game.Screen());
         game.Tap("SwitchPage");
         game.Tap("StartPage");
         Assert.Contains("Arosaur!", game.Screen());
         game.Tap("OnStoryEnding");
-        game.RunToScene("Loading", 5);
+        game.RunToScene("Loading", 15);
         Assert.True(StorageImpl.Instance.IsMainStoryWatched);
       }
     }

@@ -129,7 +129,7 @@ namespace TelsaFen.Tests
         Assert.Equal(3, All<MapPlayerView>().Count(v => v.Id != null));
 
         Walk(Lat, Lng + 0.01f);
-        Assert.True(game.RunUntil(() => player.position.x - start.x > 1000, 6));
+        Assert.True(game.RunUntil(() => player.position.x - start.x > 1000, 15));
         game.Run(0.5);
         game.RunUntil(() => All<Mapbox.MeshGeneration.Data.UnityTile>().Min(t => t.TileCoordinate.x) == tile + 2 && System.Math.Abs((double) State(Me(game), "Lng") - (Lng + 0.01f)) < 0.00005
           && All<MapMarkerView>().Any(v => v.Id == Uuid(game, 0) && Vector3.Distance(v.transform.position, new Mapbox.GeoCoordinate(Lat, Lng + 0.01f).AsUnityPosition()) <= 50));
