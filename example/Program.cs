@@ -40,9 +40,10 @@ namespace Example
         {
           var root = new GameObject(name);
           if (name == "Init")
+          {
             new GameObject("HudStateController").AddComponent<HudStateController>();
-          if (name == "Init")
             new GameObject("GooglePlayServices").AddComponent<TelsaFen.MeldaVel.Client.Native.GooglePlayServices>();
+          }
           root.AddComponent(type);
           foreach (var row in SceneRows.Where(r => r[0] == name))
           {

@@ -16,7 +16,7 @@ namespace TelsaFen.Tests
   {
     private const float Lat = 52.52f, Lng = 13.405f;
 
-    /// <summary>A field of the server stand-in's state (its own player is accs[0]).</summary>
+    /// <summary>A field of the server stand-in's state.</summary>
     internal static object State(object o, string name)
     {
       const BindingFlags all = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
@@ -26,7 +26,7 @@ namespace TelsaFen.Tests
 
     internal static object Me(Game game)
     {
-      return ((IList) State(game.Server, "accs"))[0];
+      return game.Server.Me;
     }
 
     internal static void Walk(float lat, float lng)
