@@ -111,6 +111,20 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
+    public void ChangeCreatureOpensTheCreaturesDeckAndBackReturnsToMain()
+    {
+      using (var game = new Game())
+      {
+        Front.ToMain(game);
+        game.Tap("OnChangeCreatureClick");
+        game.RunToScene("Abilities");
+        Assert.True(game.RunUntil(() => Deck().Count == 5));
+        game.Tap("OnBackButtonClick");
+        game.RunToScene("Main");
+      }
+    }
+
+    [Fact]
     public void UpgradeShortOfGoldBuysTheMissingGoldWithGemsThenPaysTheUpgrade()
     {
       using (var game = new Game(start: false))

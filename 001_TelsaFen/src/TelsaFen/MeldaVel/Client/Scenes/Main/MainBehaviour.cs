@@ -365,6 +365,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
         public void OnChangeCreatureClick()
         {
             AudioPlayer.Instance.PlayPreloaded("ButtonClickSoundPrefab");
+            var currentCreature = currentCreatures.Creatures.First(c => c.Id == LastSelectedCreatureId);
+            Args.ObjectArgs = Args.ObjectArgs.PutSafe("__mf_creature_key", currentCreature);
+            Args.ObjectArgs = Args.ObjectArgs.PutSafe("__mf_player_key", currentPlayer);
             AudioPlayer.Instance.PlayLoop(clip, false);
             LoadScene(typeof(AbilitiesBehaviour));
         }
