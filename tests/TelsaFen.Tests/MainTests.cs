@@ -133,6 +133,20 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
+    public void DeclinedNotificationsStayUnregisteredOnTheNextVisit()
+    {
+      using (var game = new Game())
+      {
+        game.RunToScene("Main", 30);
+        game.Find<RootLayerBehaviour>().NotifyPermissionsLayerBehaviour.OnInnerDeclineClick();
+        game.Restart();
+        game.RunToScene("Main", 30);
+        Assert.Empty(Manager.Instance.Scheduled);
+        Assert.Null(game.Server.Me.Notify);
+      }
+    }
+
+    [Fact]
     public void MainSendsThePositionAndKeepsWorkingWhenTheCountryLookupFails()
     {
       var device = Input.location.lastData;
@@ -198,6 +212,25 @@ namespace TelsaFen.Tests
         game.RunUntil(() => !rateMe.gameObject.activeSelf && storage.RateMePopupComplete);
         Assert.False(rateMe.gameObject.activeSelf);
         Assert.True(storage.RateMePopupComplete);
+      }
+    }
+
+    [Fact]
+    public void NeverAskKeepsTheFacebookOfferAwayAfterTenMoreBattles()
+    {
+      using (var game = new Game(start: false))
+      {
+        StorageImpl.Instance.TotalBattlesPlayedSinceLastFbAuthPopupDuringSession = 10;
+        game.Start();
+        Front.ToMain(game);
+        var fbOffer = game.Find<FacebookAuthOffer>();
+        fbOffer.OnNeverButtonClick();
+        StorageImpl.Instance.TotalBattlesPlayedSinceLastFbAuthPopupDuringSession = 10;
+        var refreshes = game.Server.Requests().Count(r => r == "GET /v1/player/self");
+        game.Find<MainBehaviour>().Refresh();
+        game.RunUntil(() => game.Server.Requests().Count(r => r == "GET /v1/player/self") > refreshes);
+        game.Run(1);
+        Assert.False(fbOffer.gameObject.activeSelf);
       }
     }
   }

@@ -65,7 +65,7 @@ namespace TelsaFen.MeldaVel.Client.Settings
     public bool VibrationIsOn { get { return GetBool("vibration_on", true); } set { SetBool("vibration_on", value); } }
     public bool IsDenyCameraUsage { get { return GetBool("deny_camera"); } set { SetBool("deny_camera", value); } }
     public bool IsDenyLocationUsage { get { return GetBool("deny_location"); } set { SetBool("deny_location", value); } }
-    public bool IsDenyNotifyUsage { get { return GetBool("deny_notify"); } set { SetBool("deny_notify", value); } }
+    public bool IsDenyNotifyUsage { get { return GetBool("deny_notify", true); } set { SetBool("deny_notify", value); } }
 
     public bool IsPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType type) { return GetBool("permissions_layer_" + type); }
     public void SetPermissionsLayerShowed(PermissionsLayerBehaviour.PermissionType type, bool isShowed) { SetBool("permissions_layer_" + type, isShowed); }

@@ -147,6 +147,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
             // still blocks it.
             if ((DateTime.UtcNow - Storage.FbAuthPopupLastPostponeTime).TotalHours < 24)
                 return false;
+            if (Storage.FbAuthPopupLastDiscardVersion == Application.version)
+                return false;
             if (!Storage.TutorialComplete)
                 return false;
             
