@@ -142,6 +142,29 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
+    public void APlayerCanStillBeTappedAfterAChestIsOpened()
+    {
+      using (var game = OpenMap())
+      {
+        Walk(Lat + 0.0002f, Lng);
+        game.Run(2);
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        game.Tap("OnInnerOpenRewardClick");
+        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
+        game.Run(0.5);
+        game.Tap("OnStartTrackingEvent");
+        game.Tap("OnTakeRewardEvent");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Tap the chest to get rewards")));
+        for (var i = 0; i < 3; i++) game.Tap("OnChestClick");
+        var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        Assert.True(game.RunUntil(() => layer.gameObject.activeSelf && Shown(2) == 3));
+        Click(OnlineMaps.instance.markers.First(m => m.layer == 2));
+        Assert.True(game.RunUntil(() => game.Find<PlayerMarkerBehaviour>().CurrentMarker != null));
+      }
+    }
+
+    [Fact]
     public void AnOutOfRangeChestIsClaimedWithTheSelectedCreatureAndTheClaimSpedUpWithGems()
     {
       using (var game = OpenMap())

@@ -416,17 +416,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
               r => { mapObject.Marker.texture = r.CropTexture(CropSize); }));
       }
 
-      subscriptions.Add(
-        mapObject.OnInRangeReceiver.Subscribe(r => { onMapObjectInRangeSubject.OnNext(new MarkerHolder(null, r)); })
-      );
-
-      subscriptions.Add(
-        mapObject.OnOutOfRangeReceiver.Subscribe(r => { onMapObjectOutOfRangeSubject.OnNext(new MarkerHolder(null, r)); })
-      );
-
-      subscriptions.Add(
-        mapObject.OnClickToOpenReceiver.Subscribe(r => { onMapObjectOpenSubject.OnNext(new MarkerHolder(null, r)); })
-      );
+      mapObject.OnInRangeReceiver.Subscribe(r => { onMapObjectInRangeSubject.OnNext(new MarkerHolder(null, r)); });
+      mapObject.OnOutOfRangeReceiver.Subscribe(r => { onMapObjectOutOfRangeSubject.OnNext(new MarkerHolder(null, r)); });
+      mapObject.OnClickToOpenReceiver.Subscribe(r => { onMapObjectOpenSubject.OnNext(new MarkerHolder(null, r)); });
     }
 
     public void FixPlayerMarkerShader(OnlineMapsMarker player, bool isEnemy = true)
