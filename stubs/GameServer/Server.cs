@@ -407,6 +407,9 @@ namespace GameServer
       if (c.Is("PUT", "/v1/auth/connect/{network}", false)) return Connect(c.S("network"), c.Read<AuthEntity>());
       if (c.Is("GET", "/v1/meta/collection/ranks", false)) return CollectionRanks();
       if (c.Is("GET", "/v1/meta/leagues/ranks", false)) return Leagues();
+      // Content: a league's arena bundle, a blank placeholder (an empty file, as the included arena1), listed as JSON and served.
+      if (c.Is("GET", "/v1/bundles/league/{leagueId}", false)) return "{\"bundles\":[{\"file_name\":\"arena" + c.I("leagueId") + "\",\"file_url\":\"http://127.0.0.1:" + HttpPort + "/v1/bundles/league/" + c.I("leagueId") + "/arena\",\"size_bytes\":0,\"md5_hash\":\"" + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(new byte[0])) + "\"}]}";
+      if (c.Is("GET", "/v1/bundles/league/{leagueId}/arena", false)) return null;
       if (c.Is("GET", "/v1/meta/creatures/types")) return new CreaturesTypesListEntity { CreaturesTypes = Enumerable.Range(1, 8).Select(t => new CreatureTypeEntity { TypeId = t, Resource2Cost = TypeCost(t) }).ToList() };
       if (c.Is("GET", "/v1/utils/meta/refresh", false)) return null;
       if (c.Is("GET", "/", false)) return "127.0.0.1";

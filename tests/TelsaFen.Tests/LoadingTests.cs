@@ -1,5 +1,9 @@
+using System;
 using System.Linq;
+using TelsaFen.MeldaVel.Client.Assets.Sources;
+using TelsaFen.MeldaVel.Client.Models;
 using TelsaFen.MeldaVel.Client.Settings;
+using UnityEngine;
 using Xunit;
 
 namespace TelsaFen.Tests
@@ -23,6 +27,26 @@ namespace TelsaFen.Tests
         game.RunToScene("Main", 30);
         Assert.Equal(1, game.Server.Requests().Count(c => c == "POST /v1/auth"));
         Assert.True(game.RunUntil(() => game.Server.Requests().Count(c => c == "GET /v1/player/self") > players));
+      }
+    }
+
+    [Fact]
+    public void AfterTheTutorialAMissingLeagueBundleIsDownloadedOnceAndItsArenaLoadsFromIt()
+    {
+      BundleDownloader.ClearBundles();
+      using (var game = new Game(start: false))
+      {
+        game.Server.Me.P.EloRank.Current.LeagueId = 2;
+        game.Start();
+        game.RunToScene("Main", 30);
+        game.Restart();
+        game.RunToScene("Main", 30);
+        Assert.Equal(2, game.Server.Requests().Count(c => c == "GET /v1/bundles/league/2"));
+        Assert.Equal(1, game.Server.Requests().Count(c => c == "GET /v1/bundles/league/2/arena"));
+        GameObject arena = null;
+        Leagues.FetchArenaPrefabForLeagueId(2).Subscribe(a => arena = a);
+        Assert.True(game.RunUntil(() => arena != null));
+        Assert.Equal("2", arena.name);
       }
     }
 

@@ -2,7 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using Facebook.MiniJSON;
 using TelsaFen.MeldaVel.Client.Assets.Sources.Bundles;
+using TelsaFen.MeldaVel.Client.Settings;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -10,8 +14,7 @@ using UnityEngine.Networking;
 namespace TelsaFen.MeldaVel.Client.Assets.Sources
 {
   /// <summary>
-  /// Bundles live in a local folder, filled from the included ones. No bundle server lists any
-  /// bundle, so nothing is ever offered for download.
+  /// Bundles live in a local folder, filled from the included ones and from the game's server.
   /// </summary>
   public static class BundleDownloader
   {
@@ -50,9 +53,24 @@ namespace TelsaFen.MeldaVel.Client.Assets.Sources
       }).ObserveOnMainThread();
     }
 
+    /// <summary>
+    /// The league's bundles that the game's server lists and the local folder lacks or holds with another md5.
+    /// </summary>
     public static IObservable<HashSet<BundleDownloadModel>> GetBundlesToDownload(int leagueId)
     {
-      return Observable.Return(new HashSet<BundleDownloadModel>());
+      UnityWebRequest request = new UnityWebRequest(Urls.ActiveHttpApi(StorageImpl.Instance) + "/v1/bundles/league/" + leagueId, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+      return request.Send().AsObservable().Select(_ =>
+      {
+        Dictionary<string, object> list = Json.Deserialize(request.downloadHandler.text) as Dictionary<string, object>;
+        return new HashSet<BundleDownloadModel>(((List<object>) list["bundles"]).Select(b => new BundleDownloadModel((IDictionary) b))
+          .Where(b => !string.Equals(Md5(Path.Combine(BundlesPath, b.Id)), b.Crc, StringComparison.OrdinalIgnoreCase)));
+      });
+    }
+
+    private static string Md5(string path)
+    {
+      if (!File.Exists(path)) return null;
+      using (MD5 md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(path))).Replace("-", "");
     }
 
     /// <summary>
