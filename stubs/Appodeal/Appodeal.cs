@@ -21,9 +21,6 @@ namespace AppodealAds.Unity.Api
 
         private static IRewardedVideoAdListener rewardedVideoListener;
 
-        public static string AppKey { get; private set; }
-        public static int ShownCount { get; private set; }
-
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener)
         {
             rewardedVideoListener = listener;
@@ -35,7 +32,6 @@ namespace AppodealAds.Unity.Api
 
         public static void initialize(string appKey, int adTypes)
         {
-            AppKey = appKey;
         }
 
         public static void cache(int adTypes)
@@ -55,7 +51,6 @@ namespace AppodealAds.Unity.Api
         /// </summary>
         public static bool show(int adTypes)
         {
-            ShownCount++;
             var listener = rewardedVideoListener;
             if (listener != null && (adTypes & REWARDED_VIDEO) != 0)
             {

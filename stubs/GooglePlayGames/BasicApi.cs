@@ -3,22 +3,17 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public string PermissionRationale { get; private set; }
-        public bool RequiresGooglePlus { get; private set; }
-
         public class Builder
         {
             private readonly PlayGamesClientConfiguration configuration = new PlayGamesClientConfiguration();
 
             public Builder WithPermissionRationale(string rationale)
             {
-                configuration.PermissionRationale = rationale;
                 return this;
             }
 
             public Builder RequireGooglePlus()
             {
-                configuration.RequiresGooglePlus = true;
                 return this;
             }
 

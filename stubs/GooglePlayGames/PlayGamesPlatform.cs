@@ -9,11 +9,9 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance { get; private set; }
 
-        public PlayGamesClientConfiguration Configuration { get; private set; }
-
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Instance = new PlayGamesPlatform { Configuration = configuration };
+            Instance = new PlayGamesPlatform();
         }
 
         public static PlayGamesPlatform Activate()

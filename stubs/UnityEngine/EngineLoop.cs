@@ -4,11 +4,10 @@
 //   EngineLoop.Frame()                    runs one frame; the thread that calls it is the main thread.
 //   EngineLoop.RunUntil(done, seconds)    Frame() every ~5 ms until done() or the timeout; returns done().
 //   EngineLoop.Post(action)               thread-safe; the action runs on the main thread in the next Frame().
-//   EngineLoop.Updated                    raised once a frame after the behaviours' Update (and their coroutines).
 //   EngineLoop.StartCoroutine(routine)    a coroutine owned by no behaviour.
 //   EngineLoop.Reset()                    destroys all objects and scenes, clears SceneManager.SceneBuilders, posts and PlayerPrefs memory.
 // A frame: posted actions, pending scene loads/unloads, Start, FixedUpdate, Update, Invoke, coroutines,
-// Updated, LateUpdate, WaitForEndOfFrame coroutines, then the objects Destroy()ed are destroyed.
+// LateUpdate, WaitForEndOfFrame coroutines, then the objects Destroy()ed are destroyed.
 // Blank placeholders: a component added while a scene builder runs, or made for a Resources prefab, gets
 // its null serialized fields filled (see Fill); GetComponent/GetComponentInChildren on a placeholder
 // GameObject adds a blank component. A host presses a control with button.onClick.Invoke(), toggle.isOn,
@@ -29,8 +28,6 @@ namespace UnityEngine
     private static List<Action> posted = new List<Action>();
     private static readonly Stopwatch clock = Stopwatch.StartNew();
     private static double lastFrame = -1;
-
-    public static event Action Updated;
 
     public static void Post(Action action)
     {
@@ -73,8 +70,6 @@ namespace UnityEngine
       Engine.CallStarted(behaviours, "Update");
       Engine.RunInvokes();
       Engine.StepCoroutines(false);
-      var updated = Updated;
-      if (updated != null) Engine.Safe(updated);
       Engine.CallStarted(behaviours, "LateUpdate");
       Engine.StepCoroutines(true);
       Engine.RunDestroys();

@@ -32,11 +32,6 @@ namespace UnityEngine
       return a + (b - a) * t;
     }
 
-    public static float Distance(Vector2 a, Vector2 b)
-    {
-      return (a - b).magnitude;
-    }
-
     public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
     public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
     public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
@@ -234,13 +229,10 @@ namespace UnityEngine
     public static int Abs(int i) { return Math.Abs(i); }
     public static float Sin(float f) { return (float) Math.Sin(f); }
     public static float Cos(float f) { return (float) Math.Cos(f); }
-    public static float Atan(float f) { return (float) Math.Atan(f); }
     public static float Atan2(float y, float x) { return (float) Math.Atan2(y, x); }
     public static float Sqrt(float f) { return (float) Math.Sqrt(f); }
     public static float Max(float a, float b) { return Math.Max(a, b); }
     public static int Max(int a, int b) { return Math.Max(a, b); }
-    public static float Min(float a, float b) { return Math.Min(a, b); }
-    public static int Min(int a, int b) { return Math.Min(a, b); }
     public static int CeilToInt(float f) { return (int) Math.Ceiling(f); }
     public static int FloorToInt(float f) { return (int) Math.Floor(f); }
     public static int RoundToInt(float f) { return (int) Math.Round(f, MidpointRounding.ToEven); }
@@ -289,12 +281,6 @@ namespace UnityEngine
     public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
     public static Color magenta { get { return new Color(1, 0, 1); } }
     public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
-
-    public static Color Lerp(Color a, Color b, float t)
-    {
-      t = Mathf.Clamp01(t);
-      return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-    }
 
     public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
     public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }

@@ -18,12 +18,5 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             return Conversions.MetersToLatLon(meters);
         }
 
-        extension(GeoCoordinate)
-        {
-            public static GeoCoordinate operator +(GeoCoordinate a, GeoCoordinate b)
-            {
-                return new GeoCoordinate(a.Latitude + b.Latitude, a.Longitude + b.Longitude);
-            }
-        }
     }
 }

@@ -77,10 +77,10 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox.Views
             var claimer = context.Model.CurrentClaimer;
             // EndsAt and RichTime.UnixTime() are both Unix milliseconds; a claimer ending at
             // 100000 seen at 40000 leaves 60 seconds.
-            var millisLeft = claimer.EndsAt - RichTime.UnixTime();
+            var secondsLeft = claimer.EndsAt - RichTime.UnixTime();
             // Zero or a negative value means the end time has already passed, so no countdown is
             // started.
-            if (millisLeft <= 0)
+            if (secondsLeft <= 0)
             {
                 ShowFinished();
             }
@@ -90,7 +90,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox.Views
 
                 // ShowFinished runs as the countdown's completion callback, swapping the speed-up
                 // button for the open button without a new Render.
-                timeTillFinish.StartCountdown(millisLeft, ShowFinished);
+                timeTillFinish.StartCountdown(secondsLeft, ShowFinished);
             }
         }
 
