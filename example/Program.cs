@@ -8,14 +8,23 @@
 //   type TEXT           types into the front scene's input field
 //   screen              prints the visible texts of the front scene
 //   wait SECONDS        lets the frames run
+//   fix LAT LNG         the device's location fix at that latitude and longitude
+//   toggle NAME [HANDLER]   flips the front scene's toggle of that name and calls its handler
+//   look NAME           whether the front scene's objects of that name are shown (a toggle: on or off)
+//   map                 lists the map's chests and players as the display shows them
+//   marker N            taps the Nth object of that list
+//   notify TEXT         a notification with that text arrives
+//   notify-tap          the user taps the notification
 //   quit
 // Usage: dotnet run --project example -- [--local PORT] [SCENE]
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using TelsaFen.MeldaVel.Client.Scenes.MapBox;
 using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -48,6 +57,11 @@ namespace Example
           foreach (var row in SceneRows.Where(r => r[0] == name))
           {
             var at = Find(root.transform, row[1]);
+            if (row.Length == 2)
+            {
+              at.gameObject.SetActive(false);
+              continue;
+            }
             if (row.Length == 3)
             {
               at.SetParent(Find(root.transform, row[2]), false);
@@ -60,8 +74,10 @@ namespace Example
               cell.AddComponent(ClientType(row[2]));
             }
           }
+          if (name == "MapBox") MapBoxData(root.GetComponent<MapBoxBehaviour>());
         };
       }
+      foreach (var row in FieldRows) SceneManager.FieldRefs[row[0]] = row[1];
     }
 
     // A placeholder sits in a panel of its own ("<name>Panel/<name>"); a path names only the placeholders.
@@ -77,10 +93,14 @@ namespace Example
       return typeof(HudStateController).Assembly.GetTypes().First(t => t.Name == name);
     }
 
-    // What a scene file holds beyond blank placeholders: an object nested in another (scene, path below
-    // the scene's root, new parent's path), or cells under a layout (scene, path, cell behaviour, count).
+    // What a scene file holds beyond blank placeholders: an object that starts hidden (scene, path below the
+    // scene's root), an object nested in another (scene, path, new parent's path), or cells under a layout
+    // (scene, path, cell behaviour, count).
     private static readonly string[][] SceneRows =
     {
+      new[] { "Main", "rateMePopupLayer" },
+      new[] { "Main", "fbAuthOffer" },
+      new[] { "MapBox", "markersDetector", "playerPositionRoot" },
       new[] { "Purchases", "rootLayer/boxesSectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource1SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource2SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "6" },
@@ -161,6 +181,102 @@ namespace Example
     {
       return InFront<Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)).ToList();
     }
+
+    // Fields a scene or prefab file points at a prefab (an asset) or at the object that carries the component.
+    private static readonly string[][] FieldRows =
+    {
+      new[] { "UILayerBehaviour.timedEffectPrefab", "prefab" },
+      new[] { "ActiveCardBehaviour.root", "own" },
+      new[] { "MapBoxBehaviour.markerPrefab", "prefab" },
+      new[] { "MapBoxBehaviour.playerPrefab", "prefab" },
+    };
+
+    private static T FieldOf<T>(object o, string name)
+    {
+      return (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    // What the MapBox scene file sets: the prefabs' physics layers and the player's collider, and the tile
+    // tiers (a 611.5-unit tile at zoom 16 is one unit per metre).
+    private static void MapBoxData(MapBoxBehaviour map)
+    {
+      FieldOf<MapMarkerView>(map, "markerPrefab").gameObject.layer = LayerMask.NameToLayer("MapMarker");
+      FieldOf<MapPlayerView>(map, "playerPrefab").gameObject.layer = LayerMask.NameToLayer("MapPlayer");
+      FieldOf<MapPlayerView>(map, "playerPrefab").gameObject.AddComponent<CapsuleCollider>();
+      foreach (var tier in new[] { "topSettings", "midSettings", "lowSettings" })
+      {
+        var t = FieldOf<MapDetailsTierConfig>(FieldOf<TileController>(map, "tileController"), tier);
+        t.TileSize = 611.5f;
+        t.Zoom = 16;
+        t.MetersToHorizon = 700;
+      }
+    }
+
+    // The user flips the toggle, and its inspector event calls the handler.
+    public static bool Toggle(string[] args)
+    {
+      var toggle = InFront<Toggle>().FirstOrDefault(t => t.name == args[0]);
+      if (toggle == null) return false;
+      toggle.isOn = !toggle.isOn;
+      return args.Length < 2 || Tap(args[1]);
+    }
+
+    public static bool Look(string name)
+    {
+      var found = FrontScene().GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Where(t => t.name == name).ToList();
+      foreach (var t in found)
+      {
+        var toggle = t.GetComponents<Toggle>().FirstOrDefault();
+        Console.WriteLine(name + (t.gameObject.activeInHierarchy ? " shown" : " hidden") + (toggle == null ? "" : toggle.isOn ? " on" : " off"));
+      }
+      return found.Count > 0;
+    }
+
+    // The map's chests and players as the display shows them, each with the tap on it: Map's markers in
+    // view (metres from the view's centre), or MapBox's views (metres from the player).
+    public static List<KeyValuePair<string, Action>> MapObjects()
+    {
+      var list = new List<KeyValuePair<string, Action>>();
+      var map = FrontScene().name == "Map" ? OnlineMaps.instance : null;
+      foreach (var m in map == null ? new OnlineMapsMarker[0] : map.markers.Where(m => m.inMapView).ToArray())
+      {
+        var east = OnlineMapsUtils.DistanceBetweenPointsD(map.position, new Vector2(m.position.x, map.position.y)) * 1000 * Math.Sign(m.position.x - map.position.x);
+        var north = OnlineMapsUtils.DistanceBetweenPointsD(map.position, new Vector2(map.position.x, m.position.y)) * 1000 * Math.Sign(m.position.y - map.position.y);
+        list.Add(new KeyValuePair<string, Action>($"{new[] { "you", "chest", "player" }[m.layer]} {east:0} m east {north:0} m north", () => map.control.Tap(m)));
+      }
+      foreach (var view in InFront<MonoBehaviour>().Where(b => b is MapMarkerView || b is MapPlayerView))
+      {
+        var d = view.transform.position - FieldOf<Transform>(InFront<MapBoxBehaviour>().First(), "playerPositionRoot").position;
+        var at = Camera.main.WorldToScreenPoint(view.transform.position);
+        list.Add(new KeyValuePair<string, Action>($"{(view is MapMarkerView ? "chest" : "player")} {d.x:0} m east {d.z:0} m north", () => EngineLoop.StartCoroutine(TapAt(at))));
+      }
+      return list;
+    }
+
+    private static IEnumerator TapAt(Vector3 screen)
+    {
+      Input.mousePosition = screen;
+      Input.SetMouseButton(0, true);
+      yield return null;
+      yield return null;
+      Input.SetMouseButton(0, false);
+    }
+
+    public static bool Marker(int n)
+    {
+      var shown = MapObjects();
+      if (n < 1 || n > shown.Count) return false;
+      shown[n - 1].Value();
+      return true;
+    }
+
+    public static UTNotifications.ReceivedNotification LastNotification = new UTNotifications.ReceivedNotification("", "", 0, null, null, 0);
+
+    public static void Notify(string text)
+    {
+      LastNotification = new UTNotifications.ReceivedNotification("TelsaFen", text, 1, null, null, 1);
+      UTNotifications.Manager.Instance.RaiseNotificationsReceived(new[] { LastNotification });
+    }
   }
 
   public static class Program
@@ -215,6 +331,18 @@ namespace Example
             foreach (var text in Host.Screen()) Console.WriteLine(text);
             break;
           case "wait": waitUntil = DateTime.UtcNow.AddSeconds(double.Parse(rest ?? "1")); break;
+          case "fix":
+            var fix = rest.Split(' ');
+            Input.location.lastData = new LocationInfo { latitude = float.Parse(fix[0]), longitude = float.Parse(fix[1]), horizontalAccuracy = 5 }; break;
+          case "toggle": done = Host.Toggle(rest.Split(' ')); break;
+          case "look": done = Host.Look(rest); break;
+          case "map":
+            var shown = Host.MapObjects();
+            for (var n = 0; n < shown.Count; n++) Console.WriteLine(n + 1 + " " + shown[n].Key);
+            break;
+          case "marker": done = Host.Marker(int.Parse(rest)); break;
+          case "notify": Host.Notify(rest ?? ""); break;
+          case "notify-tap": UTNotifications.Manager.Instance.RaiseNotificationClicked(Host.LastNotification); break;
           case "": break;
           default: done = false; break;
         }

@@ -150,6 +150,16 @@ public class OnlineMapsTileSetControl : MonoBehaviour
         current = this;
     }
 
+    /// <summary>
+    /// A tap on the map over a marker: the press, the marker's click, the release.
+    /// </summary>
+    public void Tap(OnlineMapsMarkerBase marker)
+    {
+        OnMapPress?.Invoke();
+        marker.OnClick?.Invoke(marker);
+        OnMapRelease?.Invoke();
+    }
+
     public Vector3 GetWorldPosition(Vector2 coords)
     {
         var map = GetComponent<OnlineMaps>();

@@ -2,6 +2,8 @@
 //
 // Host contract:
 //   SceneManager.SceneBuilders["Name"] = () => { var go = new GameObject("Name"); go.AddComponent<NameBehaviour>(); };
+//   SceneManager.FieldRefs["Type.field"] = "prefab" | "own"   the scene or prefab file points that field at a prefab
+//     (its placeholder is an asset) or at the object that carries the component.
 // LoadScene/LoadSceneAsync("Name") runs the builder during a later Frame(). While it runs, every root
 // GameObject created belongs to the scene being loaded and stands for the scene file's object (GetComponent<T>
 // on it adds a blank T it lacks), and each component added gets blank placeholders
@@ -65,6 +67,7 @@ namespace UnityEngine.SceneManagement
   public static class SceneManager
   {
     public static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
+    public static readonly Dictionary<string, string> FieldRefs = new Dictionary<string, string>();
 
     private static readonly List<Action> pending = new List<Action>();
 

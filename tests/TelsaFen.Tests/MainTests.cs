@@ -177,9 +177,6 @@ namespace TelsaFen.Tests
         var main = game.Find<MainBehaviour>();
         var rateMe = game.Find<RateMePopupBehavior>();
         var fbOffer = game.Find<FacebookAuthOffer>();
-        // Hidden, as the scene file holds them.
-        rateMe.gameObject.SetActive(false);
-        fbOffer.gameObject.SetActive(false);
         main.Refresh();
         game.Run(1);
         Assert.False(rateMe.gameObject.activeSelf);

@@ -24,39 +24,11 @@ namespace TelsaFen.Tests
       return (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
-    /// <summary>
-    /// What the MapBox scene file holds beyond blank placeholders: the prefabs' physics layers and the player's collider, the
-    /// tile tiers (a 611.5-unit tile at zoom 16 is one unit per metre) and the chest detector riding
-    /// on the player.
-    /// </summary>
-    private static void MapBoxSceneData()
-    {
-      var build = SceneManager.SceneBuilders["MapBox"];
-      SceneManager.SceneBuilders["MapBox"] = () =>
-      {
-        build();
-        var map = Object.FindObjectOfType<MapBoxBehaviour>();
-        Field<MapMarkerView>(map, "markerPrefab").gameObject.layer = LayerMask.NameToLayer("MapMarker");
-        Field<MapPlayerView>(map, "playerPrefab").gameObject.layer = LayerMask.NameToLayer("MapPlayer");
-        Field<MapPlayerView>(map, "playerPrefab").gameObject.AddComponent<CapsuleCollider>();
-        var tiles = Field<TileController>(map, "tileController");
-        foreach (var tier in new[] { "topSettings", "midSettings", "lowSettings" })
-        {
-          var t = Field<MapDetailsTierConfig>(tiles, tier);
-          t.TileSize = 611.5f;
-          t.Zoom = 16;
-          t.MetersToHorizon = 700;
-        }
-        Field<Detector>(map, "markersDetector").transform.SetParent(Field<Transform>(map, "playerPositionRoot"), false);
-      };
-    }
-
     private static Game OpenMapBox(System.Action<Game> serverState = null)
     {
       Walk(Lat, Lng);
       var game = new Game();
       serverState?.Invoke(game);
-      MapBoxSceneData();
       game.RunToScene("Main", 30);
       HudStateController.LoadScene(typeof(MapBoxBehaviour));
       game.RunToScene("MapBox");
