@@ -10,8 +10,6 @@ namespace UTNotifications
         public readonly string text;
         public readonly int id;
         public readonly IDictionary<string, string> userData;
-        public readonly string notificationProfile;
-        public readonly int badgeNumber;
 
         public ReceivedNotification(string title, string text, int id, IDictionary<string, string> userData, string notificationProfile, int badgeNumber)
         {
@@ -19,8 +17,6 @@ namespace UTNotifications
             this.text = text;
             this.id = id;
             this.userData = userData ?? new Dictionary<string, string>();
-            this.notificationProfile = notificationProfile;
-            this.badgeNumber = badgeNumber;
         }
     }
 
@@ -38,8 +34,6 @@ namespace UTNotifications
         /// Pending notifications with the delay, in seconds, they were scheduled with.
         /// </summary>
         public readonly List<KeyValuePair<int, ReceivedNotification>> Scheduled = new List<KeyValuePair<int, ReceivedNotification>>();
-
-        public int Badge { get; private set; }
 
         /// <summary>
         /// Registers at once: the handlers attached by then hear the local registration id.
@@ -64,7 +58,6 @@ namespace UTNotifications
 
         public void SetBadge(int badgeNumber)
         {
-            Badge = badgeNumber;
         }
 
         public void RaiseNotificationsReceived(IList<ReceivedNotification> notifications)
