@@ -1,12 +1,13 @@
 // The start: plays Unity's part for the client. It fills the engine stand-in's scene table by the
-// client's naming rule (scene X holds XBehaviour; Init also holds the persistent HudStateController),
-// points the client at this machine, loads the first scene and runs the frame loop. Standard input
-// stands in for the touch screen and the display:
-//   tap HANDLER [ARG]   calls the public handler of that name on the front scene's behaviours
-//   press NAME / release NAME   presses or releases the pointer-handling object of that name
-//   enter NAME          the pointer moves onto that object;  move X Y   the pointer's screen position
+// client's naming rule (scene X holds XBehaviour; the first scene also holds the persistent HudStateController),
+// starts the server stand-in on the --local port, points the client at it, loads the first scene and runs
+// the frame loop. Standard input stands in for the touch screen and the display (a TARGET is
+// [PATH/]NAME[#N], see Pick; the front scene comes first, then what is shown outside it):
+//   tap TARGET [ARG]    calls that public handler on a shown behaviour, else presses the shown button of that name or caption
+//   press TARGET / release TARGET   presses or releases the pointer-handling object of that name
+//   enter TARGET        the pointer moves onto that object;  move X Y   the pointer's screen position
 //   type TEXT           types into the front scene's input field
-//   screen              prints the visible texts of the front scene
+//   screen              prints the shown texts
 //   wait SECONDS        lets the frames run
 //   quit
 // Usage: dotnet run --project example -- [--local PORT] [SCENE]
@@ -15,6 +16,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using TelsaFen.MeldaVel.Client.Settings;
 using UnityEngine;
@@ -39,7 +41,7 @@ namespace Example
         SceneManager.SceneBuilders[name] = () =>
         {
           var root = new GameObject(name);
-          if (name == "Init")
+          if (UnityEngine.Object.FindObjectOfType<HudStateController>() == null)
           {
             new GameObject("HudStateController").AddComponent<HudStateController>();
             new GameObject("GooglePlayServices").AddComponent<TelsaFen.MeldaVel.Client.Native.GooglePlayServices>();
@@ -95,28 +97,66 @@ namespace Example
       PlayerPrefs.Save();
     }
 
-    public static Scene FrontScene()
+    // The server stand-in runs in this process on that port and stops with it; one already serving there is used instead.
+    public static void StartServer(int port)
     {
-      return SceneManager.GetSceneByName(HudStateController.CurrentSceneName ?? "Init");
+      try { new GameServer.Server(port).Start(); }
+      catch (System.Net.HttpListenerException) { Console.WriteLine("using the server already on port " + port); }
     }
 
+    // The scene HudStateController shows, else the one the client (SceneManager.LoadScene) or the command line loaded.
+    public static Scene FrontScene()
+    {
+      var scene = SceneManager.GetSceneByName(HudStateController.CurrentSceneName);
+      return scene.isLoaded ? scene : SceneManager.GetActiveScene();
+    }
+
+    // The front scene first, then what is shown outside it (alerts made in Init, objects kept across scenes).
     private static IEnumerable<T> InFront<T>() where T : Component
     {
       var scene = FrontScene();
-      if (!scene.isLoaded) return Enumerable.Empty<T>();
-      return scene.GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<T>(false));
+      var front = scene.isLoaded ? scene.GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<T>(false)) : Enumerable.Empty<T>();
+      return front.Concat(UnityEngine.Object.FindObjectsOfType<T>()).Distinct();
     }
 
+    // A target is [PATH/]NAME[#N]: the N-th (from 1) shown match of NAME whose object lies under objects named
+    // by the steps of PATH, in that order at any depth (e.g. notifyLayer/OnAllowClick, ActiveCardPrefab(Clone)#2).
+    private static IEnumerable<T> Pick<T>(string target, Func<T, string, bool> match) where T : Component
+    {
+      var at = target.Split('#');
+      var steps = at[0].Split('/');
+      var under = new Regex("/" + string.Join("/(.*/)?", steps.Take(steps.Length - 1).Select(Regex.Escape)) + "/");
+      return InFront<T>().Where(c => match(c, steps.Last()) && (steps.Length == 1 || under.IsMatch(PathOf(c.transform))))
+        .Skip(at.Length > 1 ? int.Parse(at[1]) - 1 : 0).Take(1);
+    }
+
+    private static string PathOf(Transform t)
+    {
+      return t == null ? "/" : PathOf(t.parent) + t.name + "/";
+    }
+
+    // As in Unity's event system, an exception in a handler is logged and the frames go on.
+    private static void Safe(Action call)
+    {
+      try { call(); }
+      catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
+    }
+
+    // A handler of a shown behaviour (method is that of the match just picked), else a shown button of that name or caption (e.g. an alert's).
     public static bool Tap(string handler, string arg = null)
     {
-      foreach (var behaviour in InFront<MonoBehaviour>())
+      MethodInfo method = null;
+      foreach (var behaviour in Pick<MonoBehaviour>(handler, (b, name) => (method = b.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance)) != null))
       {
-        var method = behaviour.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.Instance);
-        if (method == null) continue;
         var parameters = method.GetParameters();
         var args = parameters.Select(p => arg == null ? (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)
           : Convert.ChangeType(arg, p.ParameterType)).ToArray();
-        method.Invoke(behaviour, args);
+        Safe(() => method.Invoke(behaviour, args));
+        return true;
+      }
+      foreach (var button in Pick<Button>(handler, (b, name) => b.name == name || b.GetComponentsInChildren<Text>().Any(t => t.text == name)))
+      {
+        Safe(button.onClick.Invoke);
         return true;
       }
       return false;
@@ -124,16 +164,14 @@ namespace Example
 
     public static bool Pointer(string name, bool down)
     {
-      // A prefab instance the code made itself may sit outside the front scene's hierarchy.
-      var made = GameObject.Find(name);
-      foreach (var target in InFront<Transform>().Where(t => t.name == name).Concat(made == null ? new Transform[0] : new[] { made.transform }).Take(1))
+      foreach (var target in Pick<Transform>(name, (t, n) => t.name == n))
       {
         var data = new PointerEventData(EventSystem.current);
         Input.SetMouseButton(0, down);
         foreach (var handler in target.GetComponents<MonoBehaviour>())
         {
-          if (down && handler is IPointerDownHandler) ((IPointerDownHandler)handler).OnPointerDown(data);
-          if (!down && handler is IPointerUpHandler) ((IPointerUpHandler)handler).OnPointerUp(data);
+          if (down && handler is IPointerDownHandler) Safe(() => ((IPointerDownHandler)handler).OnPointerDown(data));
+          if (!down && handler is IPointerUpHandler) Safe(() => ((IPointerUpHandler)handler).OnPointerUp(data));
         }
         return true;
       }
@@ -142,10 +180,10 @@ namespace Example
 
     public static bool Enter(string name)
     {
-      var target = GameObject.Find(name);
+      var target = Pick<Transform>(name, (t, n) => t.name == n).Select(t => t.gameObject).FirstOrDefault();
       if (target == null) return false;
       var data = new PointerEventData(EventSystem.current) { pointerEnter = target };
-      foreach (var handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(data);
+      foreach (var handler in target.GetComponents<IPointerEnterHandler>()) Safe(() => handler.OnPointerEnter(data));
       return true;
     }
 
@@ -177,6 +215,7 @@ namespace Example
 
       Host.FillSceneTable();
       Host.UseLocalServer(port);
+      Host.StartServer(port);
       SceneManager.LoadSceneAsync(first, LoadSceneMode.Additive);
 
       var commands = new BlockingCollection<string>();
@@ -211,7 +250,7 @@ namespace Example
             Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0); break;
           case "type": done = Host.Type(rest ?? ""); break;
           case "screen":
-            Console.WriteLine("--- " + HudStateController.CurrentSceneName + " ---");
+            Console.WriteLine("--- " + Host.FrontScene().name + " ---");
             foreach (var text in Host.Screen()) Console.WriteLine(text);
             break;
           case "wait": waitUntil = DateTime.UtcNow.AddSeconds(double.Parse(rest ?? "1")); break;

@@ -112,6 +112,11 @@ namespace UnityEngine
       foreach (var o in Engine.LiveObjects(type)) return o;
       return null;
     }
+
+    public static T[] FindObjectsOfType<T>() where T : Object
+    {
+      return Engine.LiveObjects(typeof(T)).Cast<T>().ToArray();
+    }
   }
 
   public sealed class GameObject : Object
