@@ -93,6 +93,8 @@ namespace Example
       StorageImpl.Instance.LocalEnv = true;
       PlayerPrefs.SetInt(Urls.LocalPortKey, port);
       PlayerPrefs.Save();
+      // The country lookup's hosts resolve to the server stand-in, which answers both.
+      foreach (var host in new[] { "api.ipify.org", "freegeoip.net" }) UnityEngine.Networking.UnityWebRequest.Hosts[host] = "http://127.0.0.1:" + port;
     }
 
     public static Scene FrontScene()

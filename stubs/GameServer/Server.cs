@@ -35,8 +35,8 @@ namespace GameServer
   {
     /// <summary>Milliseconds a battle lasts after READY; then the final packet goes out.</summary>
     public int BattleTime = 90000;
-    /// <summary>Polls of GET /v1/battle/queue/query answered QueueEmpty before the pass (0: the enqueue answers it).</summary>
-    public int QueueWait;
+    /// <summary>Polls of GET /v1/battle/queue/query answered QueueEmpty before the pass against a player (0: the enqueue answers it); the AI answers at once.</summary>
+    public int QueueWait = 3;
     public int HttpPort { get; private set; }
     public int BattlePort { get; private set; }
     /// <summary>The guest's account, for tests to read.</summary>
@@ -85,7 +85,7 @@ namespace GameServer
       public string Self, Opp;
       public bool Ai, Over;
       public long EndsAt;
-      public Timer Timer;
+      public Timer Timer, Mana;
       public Stream Out;
       public Dictionary<string, CharacterEntity> Chars;
       public EncounterEntity Encounter;
@@ -108,7 +108,8 @@ namespace GameServer
       battle = new TcpListener(IPAddress.Loopback, battlePort);
 
       var me = NewAcc(1, "g-1", "Guest", "US", 0, 1);
-      me.P.Resource1 = 1000;
+      me.P.Resource1 = 150; // an upgrade (100) or two leaves the guest short of gold
+      me.P.CollectionRank.CurrentPoints = 90; // one win or upgrade short of collection rank 2
       me.P.Resource2 = 100;
       me.Selected = me.Creatures[0].Id;
       me.Abilities.Add(Ability(99, 3, 1, 3)); // in the collection, not in the deck
@@ -129,6 +130,7 @@ namespace GameServer
       me.Rewards.Add(Reward(10, "Critic", "Rate the game %current time", 0, new List<int> { 1 }, new List<int> { 10 }));
       double[] m = { 0.0002, 0, 0, 0.001, -0.003, 0.002 };
       for (int r = 1; r <= 3; r++) marks.Add(NewMark(r, m[2 * r - 2], m[2 * r - 1]));
+      marks[2].M.CurrentClaimer = new MarkerClaimerEntity { PlayerId = "p-2", PlayerIndexId = 2, CharacterType = accs[1].Creatures[0].TypeId, CreatureIndexId = accs[1].Creatures[0].Id, EndsAt = now + 600000, Resource2 = 10 * marks[2].M.RankId };
     }
 
     /// <summary>Every battle action received so far, in order.</summary>
@@ -171,7 +173,7 @@ namespace GameServer
       {
         if (stopped) return;
         stopped = true;
-        foreach (var f in fights.Values) f.Timer?.Dispose();
+        foreach (var f in fights.Values) { f.Timer?.Dispose(); f.Mana?.Dispose(); }
         foreach (var c in conns) c.Close();
       }
       try { http.Close(); } catch (Exception) { }
@@ -193,14 +195,26 @@ namespace GameServer
         P = new PlayerEntity
         {
           Id = id, PlayerId = playerId, DisplayName = name, CountryCode = country, Resource1 = 500, Resource2 = 20,
-          CollectionRank = new CollectionRankEntity { Current = new CollectionRankLayerEntity { RankId = 1, RequiredPoints = 0 }, Nxt = new CollectionRankLayerEntity { RankId = 2, RequiredPoints = 100 }, CurrentPoints = 0 },
-          EloRank = new EloRankEntity { Current = new LeagueRankLayerEntity { LeagueId = 1, RequiredEloPoints = 0 }, Nxt = new LeagueRankLayerEntity { LeagueId = 2, RequiredEloPoints = 100 }, CurrentPoints = elo },
+          CollectionRank = new CollectionRankEntity { CurrentPoints = 0 },
+          EloRank = new EloRankEntity { CurrentPoints = elo },
           Energy = new PlayerEnergyEntity { CurrentEnergy = 20, RootEnergy = 20, RefreshesIn = 0 },
         }
       };
       foreach (var t in OwnedTypes) a.Abilities.Add(Ability(seq++, t, 1, 3));
       a.Creatures.Add(NewCreature(creatureType, a));
+      Climb(a.P);
       return a;
+    }
+
+    /// <summary>Current and Nxt of both ranks follow the points, by the meta's own rank tables.</summary>
+    private static void Climb(PlayerEntity p)
+    {
+      var c = CollectionRanks().CollectionRanks.Select(x => x.RankLayer).ToList();
+      var l = Leagues().LeagueRanks.Select(x => x.RankLayer).ToList();
+      p.CollectionRank.Current = c.Last(x => x.RequiredPoints <= p.CollectionRank.CurrentPoints);
+      p.CollectionRank.Nxt = c.FirstOrDefault(x => x.RequiredPoints > p.CollectionRank.CurrentPoints);
+      p.EloRank.Current = l.Last(x => x.RequiredEloPoints <= p.EloRank.CurrentPoints);
+      p.EloRank.Nxt = l.FirstOrDefault(x => x.RequiredEloPoints > p.EloRank.CurrentPoints);
     }
 
     private CreatureEntity NewCreature(int type, Acc owner)
@@ -518,6 +532,7 @@ namespace GameServer
       {
         int type = c.I("cId");
         if (type < 1 || type > 8) throw new Fail(404);
+        if (me.Creatures.Any(x => x.TypeId == type)) throw new Fail(403);
         Pay(0, TypeCost(type));
         var creature = NewCreature(type, me);
         me.Creatures.Add(creature);
@@ -536,6 +551,8 @@ namespace GameServer
         var a = me.Abilities.FirstOrDefault(x => x.Id == c.L("id")) ?? throw new Fail(404);
         if (a.NextRank == null) throw new Fail(403);
         Pay(a.NextRank.Resource1Uprank, 0);
+        p.CollectionRank.CurrentPoints += a.NextRank.CollectionRate - a.CurrentRank.CollectionRate;
+        Climb(p);
         int rank = a.NextRank.Rank;
         a.CurrentRank = Rank(rank);
         a.NextRank = rank < 5 ? Rank(rank + 1) : null;
@@ -552,7 +569,7 @@ namespace GameServer
         Pay(0, Box(rank).Resouce2Cost);
         return new PurchaseEntity { BoxContents = Grant(me, rank), BoxRankId = rank, EnergyDiff = 0 };
       }
-      if (c.Is("PUT", "/v1/purchase/box/tutorial/step/{stepId}")) { c.I("stepId"); return new PurchaseEntity { BoxContents = Grant(me, 1), BoxRankId = 1, EnergyDiff = 0 }; }
+      if (c.Is("PUT", "/v1/purchase/box/tutorial/step/{stepId}")) { int rank = c.I("stepId"); if (rank < 1 || rank > 6) throw new Fail(404); return new PurchaseEntity { BoxContents = Grant(me, rank), BoxRankId = rank, EnergyDiff = 0 }; }
       if (c.Is("GET", "/v1/purchase/resource1/amount/{amount}/resource2")) return new IntEntity { Id = (Positive(c.I("amount")) + 9) / 10 };
       if (c.Is("PUT", "/v1/purchase/resource1/amount/{amount}"))
       {
@@ -597,7 +614,7 @@ namespace GameServer
       if (c.Is("POST", "/v1/battle/enqueue"))
       {
         queued = Enqueue(me, c.Read<EnqueueEntity>());
-        return (waitsLeft = QueueWait) > 0 ? new PassEntity { Result = QueueResultType.QueueEmpty } : queued;
+        return (waitsLeft = queued.Players.Values.Any(x => x.IsAi) ? 0 : QueueWait) > 0 ? new PassEntity { Result = QueueResultType.QueueEmpty } : queued;
       }
       if (c.Is("GET", "/v1/battle/queue/query")) return queued != null && waitsLeft-- > 0 ? new PassEntity { Result = QueueResultType.QueueEmpty } : queued ?? new PassEntity { Result = QueueResultType.Timeout };
       if (c.Is("PUT", "/v1/battle/dequeue")) { queued = null; return null; }
@@ -622,6 +639,7 @@ namespace GameServer
       var a = Player(auth.UnboundPlayerId ?? "");
       if (a != accs[0]) throw new Fail(403);
       if (!string.IsNullOrEmpty(auth.DisplayName)) a.P.DisplayName = auth.DisplayName;
+      if (network == "facebook" && string.IsNullOrEmpty(a.P.PlayerFacebookId)) a.P.Resource2 += 100; // the offer's gems, once
       if (network == "facebook") a.P.PlayerFacebookId = auth.FacebookNounce?.OuterUserId ?? auth.OuterPlayerId ?? "";
       else if (network == "google") googleIds.Add(auth.GoogleNounce?.OuterUserId ?? auth.OuterPlayerId ?? "");
       else if (network != "apple") throw new Fail(404);
@@ -723,7 +741,7 @@ namespace GameServer
     private PassEntity Enqueue(Acc me, EnqueueEntity e)
     {
       var creature = Creature(me, e.CreatureId);
-      bool isAi = string.IsNullOrEmpty(e.VillainPlayerId) && e.Type == QueueType.Ai;
+      bool isAi = string.IsNullOrEmpty(e.VillainPlayerId) && (e.Type == QueueType.Ai || e.TutorialAiStep > 0);
       var opp = !string.IsNullOrEmpty(e.VillainPlayerId) ? Player(e.VillainPlayerId) : isAi ? ai : accs[1];
       if (opp == me) throw new Fail(403);
       long n = seq++;
@@ -807,6 +825,7 @@ namespace GameServer
           {
             f.EndsAt = Now() + BattleTime;
             f.Timer = new Timer(_ => { lock (gate) if (!f.Over) Final(f, null); }, null, BattleTime, Timeout.Infinite);
+            f.Mana = new Timer(_ => { lock (gate) if (!f.Over) Refill(f); }, null, f.Pass.OptResourceDelays[1], f.Pass.OptResourceDelays[1]);
           }
           Send(f, new SnapshotEntity { Metadata = new SnapshotMetadataEntity { ReadyPacket = true }, UtcAt = Now() });
           Send(f, Full(f));
@@ -814,8 +833,10 @@ namespace GameServer
         case -1: Send(f, Full(f)); break;
         case -3: Final(f, f.Self); break;
         case -4:
+          var puppet = f.Pass.Players[f.Opp].Abilities.Abilities.FirstOrDefault(x => x.TypeId == a.OptFlags)?.Spec.Current;
+          if (f.Chars[f.Opp].Resource < (puppet?.ResourceCost ?? 0)) break;
           Send(f, new SnapshotEntity { Action = new ActionEntity { SkillId = a.OptFlags, UtcAt = Now() }, UtcAt = Now() });
-          Cast(f, f.Opp, f.Pass.Players[f.Opp].Abilities.Abilities.FirstOrDefault(x => x.TypeId == a.OptFlags)?.Spec.Current);
+          Cast(f, f.Opp, puppet);
           break;
         case -5: break;
         case -6: Cast(f, f.Self, f.Pass.Players[f.Self].Abilities.ComboSpecs.SpecValues.FirstOrDefault()?.Current); break;
@@ -831,11 +852,12 @@ namespace GameServer
       return new SnapshotEntity { Characters = f.Chars.ToDictionary(kv => kv.Key, kv => Sum(kv.Value, new CharacterEntity())), TimeLeft = left, UtcAt = Now() };
     }
 
-    /// <summary>Applies the skill's effect values (Add raises, the other change type lowers) and sends them as a diff.</summary>
+    /// <summary>Spends the skill's mana cost (refused when short), applies its effect values (Add raises, the other change type lowers) and sends them as a diff.</summary>
     private void Cast(Fight f, string caster, SkillEntity skill)
     {
+      if (f.Chars[caster].Resource < (skill?.ResourceCost ?? 0)) return;
       var diff = f.Chars.Keys.ToDictionary(k => k, k => new CharacterEntity());
-      foreach (var e in skill?.Effects ?? new List<EffectEntity>())
+      foreach (var e in (skill?.Effects ?? new List<EffectEntity>()).Append(Effect("resource", true, -(skill?.ResourceCost ?? 0), -1)))
       {
         string tag = e.Target == EffectTarget.Self ? caster : caster == f.Self ? f.Opp : f.Self;
         int v = e.ChangeType == EffectChangeType.Add ? e.Value : -e.Value;
@@ -844,6 +866,15 @@ namespace GameServer
       }
       Send(f, new SnapshotEntity { Characters = diff, Metadata = new SnapshotMetadataEntity { IsExplicitDiff = true }, UtcAt = Now() });
       if (f.Chars.Values.Any(x => x.Health <= 0)) Final(f, null);
+    }
+
+    /// <summary>Each character below its full mana gets one back every resource delay, sent as a diff.</summary>
+    private void Refill(Fight f)
+    {
+      var diff = f.Chars.ToDictionary(kv => kv.Key, kv => new CharacterEntity { Resource = kv.Value.Resource < Sum(f.Pass.Players[kv.Key].Creature.Spec.Root, f.Pass.Players[kv.Key].Creature.Spec.Diff).Resource ? 1 : 0 });
+      if (diff.Values.All(x => x.Resource == 0)) return;
+      foreach (var kv in diff) f.Chars[kv.Key].Resource += kv.Value.Resource;
+      Send(f, new SnapshotEntity { Characters = diff, Metadata = new SnapshotMetadataEntity { IsExplicitDiff = true }, UtcAt = Now() });
     }
 
     private static void Change(CharacterEntity c, string parameter, int v)
@@ -863,6 +894,7 @@ namespace GameServer
     {
       f.Over = true;
       f.Timer?.Dispose();
+      f.Mana?.Dispose();
       if (queued == f.Pass) queued = null;
       bool win = conceded == null ? f.Chars[f.Self].Health > f.Chars[f.Opp].Health : conceded != f.Self;
       Send(f, new SnapshotEntity { Metadata = new SnapshotMetadataEntity { FinalPacket = true, ConcedeBattleTag = conceded }, UtcAt = Now() });
@@ -872,6 +904,7 @@ namespace GameServer
       var me = accs[0];
       me.P.EloRank.CurrentPoints += points;
       me.P.CollectionRank.CurrentPoints += points;
+      Climb(me.P);
       me.P.Resource1 += 50;
       me.Rewards.First().Current++;
     }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Networking (UnityWebRequest, pre-2017.2 API) and WWW: real HTTP through System.Net.Http on a worker thread, done on a later frame.
-// Only this machine is reachable: a request to any other host fails as on a device without a network.
+// Only this machine is reachable: a request to any other host fails as on a device without a network,
+// unless the start resolves that host to this machine in Hosts (as a device's network would).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,8 @@ namespace UnityEngine.Networking
   public class UnityWebRequest : IDisposable
   {
     internal static readonly HttpClient Http = new HttpClient();
+    /// <summary>Host name -> root on this machine ("http://127.0.0.1:PORT") that requests to that host go to.</summary>
+    public static readonly Dictionary<string, string> Hosts = new Dictionary<string, string>();
     private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
     public UnityWebRequest(string url, string method)
@@ -44,6 +47,7 @@ namespace UnityEngine.Networking
     {
       var op = new AsyncOperation();
       var message = new HttpRequestMessage(new HttpMethod(method), url);
+      if (message.RequestUri.IsAbsoluteUri && Hosts.TryGetValue(message.RequestUri.Host, out var root)) message.RequestUri = new Uri(root + message.RequestUri.PathAndQuery);
       if (uploadHandler != null && uploadHandler.data != null)
       {
         message.Content = new ByteArrayContent(uploadHandler.data);

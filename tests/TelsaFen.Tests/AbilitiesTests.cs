@@ -113,14 +113,19 @@ namespace TelsaFen.Tests
     [Fact]
     public void UpgradeShortOfGoldBuysTheMissingGoldWithGemsThenPaysTheUpgrade()
     {
-      using (var game = new Game(start: false))
+      using (var game = new Game())
       {
-        game.Server.Me.P.Resource1 = 50;
-        game.Start();
         Front.ToMain(game);
         game.Tap("OnCollectionClick");
         game.RunToScene("Abilities");
         Assert.True(game.RunUntil(() => Deck().Count == 5));
+        // The guest's 150 gold pays one upgrade and leaves 50.
+        Card("currentDeckLayout", Deck()[0]).OnInnerButtonClick();
+        game.Run(0.3);
+        game.Tap("OnInnerUpgradeButtonClick");
+        Assert.True(game.RunUntil(() => Front.Text("abilityDetailsLayer/resource1Text") == "50"));
+        game.Tap("OnInnerBackButtonClick");
+        game.Run(0.3);
         var id = Deck()[1];
 
         Card("currentDeckLayout", id).OnInnerButtonClick();

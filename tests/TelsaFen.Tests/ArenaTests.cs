@@ -1,6 +1,7 @@
 using System.Linq;
 using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Arena;
+using TelsaFen.MeldaVel.Client.Scenes.Main;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
@@ -45,14 +46,13 @@ namespace TelsaFen.Tests
     {
       using (var game = new Game())
       {
-        game.Server.QueueWait = 2;
         game.RunToScene("Main", 30);
         game.Tap("OnBattleClick");
         game.RunToScene("Loading");
         game.RunToScene("Arena", 10);
         var requests = game.Server.Requests();
         Assert.Contains("POST /v1/battle/enqueue", requests);
-        Assert.Equal(3, requests.Count(r => r == "GET /v1/battle/queue/query"));
+        Assert.Equal(4, requests.Count(r => r == "GET /v1/battle/queue/query"));
       }
     }
 
@@ -84,7 +84,9 @@ namespace TelsaFen.Tests
         Assert.Contains("GET /v1/encounter/" + arenaId, game.Server.Requests());
         game.Tap("LoadMenu");
         game.RunToScene("Main");
-        Assert.True(game.RunUntil(() => game.Screen().Contains("1050"), 10), "resources not updated: " + game.Screen());
+        Assert.True(game.RunUntil(() => game.Screen().Contains("200"), 10), "resources not updated: " + game.Screen());
+        // The win's 10 points reach collection rank 2: its popup shows the new rank.
+        Assert.True(game.RunUntil(() => Host.Find(game.Find<CollectionRankLvlUpLayerBehaviour>().transform, "rankText").GetComponent<Text>().text == "2"), "no rank-up popup");
       }
     }
 
@@ -139,6 +141,32 @@ namespace TelsaFen.Tests
         game.RunUntil(() => ui.MetaCharacters.All(c => game.Server.Character(c.Key).Health == c.Value.Current.Health));
         foreach (var c in ui.MetaCharacters)
           Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
+        // A tutorial battle is fought against the AI: it ends in the training panel.
+        game.Tap("ConcedeRequest");
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Training Camp"), 10), "no training panel: " + game.Screen());
+      }
+    }
+
+    [Fact]
+    public void CastsSpendManaAndACardBeyondItIsRefused()
+    {
+      using (var game = ToArena())
+      {
+        var tag = StorageImpl.Instance.BattleTag;
+        var self = game.Find<UILayerBehaviour>().MetaCharacters[tag].Current;
+        var casts = 0;
+        for (; self.Resource >= 2; casts++)
+        {
+          Assert.True(casts < 10, "the casts spend no mana");
+          var card = GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>();
+          Play(game, card);
+          card.name = "used";
+          Assert.True(game.RunUntil(() => game.Server.Actions.Count(a => a.SkillId > 0) > casts && self.Resource == game.Server.Character(tag).Resource, 15), "no cast");
+          game.Run(1.1); // the global cooldown
+        }
+        Play(game, GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>());
+        game.Run(0.5);
+        Assert.Equal(casts, game.Server.Actions.Count(a => a.SkillId > 0));
       }
     }
 
@@ -173,7 +201,6 @@ namespace TelsaFen.Tests
       }
       using (var game = new Game())
       {
-        game.Server.QueueWait = 1000;
         game.RunToScene("Main", 30);
         game.Tap("OnBattleClick");
         game.RunToScene("Loading");

@@ -22,7 +22,7 @@ namespace TelsaFen.Tests
         StorageImpl.Instance.CompleteTutorialStep(11);
         game.Start();
         game.RunToScene("Main", 30);
-        var texts = new[] { "1000", "100", "Guest", "Forest", "1", "TEDDY" };
+        var texts = new[] { "150", "100", "Guest", "Forest", "1", "TEDDY" };
         game.RunUntil(() => texts.All(t => game.Screen().Split('\n').Contains(t)));
         var screen = game.Screen().Split('\n');
         foreach (var text in texts) Assert.Contains(text, screen);
@@ -36,6 +36,13 @@ namespace TelsaFen.Tests
         game.Tap("OnUnlockClick");
         Assert.True(game.RunUntil(() => me.Creatures.Count == 2 && me.Selected == me.Creatures[1].Id && game.Screen().Split('\n').Contains("50")), game.Screen());
         Assert.Contains("POST /v1/creature/unlock/2", game.Server.Requests());
+
+        // Unlocking the type again is refused.
+        game.Tap("OnUnlockClick");
+        Assert.True(game.RunUntil(() => MapTests.Alert() == "Forbidden. Uptade your game or contact our support."));
+        MapTests.Alert("Retry");
+        Assert.Equal(2, me.Creatures.Count);
+        Assert.True(game.RunUntil(() => game.Screen().Split('\n').Contains("50")));
         game.Run(1); // the pager settles; its selection requests run on worker threads and may land out of order
 
         // Paging back to the first creature sends that selection.
@@ -133,7 +140,7 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
-    public void MainSendsThePositionAndKeepsWorkingWhenTheCountryLookupFails()
+    public void MainSendsThePositionAndTheCountryThatTheLookupFinds()
     {
       var device = Input.location.lastData;
       Input.location.lastData = new LocationInfo { latitude = 52.52f, longitude = 13.4f, timestamp = 1 };
@@ -146,12 +153,9 @@ namespace TelsaFen.Tests
           Assert.Equal(52.52, game.Server.Me.Lat, 2);
           Assert.Equal(13.4, game.Server.Me.Lng, 2);
 
-          // The outside ip and country hosts can't be reached: nothing is stored or sent, and Main goes on.
-          game.Run(1);
-          Assert.True(string.IsNullOrEmpty(StorageImpl.Instance.LastCountryCode));
-          Assert.DoesNotContain(game.Server.Requests(), c => c.StartsWith("PUT /v1/player/country/"));
-          game.Tap("OnInboxClick");
-          game.RunToScene("Inbox");
+          // The ip and country hosts resolve to the server stand-in: the code found is sent and stored.
+          Assert.True(game.RunUntil(() => StorageImpl.Instance.LastCountryCode == "US"));
+          Assert.Contains("PUT /v1/player/country/US", game.Server.Requests());
         }
       }
       finally

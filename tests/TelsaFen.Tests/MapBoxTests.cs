@@ -102,7 +102,7 @@ namespace TelsaFen.Tests
         game.Tap("OnTakeRewardEvent");
         game.RunToScene("BoxReward");
         var me = State(Me(game), "P");
-        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.True((int) State(me, "Resource1") > 150);
         Assert.Equal(18, (int) State(State(me, "Energy"), "CurrentEnergy"));
         game.Tap("OnChestClick");
         Assert.Contains("Gold", game.Screen());
@@ -165,23 +165,17 @@ namespace TelsaFen.Tests
         game.RunToScene("BoxReward");
         var me = State(Me(game), "P");
         Assert.Equal(80, (int) State(me, "Resource2"));
-        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.True((int) State(me, "Resource1") > 150);
       }
     }
 
     [Fact]
     public void ARivalsClaimIsTakenOverForItsGems()
     {
-      object chest = null;
-      using (var game = OpenMapBox(g =>
+      using (var game = OpenMapBox())
       {
-        chest = State(((IList) State(g.Server, "marks"))[2], "M");
-        chest.GetType().GetProperty("CurrentClaimer").SetValue(chest, new TelsaFen.MeldaVel.Protocol.Markers.MarkerClaimerEntity
-        {
-          PlayerId = "p-2", PlayerIndexId = 2, CharacterType = 2, CreatureIndexId = 99, EndsAt = TelsaFen.MeldaVel.Client.Util.RichTime.UnixTime() + 600000, Resource2 = 30
-        });
-      }))
-      {
+        // The world holds one rival's claim, on the third chest.
+        var chest = State(((IList) State(game.Server, "marks"))[2], "M");
         var view = Chest((string) State(chest, "Uuid"));
         Assert.True(game.RunUntil(() => Field<Component>(view, "claimerAvatar").gameObject.activeSelf));
         TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
@@ -212,11 +206,11 @@ namespace TelsaFen.Tests
         Assert.Contains("Find", game.Screen());
         game.Tap("OnClaimReward");
         game.Run(1);
-        game.RunUntil(() => (int) State(State(Me(game), "P"), "Resource2") == 98 && (int) State(State(State(Me(game), "P"), "Energy"), "CurrentEnergy") == 0 && (int) State(State(Me(game), "P"), "Resource1") > 1000);
+        game.RunUntil(() => (int) State(State(Me(game), "P"), "Resource2") == 98 && (int) State(State(State(Me(game), "P"), "Energy"), "CurrentEnergy") == 0 && (int) State(State(Me(game), "P"), "Resource1") > 150);
         var me = State(Me(game), "P");
         Assert.Equal(98, (int) State(me, "Resource2"));
         Assert.Equal(0, (int) State(State(me, "Energy"), "CurrentEnergy"));
-        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.True((int) State(me, "Resource1") > 150);
       }
     }
 
@@ -287,7 +281,7 @@ namespace TelsaFen.Tests
         game.RunToScene("BoxReward");
         var me = State(Me(game), "P");
         Assert.Equal(100, (int) State(me, "Resource2"));
-        Assert.True((int) State(me, "Resource1") > 1000);
+        Assert.True((int) State(me, "Resource1") > 150);
       }
     }
   }

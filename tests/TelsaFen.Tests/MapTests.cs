@@ -127,8 +127,8 @@ namespace TelsaFen.Tests
         game.Tap("OnTakeRewardEvent");
         game.Run(1);
         var me = State(Me(game), "P");
-        game.RunUntil(() => (int) State(me, "Resource1") > 1000 && game.Screen().Contains("Tap the chest to get rewards"));
-        Assert.True((int) State(me, "Resource1") > 1000);
+        game.RunUntil(() => (int) State(me, "Resource1") > 150 && game.Screen().Contains("Tap the chest to get rewards"));
+        Assert.True((int) State(me, "Resource1") > 150);
         game.Tap("OnChestClick");
         Assert.Contains("Gold", game.Screen());
         game.Tap("OnChestClick");
@@ -235,7 +235,8 @@ namespace TelsaFen.Tests
     [Fact]
     public void TheTutorialChestIsPlacedBesideThePlayerAndBoughtAsTheTutorialBox()
     {
-      using (var game = OpenMap(tutorialBattle: 2))
+      // From tutorial battle 5 on the chest is the rank-4 box.
+      using (var game = OpenMap(tutorialBattle: 5))
       {
         var chest = OnlineMaps.instance.markers.Single(m => m.layer == 1);
         Assert.Equal(16, OnlineMapsUtils.DistanceBetweenPointsD(chest.position, new Vector2(Lng, Lat)) * 1000, 0);
@@ -247,8 +248,9 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Tap("OnTakeRewardEvent");
         game.Run(1);
-        game.RunUntil(() => (int) State(me, "Resource1") > 1000);
-        Assert.True((int) State(me, "Resource1") > 1000);
+        game.RunUntil(() => (int) State(me, "Resource1") > 150);
+        Assert.Equal(150 + 200, (int) State(me, "Resource1"));
+        Assert.Equal(100 + 4, (int) State(me, "Resource2"));
         Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
     }
@@ -300,7 +302,7 @@ namespace TelsaFen.Tests
         game.Run(2);
         game.RunUntil(() => Alert() != null);
         Assert.Equal("Ooops. Maybe you are moving too fast or too far from the chest. Try again.", Alert("Close"));
-        Assert.Equal(1000, (int) State(State(Me(game), "P"), "Resource1"));
+        Assert.Equal(150, (int) State(State(Me(game), "P"), "Resource1"));
       }
     }
   }

@@ -63,6 +63,7 @@ namespace TelsaFen.Tests
           game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/auth/connect/facebook"));
           Assert.Contains("PUT /v1/auth/connect/facebook", game.Server.Requests());
           Assert.Equal(token, StorageImpl.Instance.Token);
+          Assert.True(game.RunUntil(() => game.Screen().Split('\n').Contains("200")), "no 100 gems for the link: " + game.Screen());
           game.Tap("OnSettingsClick");
           game.RunToScene("Settings");
           game.RunUntil(() => !game.Find<Button>("facebookButton").gameObject.activeSelf);
