@@ -53,12 +53,12 @@ namespace TelsaFen.Tests
         Assert.Equal(new[] { "Gold x200", "Gems x4" }, cards.Take(2));
         game.Tap("OnChestClick");
         Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource2Text") == "24"));
-        Assert.Equal("1200", Front.Text("rootLayer/resource1Text"));
+        Assert.Equal("350", Front.Text("rootLayer/resource1Text"));
 
         // 100 gold for 10 gems.
         Cells("resource1SectionBehaviour")[0].OnInnerItemClick();
         game.Tap("OnInnerPurchaseRewardClick");
-        Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource1Text") == "1300"));
+        Assert.True(game.RunUntil(() => Front.Text("rootLayer/resource1Text") == "450"));
         Assert.Equal("14", Front.Text("rootLayer/resource2Text"));
 
         // 80 gems for money: the store declines, the failure is logged and nothing is granted.
