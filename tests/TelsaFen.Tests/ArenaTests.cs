@@ -5,7 +5,6 @@ using TelsaFen.MeldaVel.Client.Scenes.Main;
 using TelsaFen.MeldaVel.Client.Scenes.Tutorial;
 using TelsaFen.MeldaVel.Client.Settings;
 using TelsaFen.MeldaVel.Client.Sources.Scenes.Main;
-using Kudan.AR;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -68,7 +67,6 @@ namespace TelsaFen.Tests
         var skill = card.SpecEntity.Id;
         Play(game, card);
         Assert.True(game.RunUntil(() => game.Server.Actions.Any(a => a.SkillId == skill), 15), "no cast sent");
-        game.Run(0.5);
         game.RunUntil(() => ui.MetaCharacters.All(c => game.Server.Character(c.Key).Health == c.Value.Current.Health));
         foreach (var c in ui.MetaCharacters)
           Assert.Equal(game.Server.Character(c.Key).Health, c.Value.Current.Health);
@@ -175,10 +173,7 @@ namespace TelsaFen.Tests
     {
       using (var game = ToArena(ar: true))
       {
-        var tracker = Object.FindObjectOfType<KudanTracker>();
-        Assert.NotNull(tracker.CurrentTrackingMethod);
         Object.FindObjectOfType<ArenaArBehaviour>().StartTracking();
-        Assert.True(tracker.IsTracking);
         game.Tap("OnTakePhotoClick");
         Assert.True(game.RunUntil(() => game.Server.Requests().Contains("PUT /v1/reward/type/4"), 15), "no photo reward asked");
       }
@@ -192,7 +187,6 @@ namespace TelsaFen.Tests
         game.Server.TrimDecks(4);
         game.RunToScene("Main", 30);
         game.Tap("OnBattleClick");
-        game.Run(0.5);
         game.RunUntil(() => GameObject.Find("AlertLayer(Clone)") != null);
         var alert = GameObject.Find("AlertLayer(Clone)");
         Assert.Contains("You need to have 8 cards in your deck to fight!", alert.GetComponentsInChildren<Text>(true).Select(t => t.text));

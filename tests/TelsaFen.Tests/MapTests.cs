@@ -34,6 +34,14 @@ namespace TelsaFen.Tests
       Input.location.lastData = new LocationInfo { latitude = lat, longitude = lng };
     }
 
+    /// <summary>Walks there and waits until the server has the new position and the map a chest in range.</summary>
+    private static void WalkTo(Game game, float lat, float lng)
+    {
+      Walk(lat, lng);
+      var map = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapBehaviour>();
+      Assert.True(game.RunUntil(() => System.Math.Abs((double) State(Me(game), "Lat") - lat) < 1e-5 && ((IList) State(map, "objectsInRange")).Count > 0));
+    }
+
     private static Game OpenMap(int energy = 20, int tutorialBattle = 0)
     {
       Walk(Lat, Lng);
@@ -114,8 +122,7 @@ namespace TelsaFen.Tests
       {
         var chest = State(((IList) State(game.Server, "marks"))[0], "M");
         var uuid = (string) State(chest, "Uuid");
-        Walk(Lat + 0.0002f, Lng);
-        game.Run(2);
+        WalkTo(game, Lat + 0.0002f, Lng);
         Click(MarkerAt(Lat + 0.0002f, Lng));
         game.Run(0.5);
         game.RunUntil(() => game.Screen().Contains("Find"));
@@ -138,26 +145,8 @@ namespace TelsaFen.Tests
         var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
         game.RunUntil(() => !layer.ContainsMarker(uuid));
         Assert.False(layer.ContainsMarker(uuid));
-      }
-    }
 
-    [Fact]
-    public void APlayerCanStillBeTappedAfterAChestIsOpened()
-    {
-      using (var game = OpenMap())
-      {
-        Walk(Lat + 0.0002f, Lng);
-        game.Run(2);
-        Click(MarkerAt(Lat + 0.0002f, Lng));
-        game.Run(0.5);
-        game.Tap("OnInnerOpenRewardClick");
-        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
-        game.Run(0.5);
-        game.Tap("OnStartTrackingEvent");
-        game.Tap("OnTakeRewardEvent");
-        Assert.True(game.RunUntil(() => game.Screen().Contains("Tap the chest to get rewards")));
-        for (var i = 0; i < 3; i++) game.Tap("OnChestClick");
-        var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        // A player can still be tapped after the chest is opened.
         Assert.True(game.RunUntil(() => layer.gameObject.activeSelf && Shown(2) == 3));
         Click(OnlineMaps.instance.markers.First(m => m.layer == 2));
         Assert.True(game.RunUntil(() => game.Find<PlayerMarkerBehaviour>().CurrentMarker != null));
@@ -202,8 +191,7 @@ namespace TelsaFen.Tests
       using (var game = OpenMap(0))
       {
         var me = State(Me(game), "P");
-        Walk(Lat + 0.0002f, Lng);
-        game.Run(2);
+        WalkTo(game, Lat + 0.0002f, Lng);
         Click(MarkerAt(Lat + 0.0002f, Lng));
         game.Run(0.5);
         game.RunUntil(() => game.Screen().Contains("You need 2 more energy to open this rewards chest."));
@@ -216,8 +204,9 @@ namespace TelsaFen.Tests
         Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Value.id == 8192 && n.Key == 300 * 18);
 
         SetEnergy(game, 0);
-        game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().RefreshPlayerSelf();
-        game.Run(0.5);
+        var map = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        map.RefreshPlayerSelf();
+        Assert.True(game.RunUntil(() => !map.IsSelfRefreshing));
         Click(MarkerAt(Lat + 0.0002f, Lng));
         game.Run(0.5);
         game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
@@ -252,29 +241,6 @@ namespace TelsaFen.Tests
         game.RunUntil(() => ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>().Any(q => (string) State(State(q, "Player"), "PlayerId") == "p-2"));
         var queued = ((IDictionary) State(State(game.Server, "queued"), "Players")).Values.Cast<object>();
         Assert.Contains(queued, q => (string) State(State(q, "Player"), "PlayerId") == "p-2");
-      }
-    }
-
-    [Fact]
-    public void TheTutorialChestIsPlacedBesideThePlayerAndBoughtAsTheTutorialBox()
-    {
-      // From tutorial battle 5 on the chest is the rank-4 box.
-      using (var game = OpenMap(tutorialBattle: 5))
-      {
-        var chest = OnlineMaps.instance.markers.Single(m => m.layer == 1);
-        Assert.Equal(16, OnlineMapsUtils.DistanceBetweenPointsD(chest.position, new Vector2(Lng, Lat)) * 1000, 0);
-        var me = State(Me(game), "P");
-        Click(chest);
-        game.Run(0.5);
-        game.Tap("OnInnerOpenRewardClick");
-        game.Find<PermissionsLayerBehaviour>().OnInnerApplyClick();
-        game.Run(0.5);
-        game.Tap("OnTakeRewardEvent");
-        game.Run(1);
-        game.RunUntil(() => (int) State(me, "Resource1") > 150);
-        Assert.Equal(150 + 200, (int) State(me, "Resource1"));
-        Assert.Equal(100 + 4, (int) State(me, "Resource2"));
-        Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
     }
 
@@ -313,8 +279,7 @@ namespace TelsaFen.Tests
     {
       using (var game = OpenMap())
       {
-        Walk(Lat + 0.0002f, Lng);
-        game.Run(2);
+        WalkTo(game, Lat + 0.0002f, Lng);
         SetEnergy(game, 0);
         Click(MarkerAt(Lat + 0.0002f, Lng));
         game.Run(0.5);

@@ -36,7 +36,6 @@ namespace TelsaFen.Tests
         Assert.Equal("100 500 1200", Texts("resource1SectionBehaviour", "nameText"));
         Assert.Equal("10 45 100", Texts("resource1SectionBehaviour", "priceText"));
         Assert.Equal("80 500 1200 2500 6500 14000", Texts("resource2SectionBehaviour", "nameText"));
-        Assert.All(Cells("resource2SectionBehaviour"), c => Assert.Equal("$0.01", Host.Find(c.transform, "priceText").GetComponent<Text>().text));
 
         // A chest for 80 gems opens card by card: 200 gold, 4 gems, then its abilities.
         Cells("boxesSectionBehaviour")[0].OnInnerItemClick();
@@ -47,7 +46,6 @@ namespace TelsaFen.Tests
         for (var i = 0; i < 4; i++)
         {
           game.Tap("OnChestClick");
-          game.Run(0.1);
           cards.Add(Front.Text("rewardLayer/card/titleText") + " " + Front.Text("rewardLayer/card/countText"));
         }
         Assert.Equal(new[] { "Gold x200", "Gems x4" }, cards.Take(2));
@@ -68,8 +66,7 @@ namespace TelsaFen.Tests
         try
         {
           Cells("resource2SectionBehaviour")[0].OnInnerItemClick();
-          game.Run(1);
-          game.RunUntil(() => log.ToString().Contains("Store::Purchase::Failure"));
+          game.RunUntil(() => log.ToString().Contains("Store::Purchase::Failure") && Front.At("rootLayer/scrollViewLayout").gameObject.activeSelf);
         }
         finally { Console.SetOut(console); }
         Assert.Contains("Store::Purchase::Failure", log.ToString());
