@@ -102,6 +102,8 @@ namespace Example
     {
       new[] { "Main", "rateMePopupLayer" },
       new[] { "Main", "fbAuthOffer" },
+      new[] { "Main", "rootLayer/collectionRankLevelupBehavior" },
+      new[] { "Main", "rootLayer/leagueUnlockLayerBehavior" },
       new[] { "MapBox", "markersDetector", "playerPositionRoot" },
       new[] { "Purchases", "rootLayer/boxesSectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
       new[] { "Purchases", "rootLayer/resource1SectionBehaviour/contentLayout", "PurchaseCardViewBehaviour", "3" },
