@@ -186,9 +186,10 @@ namespace Example
       return false;
     }
 
+    // As Unity's raycaster, a press misses an object whose CanvasGroup blocks no raycasts (e.g. a used card on its way out).
     public static bool Pointer(string name, bool down)
     {
-      foreach (var target in Pick<Transform>(name, (t, n) => t.name == n))
+      foreach (var target in Pick<Transform>(name, (t, n) => t.name == n).Where(t => !down || t.GetComponents<CanvasGroup>().All(g => g.blocksRaycasts)))
       {
         var data = new PointerEventData(EventSystem.current);
         Input.SetMouseButton(0, down);
