@@ -273,7 +273,7 @@ namespace Example
     }
 
     // The map's chests and players as the display shows them, each with the tap on it: Map's markers in
-    // view (metres from the view's centre), or MapBox's views (metres from the player).
+    // view (metres from the view's centre), or MapBox's views (metres from the player; a world unit is a Web Mercator metre).
     public static List<KeyValuePair<string, Action>> MapObjects()
     {
       var list = new List<KeyValuePair<string, Action>>();
@@ -286,7 +286,7 @@ namespace Example
       }
       foreach (var view in InFront<MonoBehaviour>().Where(b => b is MapMarkerView || b is MapPlayerView))
       {
-        var d = view.transform.position - FieldOf<Transform>(InFront<MapBoxBehaviour>().First(), "playerPositionRoot").position;
+        var d = (view.transform.position - FieldOf<Transform>(InFront<MapBoxBehaviour>().First(), "playerPositionRoot").position) * (float) Math.Cos(Input.location.lastData.latitude * Math.PI / 180);
         var at = Camera.main.WorldToScreenPoint(view.transform.position);
         list.Add(new KeyValuePair<string, Action>($"{(view is MapMarkerView ? "chest" : "player")} {d.x:0} m east {d.z:0} m north", () => EngineLoop.StartCoroutine(TapAt(at))));
       }
