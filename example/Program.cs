@@ -9,7 +9,9 @@
 //   type TEXT           types into the front scene's input field
 //   screen              prints the shown texts
 //   wait SECONDS        lets the frames run
-//   fix LAT LNG         the device's location fix at that latitude and longitude
+//   fix LAT LNG         the device's location fix at that latitude and longitude, stamped with the current time
+//   net none|carrier|wifi   the device's network
+//   reminders           lists the scheduled notifications: delay and text
 //   toggle TARGET [HANDLER]   flips that toggle and calls its handler
 //   look NAME           whether the front scene's objects of that name are shown (a toggle: on or off)
 //   map                 lists the map's chests and players as the display shows them
@@ -225,11 +227,12 @@ namespace Example
       return InFront<Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)).ToList();
     }
 
-    // Fields a scene or prefab file points at a prefab (an asset) or at the object that carries the component.
+    // Fields a scene or prefab file points at a prefab (an asset) or at the object that carries the component, or holds hidden.
     private static readonly string[][] FieldRows =
     {
       new[] { "UILayerBehaviour.timedEffectPrefab", "prefab" },
       new[] { "ActiveCardBehaviour.root", "own" },
+      new[] { "AchievementCellBehaviour.applyButton", "hidden" },
       new[] { "MapBoxBehaviour.markerPrefab", "prefab" },
       new[] { "MapBoxBehaviour.playerPrefab", "prefab" },
     };
@@ -382,7 +385,14 @@ namespace Example
           case "wait": waitUntil = DateTime.UtcNow.AddSeconds(double.Parse(rest ?? "1")); break;
           case "fix":
             var fix = rest.Split(' ');
-            Input.location.lastData = new LocationInfo { latitude = float.Parse(fix[0]), longitude = float.Parse(fix[1]), horizontalAccuracy = 5 }; break;
+            Input.location.lastData = new LocationInfo { latitude = float.Parse(fix[0]), longitude = float.Parse(fix[1]), horizontalAccuracy = 5, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 }; break;
+          case "net":
+            var net = Array.IndexOf(new[] { "none", "carrier", "wifi" }, rest);
+            done = net >= 0;
+            if (done) Application.internetReachability = (NetworkReachability) net; break;
+          case "reminders":
+            foreach (var n in UTNotifications.Manager.Instance.Scheduled) Console.WriteLine("in " + n.Key + " s: " + n.Value.text);
+            break;
           case "toggle": done = Host.Toggle(rest.Split(' ')); break;
           case "look": done = Host.Look(rest); break;
           case "map":

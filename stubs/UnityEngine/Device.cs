@@ -1,8 +1,9 @@
 // Stand-in for Unity's device and runtime services: Debug, Application, SystemInfo, PlayerPrefs, Screen, Input (location, compass, gyro, mouse) and settings.
 //
-// Host contract: the device position is set through Input.location.lastData (a LocationInfo with settable
-// fields) and Input.location.status; Input.location.Start() switches status to Running while
-// isEnabledByUser. Input.compass.trueHeading/headingAccuracy, Input.gyro.gravity, Input.mousePosition
+// Host contract: a fix is given by setting Input.location.lastData (a LocationInfo with settable fields);
+// Input.location.Start() switches status to Failed unless isEnabledByUser, else to Running once there is a
+// fix and Initializing until then (the first fix then makes it Running). Application.internetReachability,
+// Input.compass.trueHeading/headingAccuracy, Input.gyro.gravity, Input.mousePosition
 // and Input.SetMouseButton(button, down) are settable likewise.
 using System;
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ namespace UnityEngine
     public static string version { get { return "1.0"; } }
     public static int targetFrameRate { get; set; } = -1;
     public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-    public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+    public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
     public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
     public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
@@ -183,13 +184,26 @@ namespace UnityEngine
 
   public class LocationService
   {
+    private LocationInfo data;
+    private bool hasFix;
+
     public bool isEnabledByUser { get; set; } = true;
     public LocationServiceStatus status { get; set; }
-    public LocationInfo lastData { get; set; }
+
+    public LocationInfo lastData
+    {
+      get { return data; }
+      set
+      {
+        data = value;
+        hasFix = true;
+        if (status == LocationServiceStatus.Initializing) status = LocationServiceStatus.Running;
+      }
+    }
 
     public void Start()
     {
-      status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
+      status = !isEnabledByUser ? LocationServiceStatus.Failed : hasFix ? LocationServiceStatus.Running : LocationServiceStatus.Initializing;
     }
 
     public void Stop()

@@ -778,11 +778,13 @@ namespace UnityEngine
       }
       else if (typeof(Object).IsAssignableFrom(t))
       {
-        // The scene or prefab file may point the field at a prefab (an asset: in no scene, no frame calls) or at the object's own root.
+        // The scene or prefab file may point the field at a prefab (an asset: in no scene, no frame calls) or at the object's own root,
+        // or hold its object hidden.
         string to;
         SceneManager.FieldRefs.TryGetValue(c.GetType().Name + "." + f.Name, out to);
         if (to == "own") f.SetValue(c, t == typeof(GameObject) ? (object) owner : owner.transform);
         else if (Own(t) || (depth > 0 && !filling.Contains(t))) f.SetValue(c, Blank(t, to == "prefab" ? null : owner, f.Name, depth));
+        if (to == "hidden") ((f.GetValue(c) as Component)?.gameObject ?? (GameObject) f.GetValue(c)).SetActive(false);
       }
       else if (!t.IsValueType && t.GetConstructor(Type.EmptyTypes) != null && !filling.Contains(t))
       {

@@ -2,8 +2,8 @@
 //
 // Host contract:
 //   SceneManager.SceneBuilders["Name"] = () => { var go = new GameObject("Name"); go.AddComponent<NameBehaviour>(); };
-//   SceneManager.FieldRefs["Type.field"] = "prefab" | "own"   the scene or prefab file points that field at a prefab
-//     (its placeholder is an asset) or at the object that carries the component.
+//   SceneManager.FieldRefs["Type.field"] = "prefab" | "own" | "hidden"   the scene or prefab file points that field at a prefab
+//     (its placeholder is an asset) or at the object that carries the component, or holds that field's object hidden.
 // LoadScene/LoadSceneAsync("Name") runs the builder during a later Frame(). While it runs, every root
 // GameObject created belongs to the scene being loaded and stands for the scene file's object (GetComponent<T>
 // on it adds a blank T it lacks), and each component added gets blank placeholders
