@@ -223,7 +223,7 @@ namespace GameServer
       {
         Id = seq++, TypeId = type,
         Spec = new CreatureSpecEntity { Root = Character(type), Diff = new CharacterEntity { Id = type, InvalidSkills = new List<int>() } },
-        ActiveAbilities = owner.Abilities.Select(x => x.Id).ToList(),
+        ActiveAbilities = owner.Abilities.Take(5).Select(x => x.Id).ToList(),
       };
     }
 
@@ -299,6 +299,12 @@ namespace GameServer
         Resource1Value = new IntRangeEntity(50 * b, 100 * b), Resource2Value = new IntRangeEntity(b > 3 ? b : 0, b),
         ExpiresAtMinutes = -1, ClaimsInMunutes = 5 * b,
       };
+    }
+
+    /// <summary>The tutorial chest as the map shows it: below rank 4, 7-9 gold and one common card; from rank 4, 30-36 gold and one card of each rarity (the accounts hold rarities 1 and 2).</summary>
+    private static BoxDefEntity TutorialBox(int b)
+    {
+      return new BoxDefEntity { R1Value = new IntRangeEntity(1, 1), R2Value = new IntRangeEntity(b < 4 ? 0 : 1, b < 4 ? 0 : 1), Resource1Value = b < 4 ? new IntRangeEntity(7, 9) : new IntRangeEntity(30, 36), Resource2Value = new IntRangeEntity(0, 0) };
     }
 
     private static Resource1Entity Gold()
@@ -443,8 +449,8 @@ namespace GameServer
       if (c.Is("GET", "/v1/player/energy/refresh/ads/available")) return new BoolEntity { Enabled = true };
       if (c.Is("PUT", "/v1/player/energy/refresh/ads"))
       {
-        int added = p.Energy.RootEnergy - p.Energy.CurrentEnergy;
-        p.Energy.CurrentEnergy = p.Energy.RootEnergy;
+        int added = Math.Min(5, p.Energy.RootEnergy - p.Energy.CurrentEnergy);
+        p.Energy.CurrentEnergy += added;
         return new IntEntity { Id = added };
       }
       if (c.Is("GET", "/v1/player/energy/refresh/amount/{amount}")) return new IntEntity { Id = Positive(c.I("amount")) };
@@ -487,10 +493,10 @@ namespace GameServer
         return new MarkersEntity { Markers = new List<MarkerEntity>(), Players = near.ToList() };
       }
 
-      // Markers: placed around the position last sent (or the asked one before any).
+      // Markers: placed around the position asked for.
       if (c.Is("GET", "/v1/markers"))
       {
-        double lat = me.HasPos ? me.Lat : c.D("lat"), lng = me.HasPos ? me.Lng : c.D("lng");
+        double lat = c.D("lat"), lng = c.D("lng");
         foreach (var k in marks) { k.M.Lat = lat + k.DLat; k.M.Lng = lng + k.DLng; }
         return new MarkersEntity { Markers = marks.Select(k => k.M).ToList(), Players = new List<PlayerMarkerEntity>() };
       }
@@ -526,7 +532,7 @@ namespace GameServer
         foreach (var cr in me.Creatures.Where(x => x.CurrentClaim != null && x.CurrentClaim.MarkerEntity.Uuid == k.M.Uuid)) cr.CurrentClaim = null;
         // The opened chest goes; a fresh one takes its place.
         marks[marks.IndexOf(k)] = NewMark(k.M.RankId, k.DLat, k.DLng);
-        return new PurchaseEntity { BoxContents = Grant(me, k.M.RankId), BoxRankId = k.M.RankId, EnergyDiff = -energy };
+        return new PurchaseEntity { BoxContents = Grant(me, Box(k.M.RankId)), BoxRankId = k.M.RankId, EnergyDiff = -energy };
       }
 
       // Creatures and abilities.
@@ -570,9 +576,9 @@ namespace GameServer
         int rank = c.I("rankId");
         if (rank < 1 || rank > 6) throw new Fail(404);
         Pay(0, Box(rank).Resouce2Cost);
-        return new PurchaseEntity { BoxContents = Grant(me, rank), BoxRankId = rank, EnergyDiff = 0 };
+        return new PurchaseEntity { BoxContents = Grant(me, Box(rank)), BoxRankId = rank, EnergyDiff = 0 };
       }
-      if (c.Is("PUT", "/v1/purchase/box/tutorial/step/{stepId}")) { int rank = c.I("stepId"); if (rank < 1 || rank > 6) throw new Fail(404); return new PurchaseEntity { BoxContents = Grant(me, rank), BoxRankId = rank, EnergyDiff = 0 }; }
+      if (c.Is("PUT", "/v1/purchase/box/tutorial/step/{stepId}")) { int rank = c.I("stepId"); if (rank < 1 || rank > 6) throw new Fail(404); return new PurchaseEntity { BoxContents = Grant(me, TutorialBox(rank)), BoxRankId = rank, EnergyDiff = 0 }; }
       if (c.Is("GET", "/v1/purchase/resource1/amount/{amount}/resource2")) return new IntEntity { Id = (Positive(c.I("amount")) + 9) / 10 };
       if (c.Is("PUT", "/v1/purchase/resource1/amount/{amount}"))
       {
@@ -705,10 +711,9 @@ namespace GameServer
       return new PlayersListEntity { Players = list, IdsSeq = list.Select(x => x.Id).ToList(), SelfIndex = self < 0 ? -1 : self + 1 };
     }
 
-    /// <summary>Contents of a box of that rank, added to the account: cards of its first abilities, gold and gems.</summary>
-    private static PurchaseBoxContentsEntity Grant(Acc a, int rank)
+    /// <summary>Contents of that box, added to the account: cards of its first abilities, gold and gems.</summary>
+    private static PurchaseBoxContentsEntity Grant(Acc a, BoxDefEntity box)
     {
-      var box = Box(rank);
       var got = new List<BoxAbilityEntity>();
       foreach (var (rarity, count) in new[] { (1, box.R1Value.Min), (2, box.R2Value.Min) })
       {

@@ -211,8 +211,8 @@ namespace TelsaFen.Tests
         game.Run(0.5);
         game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
         game.Run(1);
-        game.RunUntil(() => (int) State(State(me, "Energy"), "CurrentEnergy") == 20);
-        Assert.Equal(20, (int) State(State(me, "Energy"), "CurrentEnergy"));
+        game.RunUntil(() => (int) State(State(me, "Energy"), "CurrentEnergy") == 5);
+        Assert.Equal(5, (int) State(State(me, "Energy"), "CurrentEnergy"));
       }
     }
 

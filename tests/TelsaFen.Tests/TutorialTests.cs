@@ -46,7 +46,7 @@ namespace TelsaFen.Tests
         var map = Overlay("tutorialLayerBehaviour").Value;
         Assert.Equal("There’s a chest right nearby! Tap to open it.", map.Text);
         Assert.Equal("pulseActivePrefab(Clone)", map.Target.name);
-        // The chest stands 16 m beside the player and is bought as the tutorial box of rank 1 (50 gold, no gems, no energy).
+        // The chest stands 16 m beside the player and is bought as the tutorial box of rank 1 (7 gold, no gems, no energy).
         var chest = OnlineMaps.instance.markers.Single(m => m.layer == 1);
         Assert.Equal(16, OnlineMapsUtils.DistanceBetweenPointsD(chest.position, new UnityEngine.Vector2(13.405f, 52.52f)) * 1000, 0);
         var me = game.Server.Me.P;
@@ -59,7 +59,7 @@ namespace TelsaFen.Tests
         game.Tap("OnTakeRewardEvent");
         Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(TutorialScenarios.MapStep1Id)));
         Assert.True(game.RunUntil(() => StorageImpl.Instance.TutorialStepCompleted(5)));
-        Assert.Equal(150 + 50, me.Resource1);
+        Assert.Equal(150 + 7, me.Resource1);
         Assert.Equal(100, me.Resource2);
         Assert.Equal(energy, me.Energy.CurrentEnergy);
 
