@@ -58,10 +58,14 @@ namespace TelsaFen.Tests
         game.RunUntil(() => game.Server.InboxOf("p-3").Any(m => m.SenderPlayerId == "g-1" && m.Message == "See you there"));
         Assert.Contains(game.Server.InboxOf("p-3"), m => m.SenderPlayerId == "g-1" && m.Message == "See you there");
 
+        // Ok on a viewed message sends nothing, not the earlier reply's text.
+        Cells()[0].OnInnerClick();
+        layer.OnInnerApplyClick();
         Cells()[0].OnInnerCancelClick();
         game.Run(1);
         game.RunUntil(() => Cells().Select(c => c.name).SequenceEqual(new[] { "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }));
         Assert.Equal(new[] { "InboxPrivateBattlePrefab(Clone)", "InboxNotifyPrefab(Clone)" }, Cells().Select(c => c.name));
+        Assert.Single(game.Server.InboxOf("p-3"), m => m.Message == "See you there");
 
         Cells()[0].OnInnerApplyClick();
         Assert.True(game.RunUntil(() => game.Scene == "Loading"));

@@ -19,7 +19,6 @@ namespace TelsaFen.Tests
       using (var game = new Game(start: false))
       {
         var me = game.Server.Me;
-        StorageImpl.Instance.CompleteTutorialStep(11);
         game.Start();
         game.RunToScene("Main", 30);
         var texts = new[] { "150", "100", "Guest", "Forest", "1", "TEDDY" };
@@ -79,6 +78,11 @@ namespace TelsaFen.Tests
         game.RunUntil(() => StorageImpl.Instance.LastCollectionRankId == 2 && StorageImpl.Instance.LastLeagueRankId == 2);
         Assert.Equal(2, StorageImpl.Instance.LastCollectionRankId);
         Assert.Equal(2, StorageImpl.Instance.LastLeagueRankId);
+
+        // A second rank-up in the same session shows its popup too.
+        game.Server.Me.P.CollectionRank.Current.RankId = 3;
+        game.Find<MainBehaviour>().Refresh();
+        Assert.True(game.RunUntil(() => StorageImpl.Instance.LastCollectionRankId == 3 && lvlUp.gameObject.activeSelf), game.Screen());
       }
     }
 

@@ -158,6 +158,10 @@ namespace TelsaFen.Tests
         var me = State(Me(game), "P");
         Assert.Equal(70, (int) State(me, "Resource2"));
         Assert.Equal("g-1", State(State(chest, "CurrentClaimer"), "PlayerId"));
+
+        // The chest shows the player's own mission at once.
+        TapAt(game, Chest((string) State(chest, "Uuid")).transform.position);
+        Assert.True(game.RunUntil(() => game.Screen().Contains("Speed Up"), 5), game.Screen());
       }
     }
 

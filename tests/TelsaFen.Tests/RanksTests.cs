@@ -1,6 +1,8 @@
 using System.Linq;
 using Example;
 using TelsaFen.MeldaVel.Client.Scenes.Ranks.Views;
+using TelsaFen.MeldaVel.Client.Settings;
+using TelsaFen.MeldaVel.Client.Util;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,6 +43,20 @@ namespace TelsaFen.Tests
 
         game.Tap("OnBackButtonClick");
         game.RunToScene("Main");
+
+        // A second visit whose loads fail: Retry gives one alert, and its Cancel returns to Main.
+        var token = StorageImpl.Instance.Token;
+        StorageImpl.Instance.Token = "stale";
+        game.Tap("OnLeaguesClick");
+        game.RunToScene("Ranks");
+        AlertLayerBehaviour alert = null;
+        Assert.True(game.RunUntil(() => (alert = Object.FindObjectOfType<AlertLayerBehaviour>()) != null));
+        MapTests.Alert("Retry");
+        Assert.True(game.RunUntil(() => alert == null && MapTests.Alert() != null));
+        StorageImpl.Instance.Token = token;
+        MapTests.Alert("Cancel");
+        game.RunToScene("Main");
+        Assert.Null(MapTests.Alert());
       }
     }
   }

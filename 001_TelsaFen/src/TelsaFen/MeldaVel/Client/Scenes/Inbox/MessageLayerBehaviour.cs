@@ -74,9 +74,6 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox {
       cancelButton.SetText(catalog.GetString("Cancel"));
     }
 
-    /// <summary>
-    /// Leaves the input field as it was, so ContentNotEmpty may still report text typed earlier.
-    /// </summary>
     public void RenderView(PlayerMessageEntity entity) {
       CurrentMessage = entity;
 
@@ -93,6 +90,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Inbox {
       titleText.text = title;
       subtitleText.text = entity.SenderPlayerId;
       contentText.text = entity.Message;
+      inputContentText.text = string.Empty;
 
       applyButton.SetText(catalog.GetString("Ok"));
       cancelButton.SetText(catalog.GetString("Cancel"));

@@ -91,7 +91,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
         private float valueIncreaceTime;
 
         /// <summary> Close action </summary>
-        private readonly ISubject<Unit> onCloseSubject = new ReplaySubject<Unit>();
+        private ISubject<Unit> onCloseSubject = new ReplaySubject<Unit>();
 
         /// <summary>
         /// Only static labels are set here; numbers are filled by RenderPopup.
@@ -166,7 +166,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
             AudioPlayer.Instance.PlayPreloaded("CollectionLvlUpSoundPrefab");
 
             // ReplaySubject replays close clicks, so a subscriber attaching after a click still
-            // receives it; the same subject is returned on every call.
+            // receives it; each popup gets its own subject.
+            this.onCloseSubject = new ReplaySubject<Unit>();
             return this.onCloseSubject;
         }
 

@@ -787,15 +787,12 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
 
                     EnoughResource2ForCurrentTypeId = currentPlayer.Resource2 >= res2Cost;
                     var storage = StorageImpl.Instance;
-                    // The first time a locked cell is reached, step 11 is completed and the method
-                    // returns early. On that visit no model is placed, the type label is not
-                    // updated, CurrentCreatureTypeId is not set and no change event fires.
+                    // The first time a locked cell is reached, step 11 is completed.
                     if (false == storage.TutorialStepCompleted(11))
                     {
                         storage.CompleteTutorialStep(11);
                         tutorialLayerBehaviour.HideLayerAnimated();
                         tutorialLayerBehaviour.HidePointer();
-                        return;
                     }
                     else
                     {

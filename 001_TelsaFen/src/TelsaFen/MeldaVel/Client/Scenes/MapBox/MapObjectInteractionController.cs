@@ -68,6 +68,12 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             startChestMissionStrategy.OnInteractionFailure += RollbackInteraction;
             startChestMissionStrategy.OnInteractionFinished += () => { selfRefresher().FireAndForget(); };
 
+            // A take-over costs gems, not energy, so this strategy has no OnInteracting handler.
+            assaultEnemyMissionStrategy.OnInteractionSuccess += mapMarkersController.UpdateMapMarker;
+            assaultEnemyMissionStrategy.OnInteractionSuccess += SwitchCurrentCreature;
+            assaultEnemyMissionStrategy.OnInteractionFailure += RollbackInteraction;
+            assaultEnemyMissionStrategy.OnInteractionFinished += () => { selfRefresher().FireAndForget(); };
+
             // Finishing your own mission costs no energy, so this strategy has no OnInteracting
             // handler.
             finishChestMissionStrategy.OnInteractionSuccess += mapMarkersController.RemoveMapMarker;

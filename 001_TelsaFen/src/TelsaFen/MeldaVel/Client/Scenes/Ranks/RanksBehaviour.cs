@@ -27,8 +27,12 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Ranks
 			// Initialize, must forcefully call.
 			Initialize();
 
-			// These subscriptions are made on every enable and never disposed, so each re-enable
-			// adds another Refresh per retry click.
+			// Handle defaults.
+			Refresh();
+		}
+
+		private void Start()
+		{
 			rootLayer.RetryReceiver.Subscribe(unit =>
 			{
 				Refresh();
@@ -38,9 +42,6 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Ranks
 			{
 				OnBackButtonClick();
 			});
-
-			// Handle defaults.
-			Refresh();
 		}
 
 		/// <summary>
