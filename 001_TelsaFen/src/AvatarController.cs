@@ -131,9 +131,23 @@ public class AvatarController : MonoBehaviour {
       PendingAvatarCalls.Remove(path);
 
       return texture;
-    });
+    })
+    .DoOnError(e => FailPending(path, e))
+    .Finally(() => FailPending(path, new OperationCanceledException()));
 
     return textureObserver;
+  }
+
+  private static void FailPending(string path, Exception e)
+  {
+    Subject<Texture2D> pending;
+    if (!PendingAvatarCalls.TryGetValue(path, out pending))
+    {
+      return;
+    }
+
+    PendingAvatarCalls.Remove(path);
+    pending.OnError(e);
   }
   
   [UsedImplicitly]

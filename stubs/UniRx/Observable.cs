@@ -54,6 +54,12 @@ namespace UniRx
         public static IObservable<T> DoOnCompleted<T>(this IObservable<T> source, Action onCompleted) =>
             Rx.Do(source, _ => { }, onCompleted);
 
+        public static IObservable<T> DoOnError<T>(this IObservable<T> source, Action<Exception> onError) =>
+            Rx.Do(source, _ => { }, onError);
+
+        public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction) =>
+            Rx.Finally(source, finallyAction);
+
         public static IObservable<T> SubscribeOn<T>(this IObservable<T> source, IScheduler scheduler) =>
             Rx.SubscribeOn(source, scheduler);
 
