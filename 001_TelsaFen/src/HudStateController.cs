@@ -52,7 +52,7 @@ public class HudStateController : MonoBehaviour {
 		// scene's name as current.
 		if (instance != null) {
 			Destroy(gameObject);
-			CurrentSceneName = SceneManager.GetActiveScene().name;
+			CurrentSceneName = gameObject.scene.name;
 			return;
 		}
 
@@ -230,7 +230,7 @@ public class HudStateController : MonoBehaviour {
 	private static IObservable<AsyncOperation> OnNewSceneLoaded(string newSceneName) {
 		var unloadCurrent = Observable.Return<AsyncOperation>(null);
 		// Only Arena and Story are unloaded when left; other scenes stay loaded and hidden.
-		if (CurrentSceneName == "Arena" || CurrentSceneName == "Story") {
+		if ((CurrentSceneName == "Arena" || CurrentSceneName == "Story") && CurrentSceneName != newSceneName) {
 			var currentScene = SceneManager.GetSceneByName(CurrentSceneName);
 			unloadCurrent = UnloadScene(currentScene);
 		}

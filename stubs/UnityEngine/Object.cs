@@ -146,6 +146,17 @@ namespace UnityEngine
 
     public Transform transform { get { return tr; } }
     public GameObject gameObject { get { return this; } }
+
+    /// <summary>The scene that holds this object's root.</summary>
+    public SceneManagement.Scene scene
+    {
+      get
+      {
+        var s = transform.root.gameObject.sceneData;
+        return new SceneManagement.Scene { handle = s == null ? 0 : s.handle };
+      }
+    }
+
     public string tag { get; set; }
     public int layer { get; set; }
     public bool activeSelf { get { return self; } }
