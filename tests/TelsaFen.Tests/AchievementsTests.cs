@@ -44,8 +44,13 @@ namespace TelsaFen.Tests
       using (var game = new Game(start: false))
       {
         game.Server.Me.Rewards.ForEach(r => r.Current = 1);
+        // Winner's every rank is collected; Main's badge counts only the two others.
+        game.Server.Me.Rewards[0].Current = 10;
+        game.Server.Me.Rewards[0].ReceivedCurrent = 3;
+        game.Server.Me.Rewards[0].CompletedAt = 1;
         game.Start();
         Front.ToMain(game);
+        Assert.True(game.RunUntil(() => Front.At("rootLayer/notifyRewardsLayout").gameObject.activeSelf && Front.Text("rootLayer/notifyRewardsCountText") == "2"));
         game.Tap("OnAchievementsClick");
         game.RunToScene("Achievements");
         Assert.True(game.RunUntil(() => Front.Under<AchievementCellBehaviour>("rootLayer/scrollViewContent").Count(c => c.RewardEntity != null) == 3));

@@ -22,9 +22,11 @@ namespace TelsaFen.MeldaVel.Client.Models.Entities
                     return 0 == reward.ReceivedCurrent;
 
                 int receivedRank = reward.ReceivedCurrent;
+                if (receivedRank >= spec.Ranks.CountSafe())
+                    return false;
                 // Rewards are counted from the last claimed threshold, e.g. Ranks [10, 30],
                 // ReceivedCurrent 1, Current 32 gives 22 against a gap of 20, so it counts. Once
-                // ReceivedCurrent reaches the rank count, the Ranks lookup goes out of range.
+                // ReceivedCurrent reaches the rank count, the reward is skipped.
                 int receivedValue = receivedRank > 0 ? spec.Ranks[receivedRank - 1] : 0;
                 int nextThreshold = spec.Ranks[receivedRank] - receivedValue;
                 int currentValue = reward.Current - receivedValue;
