@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using TelsaFen.MeldaVel.Protocol.Markers;
 
 namespace TelsaFen.MeldaVel.Client.Net.Http
@@ -29,8 +30,8 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
             {
                 return new Dictionary<string, string>()
                 {
-                    { "lat", lat.ToString() },
-                    { "lng", lng.ToString() },
+                    { "lat", lat.ToString(CultureInfo.InvariantCulture) },
+                    { "lng", lng.ToString(CultureInfo.InvariantCulture) },
                     { "radius", radius.ToString() },
                 };
             }
