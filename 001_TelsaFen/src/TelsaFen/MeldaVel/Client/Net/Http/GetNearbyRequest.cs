@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using System.Globalization;
 using TelsaFen.MeldaVel.Protocol.Markers;
 
 namespace TelsaFen.MeldaVel.Client.Net.Http
 {
     /// <summary>
     /// Nearby players are returned as markers. Not Authorized, so no Bearer header is sent.
-    /// Decimals follow the current culture.
+    /// Decimals use the invariant culture.
     /// </summary>
     [Path("/v1/players/nearby")]
     [Emits(typeof(MarkersEntity))]
@@ -28,8 +29,8 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
             {
                 return new Dictionary<string, string>()
                 {
-                    { "lat", lat.ToString() },
-                    { "lng", lng.ToString() },
+                    { "lat", lat.ToString(CultureInfo.InvariantCulture) },
+                    { "lng", lng.ToString(CultureInfo.InvariantCulture) },
                     { "radius", radius.ToString() },
                 };
             }
