@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using TelsaFen.MeldaVel.Protocol.Markers;
 
 namespace TelsaFen.MeldaVel.Client.Net.Http
@@ -26,12 +27,12 @@ namespace TelsaFen.MeldaVel.Client.Net.Http
 		protected override string Method { get { return "PUT"; } }
 
 		/// <summary>
-		/// ToString uses the current culture, so the lat and lng text follows the device locale.
+		/// ToString uses the invariant culture, so the lat and lng text does not depend on the device locale.
 		/// is_visible is always the literal "true" or "false".
 		/// </summary>
 		protected override Dictionary<string, string> QueryVariables
 		{
-			get { return new Dictionary<string, string> { { "lat", lat.ToString() }, { "lng", lng.ToString() }, { "is_visible", isVisible ? "true" : "false" } }; }
+			get { return new Dictionary<string, string> { { "lat", lat.ToString(CultureInfo.InvariantCulture) }, { "lng", lng.ToString(CultureInfo.InvariantCulture) }, { "is_visible", isVisible ? "true" : "false" } }; }
 		}
 	}
 }
