@@ -228,6 +228,12 @@ namespace TelsaFen.Tests
         Assert.Equal("Debuff", Front.Text("abilityDetailsLayer/typeText"));
         Assert.False(Front.At("abilityDetailsLayer/rankSlider").gameObject.activeSelf);
         Assert.False(Front.At("abilityDetailsLayer/actionButton").gameObject.activeSelf);
+
+        // An owned card opened next shows its progress again.
+        game.Tap("OnInnerBackButtonClick");
+        game.Run(0.3);
+        Card("currentDeckLayout", Deck()[0]).OnInnerButtonClick();
+        Assert.True(game.RunUntil(() => Front.At("abilityDetailsLayer/rankSlider").gameObject.activeSelf));
       }
     }
   }

@@ -233,6 +233,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 				rankText.text = messages.GetString ("Rank") + " " + ability.CurrentRank.Rank;
 				resourceCostText.text = actualSkill.ResourceCost.ToString();
 
+				GameObjects.Active(rankSlider.gameObject, rankSliderText.gameObject);
 				RenderRankProgress (ability);
 				}
 
@@ -642,11 +643,12 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities
 
 		/// <summary>
 		/// On a request error the view is rendered again in upgrade mode from the cached state. The
-		/// re-render brings back an enabled button, since the upgrade button stays disabled
-		/// otherwise.
+		/// button is highlighted again first, since Render does not restore its state and the
+		/// upgrade button would stay disabled otherwise.
 		/// </summary>
 		private void HandleException (Exception obj)
 			{
+			SelectableButtonBehaviour.ApplyState (upgradeButton, SelectableButtonBehaviour.State.Highlited);
 			Render (currentAbility, 
 					currentResource1, 
 					currentResource2, 
