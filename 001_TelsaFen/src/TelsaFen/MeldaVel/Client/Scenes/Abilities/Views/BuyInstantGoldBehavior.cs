@@ -109,6 +109,10 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities.Views
         private void ClosePopup()
         {
             GameObjects.NotActive(gameObject);
+            if (popupSubject == null)
+            {
+                return;
+            }
             popupSubject.OnNext(Unit.Default);
             popupSubject = null;
         }
