@@ -196,7 +196,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities.Views
 
         /// <summary>
         /// Jumps immediately and wraps, so calling this on the last cell returns to cell 0;
-        /// targetPosition is not changed here.
+        /// targetPosition is moved along with the content.
         /// </summary>
         public void MoveNextInstant()
         {
@@ -214,7 +214,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities.Views
                 }        
 
                 float currentPositionX = -(currentElement * cellWidth);
-                contentHolder.localPosition = new Vector3(currentPositionX, contentHolder.localPosition.y, contentHolder.localPosition.z);
+                targetPosition = contentHolder.localPosition = new Vector3(currentPositionX, contentHolder.localPosition.y, contentHolder.localPosition.z);
             }
         }
 
@@ -237,7 +237,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Abilities.Views
                 }        
 
                 float currentPositionX = -(currentElement * cellWidth);
-                contentHolder.localPosition = new Vector3(currentPositionX, contentHolder.localPosition.y, contentHolder.localPosition.z);
+                targetPosition = contentHolder.localPosition = new Vector3(currentPositionX, contentHolder.localPosition.y, contentHolder.localPosition.z);
             }
         }
 
