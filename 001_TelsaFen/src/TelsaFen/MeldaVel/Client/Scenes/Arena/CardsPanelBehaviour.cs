@@ -226,7 +226,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                 
                     // A horizontal swipe starts a combo only from a card already in its match
                     // list. Otherwise the card just shows the combo state with no combo tracked.
-                    if(Mathf.Abs(startMouseposition.x - Input.mousePosition.x) > Mathf.Abs(startMouseposition.y - Input.mousePosition.y))
+                    else if(Mathf.Abs(startMouseposition.x - Input.mousePosition.x) > Mathf.Abs(startMouseposition.y - Input.mousePosition.y))
                     {
 					    if(Mathf.Abs(startMouseposition.x-Input.mousePosition.x)>dragEnablePixelsDelta)
 					    {
