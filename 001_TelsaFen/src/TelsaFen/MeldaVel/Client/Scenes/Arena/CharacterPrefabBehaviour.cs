@@ -148,7 +148,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                                 // swapped for opponentAmmoMaterials[j]. Both arrays need the same
                                 // order and length. A material matches on mainTexture only.
                                 if(r.materials[i].mainTexture == selfAmmoMaterials[j].mainTexture) {
-                                    Debug.Log(r.name+": texture = "+r.materials[i].GetTexture("_BumpMap").name);
+                                    Texture bumpMap = r.materials[i].GetTexture("_BumpMap");
+                                    Debug.Log(r.name+": texture = "+(bumpMap != null ? bumpMap.name : "none"));
                                     r.materials[i].mainTexture = opponentAmmoMaterials[j].mainTexture;
                                 }   
                             } 
