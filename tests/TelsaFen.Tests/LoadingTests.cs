@@ -51,6 +51,26 @@ namespace TelsaFen.Tests
     }
 
     [Fact]
+    public void AFailedCreaturesOrBundleListRequestShowsTheErrorAndRetry()
+    {
+      BundleDownloader.ClearBundles();
+      using (var game = new Game(start: false))
+      {
+        game.Server.Me.P.EloRank.Current.LeagueId = 2;
+        foreach (var failing in new[] { "GET /v1/creatures/self", "GET /v1/bundles/league/2" })
+        {
+          game.Server.Failing.Add(failing);
+          game.Restart();
+          Assert.True(game.RunUntil(() => game.Screen().Contains("Retry")), failing + "\n" + game.Screen());
+          Assert.Equal("Loading", game.Scene);
+          game.Server.Failing.Clear();
+          game.Tap("OnActionButtonClick");
+          game.RunToScene("Main", 30);
+        }
+      }
+    }
+
+    [Fact]
     public void WithTheServerDownTheErrorAndRetryShowAndRetryLoadsOnceItIsUp()
     {
       using (var game = new Game(start: false))

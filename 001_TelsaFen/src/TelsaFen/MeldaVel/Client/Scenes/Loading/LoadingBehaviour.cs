@@ -248,8 +248,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Loading
                         }
 
                         // Zip waits for both the creatures request and the types request to reply
-                        // before it emits. If either one errors, nothing is emitted here, because
-                        // this subscription has no error handler.
+                        // before it emits. If either one errors, nothing is emitted here, and the
+                        // error goes to HandleException.
                         c.Zip(t, (cs, ts) => new { c = cs, t = ts })
                             .Subscribe(r => {
 
@@ -268,7 +268,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Loading
 
                                     TryDownloadBundles(player.EloRank.Current.LeagueId, Storage.TutorialComplete);
 
-                                });
+                                }, HandleException);
                     }, HandleException);
         }
 
@@ -349,7 +349,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Loading
                     DownloadAllBundles(bundlesToDownload)
                         .DoOnCompleted(OpenMainSceneOrTutorial)
                         .Subscribe(_ => { }, HandleException);
-                }, Debug.LogException);
+                }, HandleException);
         }
 
         private IObservable<AsyncOperation> DownloadAllBundles(IEnumerable<BundleDownloadModel> bundles)
