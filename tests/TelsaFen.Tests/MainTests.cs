@@ -140,6 +140,13 @@ namespace TelsaFen.Tests
 
         Manager.Instance.RaiseNotificationClicked(new ReceivedNotification("Hey", "A message", 1, null, null, 0));
         game.RunToScene("Inbox");
+
+        // Back on Main the handlers are attached once more, so the token is sent once more.
+        var registered = game.Server.Requests().Count(r => r == "PUT /v1/notify/register/self");
+        game.Tap("OnInnerBackClick");
+        game.RunToScene("Main");
+        game.RunUntil(() => game.Server.Requests().Count(r => r == "PUT /v1/notify/register/self") > registered + 1, 2);
+        Assert.Equal(registered + 1, game.Server.Requests().Count(r => r == "PUT /v1/notify/register/self"));
       }
     }
 

@@ -501,6 +501,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
                         _ =>
                         {
                             rootLayer.RankedRewardLayer.IsInterractable(true);
+                            GameObjects.Active(rootCamera.gameObject);
+                            rewardLayerBehaviour.HideLayer();
                             rootLayer.ViewPagerActive(true);
                             GameObjects.NotActive(rootLayer.RankedRewardLayer.gameObject);
                             Refresh();
@@ -706,6 +708,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
         {
             rootLayer.RankedRewardLayer.IsInterractable(true);
             rootCamera.enabled = true;
+            GameObjects.Active(rootCamera.gameObject);
             rewardLayerBehaviour.HideLayer();
             GameObjects.NotActive(rootLayer.RankedRewardLayer.gameObject);
             var reason = HttpException.DefaultMessage(ex, Catalog);
@@ -870,9 +873,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
 
             var manager = UTNotifications.Manager.Instance;
 
-            // The handlers are added each time this runs. RemoveNotificationsHander takes off only
-            // the received handler, so repeated runs can leave the registration and click handlers
-            // attached more than once.
+            // The handlers are added each time this runs. RemoveNotificationsHander takes all of
+            // them off again, so they are not left attached more than once.
             manager.OnSendRegistrationId += OnInnerSendRegistrationId;
             manager.OnNotificationsReceived += OnNotificationsReceived;
             manager.OnNotificationClicked += OnNotificationClicked;
@@ -886,6 +888,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Main
         {
             var manager = UTNotifications.Manager.Instance;
             manager.OnNotificationsReceived -= OnNotificationsReceived;
+            manager.OnSendRegistrationId -= OnInnerSendRegistrationId;
+            manager.OnNotificationClicked -= OnNotificationClicked;
         }
 
         private void OnNotificationClicked(UTNotifications.ReceivedNotification notification)
