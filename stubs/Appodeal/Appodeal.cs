@@ -1,4 +1,4 @@
-// Stand-in for the Appodeal Unity plugin (AppodealAds.Unity): a cached rewarded video loads at once and, shown, plays through to its finished callback.
+// Stand-in for the Appodeal Unity plugin (AppodealAds.Unity): a cached rewarded video loads at once and, shown, plays through to its finished callback on the next frame.
 namespace AppodealAds.Unity.Common
 {
     public interface IRewardedVideoAdListener
@@ -47,16 +47,20 @@ namespace AppodealAds.Unity.Api
         }
 
         /// <summary>
-        /// Shows the video to its end: the listener hears shown, finished (one unit) and closed.
+        /// Shows the video to its end: it plays after show returns, and on the next frame the
+        /// listener hears shown, finished (one unit) and closed.
         /// </summary>
         public static bool show(int adTypes)
         {
             var listener = rewardedVideoListener;
             if (listener != null && (adTypes & REWARDED_VIDEO) != 0)
             {
-                listener.onRewardedVideoShown();
-                listener.onRewardedVideoFinished(1, "local-test-video");
-                listener.onRewardedVideoClosed();
+                UnityEngine.EngineLoop.Post(() =>
+                {
+                    listener.onRewardedVideoShown();
+                    listener.onRewardedVideoFinished(1, "local-test-video");
+                    listener.onRewardedVideoClosed();
+                });
             }
 
             return true;

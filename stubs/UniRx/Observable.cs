@@ -60,6 +60,8 @@ namespace UniRx
         public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction) =>
             Rx.Finally(source, finallyAction);
 
+        public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
+
         public static IObservable<T> SubscribeOn<T>(this IObservable<T> source, IScheduler scheduler) =>
             Rx.SubscribeOn(source, scheduler);
 

@@ -213,6 +213,15 @@ namespace TelsaFen.Tests
         game.Run(1);
         game.RunUntil(() => (int) State(State(me, "Energy"), "CurrentEnergy") == 5);
         Assert.Equal(5, (int) State(State(me, "Energy"), "CurrentEnergy"));
+
+        // A second ad is shown as well.
+        SetEnergy(game, 0);
+        map.RefreshPlayerSelf();
+        Assert.True(game.RunUntil(() => !map.IsSelfRefreshing));
+        Click(MarkerAt(Lat + 0.0002f, Lng));
+        game.Run(0.5);
+        game.Find<NoEnergyLayerBehaviour>().OnInnerAdsClick();
+        Assert.True(game.RunUntil(() => (int) State(State(me, "Energy"), "CurrentEnergy") == 5));
       }
     }
 

@@ -853,8 +853,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
         
         private void OnApplyRequestSafe(string markerUuid)
         {
-            // The lock is released in OnApplyReward, and after the last failed retry on the
-            // server-chest path.
+            // The lock is released in OnApplyReward, after a failed tutorial-chest purchase, and
+            // after the last failed retry on the server-chest path.
             isApplyRequestLockEnabled = true;
             
             // The tutorial chest is bought through a separate request. Its rank comes from the
@@ -869,7 +869,12 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
                     .Subscribe(s =>
                     {
                         OnApplyReward(s);
-                    }, OnInnerHandleException);
+                    }, ex =>
+                    {
+                        isApplyRequestLockEnabled = false;
+                        
+                        OnInnerHandleException(ex);
+                    });
 
                 return;
             }
@@ -945,7 +950,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
             
             rewardBehaviour.Render(entity, augmentedBehaviour.CurrentRenderObject);
             
-            rewardBehaviour.CloseReceiver.Subscribe(unit =>
+            rewardBehaviour.CloseReceiver.Take(1).Subscribe(unit =>
             {
                 // The AR chest object is destroyed only when the reward screen closes, because it
                 // is passed to Render above.
@@ -1964,6 +1969,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
         public void onRewardedVideoClosed()
         {
             Debug.Log("Appodeal::onRewardedVideoShown");
+            isAdsShowing = false;
             EnableVibration();
             
             GameObjects.NotActive (layer.NoEnergyLayer.gameObject);
