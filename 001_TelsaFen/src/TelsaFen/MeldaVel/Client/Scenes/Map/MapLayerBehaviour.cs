@@ -634,8 +634,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
       request.Execute(true).FireAndForget();
       GameObjects.NotActive(messageLayer.gameObject);
 
-      // Throws if no self response has arrived yet, because CurrentPlayerOrNull is then null.
-      if (String.IsNullOrEmpty(CurrentPlayerOrNull.PlayerFacebookId))
+      // Without a self response CurrentPlayerOrNull is null, and the message is tracked as false.
+      if (CurrentPlayerOrNull == null || String.IsNullOrEmpty(CurrentPlayerOrNull.PlayerFacebookId))
       {
         Services.Analytics.AnalyticsWrapper.TrackExecuteMessage(false);
       } 
@@ -694,11 +694,15 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
       // 0. A RootEnergy of zero is not guarded here.
       energySlider.value = 1.0f*player.Energy.CurrentEnergy/player.Energy.RootEnergy;
 
-      // The empty-energy image is only ever switched on here. A later refill with CurrentEnergy
-      // above zero does not switch it off.
+      // The empty-energy image is switched on at zero energy and off when CurrentEnergy is above
+      // zero.
       if (player.Energy.CurrentEnergy == 0 && null != energyNotAvailableImage)
       {
         GameObjects.Active(energyNotAvailableImage.gameObject);
+      }
+      else if (null != energyNotAvailableImage)
+      {
+        GameObjects.NotActive(energyNotAvailableImage.gameObject);
       }
 
       // Full energy hides the countdown and leaves currentEnergyRefreshesIn unchanged, so the
