@@ -32,9 +32,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             {
                 try
                 {
-                    // Age is measured from the folder's creation time; older entries go back to
+                    // Age is measured from data.dat's last write time; older entries go back to
                     // the network and the rewrite replaces data.dat.
-                    bool mustRefresh = new FileInfo(tilePath).CreationTime < (DateTime.Now - TimeSpan.FromDays(93));
+                    bool mustRefresh = new FileInfo(fullCachePath).LastWriteTime < (DateTime.Now - TimeSpan.FromDays(93));
 
                     if (!mustRefresh)
                     {
