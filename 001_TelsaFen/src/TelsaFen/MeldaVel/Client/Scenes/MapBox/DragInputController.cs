@@ -12,7 +12,6 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
         private Action<Vector3, Vector3> Dragging;
         private bool isDragging;
         private Vector3 prevMousePosition;
-        private Vector3 touchStartPosition;
         private float totalMoved;
 
         private readonly float dragTreshold;
@@ -31,7 +30,6 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
         public void BeginDrag(Vector3 mousePosition)
         {
             prevMousePosition = mousePosition;
-            touchStartPosition = mousePosition;
             isDragging = true;
 
             totalMoved = 0;
@@ -63,9 +61,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
         {
             if (isDragging)
             {
-                // Adds the distance from the start point each frame rather than the frame delta,
-                // so the total keeps growing while the pointer is held away from the start.
-                totalMoved += (Input.mousePosition - touchStartPosition).magnitude;
+                // Adds the distance moved since the previous frame, so the total only grows
+                // while the pointer actually moves.
+                totalMoved += (Input.mousePosition - prevMousePosition).magnitude;
 
                 if (Dragging != null)
                     Dragging(prevMousePosition, Input.mousePosition);
