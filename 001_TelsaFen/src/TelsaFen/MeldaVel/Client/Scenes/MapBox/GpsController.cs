@@ -137,6 +137,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             if (current == LocationServiceStatus.Failed)
             {
                 // After a failure, polling and the GPS restart after 1 s.
+                gpsPollTimer.DisposeSafe();
                 Observable.Timer(new TimeSpan(0, 0, 0, 1)).
                     ObserveOnMainThread().
                     Subscribe( r => { Start(); });
