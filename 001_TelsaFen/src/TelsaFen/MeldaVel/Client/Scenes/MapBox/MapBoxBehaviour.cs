@@ -287,6 +287,10 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
 
             markerController.MapPlayerPressed -= OnPlayerPressed;
             markerController.MapMarkerPressed -= OnMarkerPressed;
+            gpsController.GpsEnabled -= CreateMapOnce;
+            gpsController.PlayerMoves -= MovePlayer;
+            gpsController.GpsEnabled -= OnGpsEnable;
+            gpsController.GpsDisabled -= OnGpsDisable;
             energyController.StopRenderingEnergy();
 
             Debug.Log("!!! GPS STOPPED - LEFT MAP");
