@@ -205,6 +205,14 @@ namespace TelsaFen.Tests
         var inbox = ((IList) State(((IList) State(game.Server, "accs"))[1], "Inbox")).Cast<object>();
         Assert.Contains(inbox, m => (string) State(m, "Message") == "Meet at the bridge");
 
+        // A second message from the same panel goes out once.
+        TapAt(game, ayla.transform.position);
+        game.Find<PlayerMarkerBehaviour>().OnInnerMessageClick();
+        Assert.True(Example.Host.Type("Or at the mill"));
+        game.Find<TelsaFen.MeldaVel.Client.Scenes.Inbox.MessageLayerBehaviour>().OnInnerApplyClick();
+        game.RunUntil(() => game.Server.InboxOf("p-2").Count(m => m.Message == "Or at the mill") > 1, 2);
+        Assert.Single(game.Server.InboxOf("p-2"), m => m.Message == "Or at the mill");
+
         TapAt(game, ayla.transform.position);
         game.Find<PlayerMarkerBehaviour>().OnInnerBattleClick();
         game.RunToScene("Loading");

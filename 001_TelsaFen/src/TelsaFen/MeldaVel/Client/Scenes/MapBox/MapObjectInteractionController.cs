@@ -250,6 +250,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
         private readonly Func<PlayerEntity> selfGetter;
 
         private PlayerMarkerEntity currentOpponent;
+        private readonly CompositeDisposable markerSubscriptions = new CompositeDisposable();
+        private readonly CompositeDisposable popupSubscriptions = new CompositeDisposable();
 
         public MapPvPStrategy(PanelController panels, IStorage storage, Func<PlayerEntity> selfGetter)
         {
@@ -263,11 +265,11 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             currentOpponent = opponent;
             var playerMarker = panels.Activate<PlayerMarkerBehaviour>();
             playerMarker.Render(opponent, 0);
-            // A new subscription is added on each Invoke and never disposed, so reopening the same
-            // panel instance can fire handlers more than once.
-            playerMarker.MessageReceiver.Subscribe(OnPlayerMarkerMessageClick);
-            playerMarker.BattleReceiver.Subscribe(OnPlayerMarkerBattleClick);
-            playerMarker.CancelReceiver.Subscribe(OnPlayerMarkerCancelClick);
+            // Subscriptions from the previous Invoke are disposed before the new ones are added.
+            markerSubscriptions.Clear();
+            playerMarker.MessageReceiver.Subscribe(OnPlayerMarkerMessageClick).AddTo(markerSubscriptions);
+            playerMarker.BattleReceiver.Subscribe(OnPlayerMarkerBattleClick).AddTo(markerSubscriptions);
+            playerMarker.CancelReceiver.Subscribe(OnPlayerMarkerCancelClick).AddTo(markerSubscriptions);
         }
 
         public void OnPlayerMarkerBattleClick(PlayerMarkerBehaviour playerMarkerLayer)
@@ -307,8 +309,9 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
         {
             var popup = panels.Activate<MessageLayerBehaviour>();
             popup.RenderCompose(behaviour.CurrentMarker);
-            popup.ApplyReceiver.Subscribe(SendMessage);
-            popup.CancelReceiver.Subscribe(CloseMessagePanel);
+            popupSubscriptions.Clear();
+            popup.ApplyReceiver.Subscribe(SendMessage).AddTo(popupSubscriptions);
+            popup.CancelReceiver.Subscribe(CloseMessagePanel).AddTo(popupSubscriptions);
         }
 
         private void CloseMessagePanel(MessageLayerBehaviour behaviour)
