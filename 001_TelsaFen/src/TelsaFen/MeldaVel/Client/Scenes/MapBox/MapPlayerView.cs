@@ -50,6 +50,12 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             currentCreatureId = creatureId;
             
             Creatures.FetchCreaturePrefab(creatureId).Subscribe(r => {
+                if(creatureId != currentCreatureId) {
+                    return;
+                }
+                if(currentCreature) {
+                    Destroy(currentCreature.gameObject);
+                }
                 currentCreature = Instantiate(r, transform.position, transform.rotation, transform);
                 currentCreature.InitForMap();
             });
