@@ -150,8 +150,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox {
                 return;
             }
 
-            // Each settled result, error or not, counts once; an error that is retried will report
-            // again and count again.
+            // Each settled result, error or not, counts once; an error that is retried is added
+            // back, so the tile counts only when it finally settles.
             awaitedTiles = awaitedTiles - 1;
 
             if (tile.ImageDataState == TilePropertyState.Error) {
@@ -163,6 +163,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox {
                 
                 if (reloadAtempsCount[tile] <= 0) {
                     Debug.LogError("TOO MANY RETRIES - JUST FORGET IT");
+                    FireAllRequestedTilesLoadedIfTrue();
                     
                     return;
                 }
@@ -170,6 +171,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox {
                 // Resetting to None before ShowTile lets the visualization request the image
                 // again.
                 tile.ImageDataState = TilePropertyState.None;
+                awaitedTiles = awaitedTiles + 1;
                 Settings.MapVisualization.ShowTile(tile);
 
                 return;
