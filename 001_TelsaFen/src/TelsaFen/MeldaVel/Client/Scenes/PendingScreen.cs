@@ -30,6 +30,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes
             }
 
             gameObject.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(RichUi.CrossFadeAlpha(canvas, 0f, 1f, fadeInDuration, doWhenShown));
         }
 
