@@ -73,11 +73,14 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Purchases
 			{
 				energyDiffText.text = entity.EnergyDiff.ToString();
 
-				// The energy row is hidden only for a zero diff; it is never reactivated here for
-				// a later non-zero diff.
+				// The energy row is hidden for a zero diff and shown again for a non-zero diff.
 				if (entity.EnergyDiff == 0 && null != energyLayout)
 				{
 					GameObjects.NotActive(energyLayout);
+				}
+				else if (null != energyLayout)
+				{
+					GameObjects.Active(energyLayout);
 				}
 			}
 		}
