@@ -29,6 +29,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Settings
 		private PlayerEntity currentPlayer;
 		private int developerButtonClicks;
 		private bool isAlreadyStarted;
+		private readonly CompositeDisposable receiverSubscriptions = new CompositeDisposable();
 
 		private const int DeveloperSettingsUnlockCount = 7;
 
@@ -143,17 +144,18 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Settings
 				Args.Clear();
 			}
 
-			// These subscriptions are added on every start, so each re-enable adds another handler
-			// to the same receivers.
+			// These subscriptions are added on every start; the previous ones are released first
+			// so each receiver keeps a single handler.
+			receiverSubscriptions.Clear();
 			publicRootLayer.AlertApplyReceiver.Subscribe(unit =>
 			{
 				HudStateController.LoadScene<Main.MainBehaviour>();
-			});
+			}).AddTo(receiverSubscriptions);
 			rootLayer.BackReceiver.Subscribe(unit =>
 			{
 				GameObjects.Active(publicRootLayer.gameObject);
 				GameObjects.NotActive(rootLayer.gameObject);
-			});
+			}).AddTo(receiverSubscriptions);
 		}
 
 		public void ForceRefresh()
