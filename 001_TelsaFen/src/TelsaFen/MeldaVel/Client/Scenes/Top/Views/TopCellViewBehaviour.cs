@@ -19,7 +19,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Top.Views {
 
     private const string DefaultPlaceImagePath = "Ui/Scenes/Leaderboard/Place";
 
-    private const string FlatImageFmt = "Ui/Scenes/Leaderboard/Flags/{0}@3x.png";
+    private const string FlatImageFmt = "Ui/Scenes/Leaderboard/Flags/{0}@3x";
 
     private const string DefaultCountryCode = "WW";
 
