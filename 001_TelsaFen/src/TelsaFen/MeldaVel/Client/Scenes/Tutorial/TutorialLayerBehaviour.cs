@@ -234,7 +234,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Tutorial {
     private void UpdateBattleTutorial() {
       StorageImpl storage = StorageImpl.Instance;
 
-      if (battleTutorialStepsQueue.Count > 0) {
+      if (null != battleTutorialStepsQueue && battleTutorialStepsQueue.Count > 0) {
         int prevStepId = 0;
 
         if (null != currentBattleTutorialStep) {
@@ -265,6 +265,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Tutorial {
         } else if (prevStepId != currentBattleTutorialStep.Id) {
           onBattleTutorialStepChangedSubject.OnNext(currentBattleTutorialStep);
         }
+      } else {
+        currentBattleTutorialStep = null;
       }
     }
 
