@@ -21,6 +21,7 @@ namespace TelsaFen.MeldaVel.Client.Util
 
         public static int CountSafe<T>(this IEnumerable<T> enumerable)
         {
+            if (enumerable == null) return 0;
             var list = (enumerable as IList<T>) ?? enumerable.ToList();
             return list.IsNullOrEmpty() ? 0 : list.Count;
         }
