@@ -30,8 +30,8 @@ public class TimedEffectView : MonoBehaviour
     
     public void SetTimeLeft(float timeLeft) {
         // Shifts the start so the remaining time equals timeLeft; with length 10 and timeLeft 4,
-        // start moves back 6 seconds.
-        startTime = startTime + (timeLeft - totalTime);
+        // start is placed 6 seconds before now.
+        startTime = Time.time + (timeLeft - totalTime);
     }
     
     public void Update() {
