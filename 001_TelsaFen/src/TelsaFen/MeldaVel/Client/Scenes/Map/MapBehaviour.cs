@@ -410,6 +410,7 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Map
             api.control.OnMapPress -= OnMapPress;
             api.control.OnMapDrag -= OnMapDrag;
             api.control.OnMapRelease -= OnMapRelease;
+            OnlineMaps.instance.OnChangePosition -= layer.UpdateMarkerPositionsOnDrag;
 
             if (null != playersUpdateTrigger)
             {
