@@ -54,6 +54,14 @@ namespace UniRx
         public static IObservable<T> DoOnCompleted<T>(this IObservable<T> source, Action onCompleted) =>
             Rx.Do(source, _ => { }, onCompleted);
 
+        public static IObservable<T> DoOnError<T>(this IObservable<T> source, Action<Exception> onError) =>
+            Rx.Do(source, _ => { }, onError);
+
+        public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction) =>
+            Rx.Finally(source, finallyAction);
+
+        public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
+
         public static IObservable<T> SubscribeOn<T>(this IObservable<T> source, IScheduler scheduler) =>
             Rx.SubscribeOn(source, scheduler);
 
