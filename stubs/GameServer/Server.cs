@@ -41,8 +41,8 @@ namespace GameServer
     public int BattlePort { get; private set; }
     /// <summary>The guest's account, for tests to read.</summary>
     public Acc Me { get { return accs[0]; } }
-    /// <summary>Requests ("GET /v1/path") answered 503 while listed, as a server failing on that one call.</summary>
-    public readonly HashSet<string> Failing = new HashSet<string>();
+    /// <summary>Requests ("GET /v1/path") answered 503 while listed, as a server failing on that one call; a test sets a new array.</summary>
+    public string[] Failing = new string[0];
 
     private static readonly int[] OwnedTypes = { 1, 2, 5, 12, 13 };
     private static readonly int[] AllTypes = { 1, 2, 3, 4, 5, 12, 13 };
@@ -355,7 +355,7 @@ namespace GameServer
         lock (gate)
         {
           requests.Add(req.HttpMethod + " " + req.Url.AbsolutePath);
-          if (Failing.Contains(req.HttpMethod + " " + req.Url.AbsolutePath)) throw new Fail(503);
+          if (Array.IndexOf(Failing, req.HttpMethod + " " + req.Url.AbsolutePath) >= 0) throw new Fail(503);
           var call = new Call(req.HttpMethod, req.Url.AbsolutePath, req.QueryString, input.ToArray(), auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring(7)));
           r = Route(call);
         }

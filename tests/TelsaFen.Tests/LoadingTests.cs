@@ -59,11 +59,11 @@ namespace TelsaFen.Tests
         game.Server.Me.P.EloRank.Current.LeagueId = 2;
         foreach (var failing in new[] { "GET /v1/creatures/self", "GET /v1/bundles/league/2" })
         {
-          game.Server.Failing.Add(failing);
+          game.Server.Failing = new[] { failing };
           game.Restart();
           Assert.True(game.RunUntil(() => game.Screen().Contains("Retry")), failing + "\n" + game.Screen());
           Assert.Equal("Loading", game.Scene);
-          game.Server.Failing.Clear();
+          game.Server.Failing = new string[0];
           game.Tap("OnActionButtonClick");
           game.RunToScene("Main", 30);
         }
