@@ -148,14 +148,7 @@ namespace UnityEngine
     public GameObject gameObject { get { return this; } }
 
     /// <summary>The scene that holds this object's root.</summary>
-    public SceneManagement.Scene scene
-    {
-      get
-      {
-        var s = transform.root.gameObject.sceneData;
-        return new SceneManagement.Scene { handle = s == null ? 0 : s.handle };
-      }
-    }
+    public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.Wrap(transform.root.gameObject.sceneData); } }
 
     public string tag { get; set; }
     public int layer { get; set; }

@@ -118,7 +118,7 @@ namespace UnityEngine.SceneManagement
       return UnloadSceneAsync(GetSceneByName(sceneName));
     }
 
-    private static Scene Wrap(SceneData s)
+    internal static Scene Wrap(SceneData s)
     {
       return new Scene { handle = s == null ? 0 : s.handle };
     }
