@@ -165,6 +165,8 @@ namespace TelsaFen.Tests
         Play(game, GameObject.Find("ActiveCardPrefab(Clone)").GetComponent<ActiveCardBehaviour>());
         game.Run(0.5);
         Assert.Equal(casts, game.Server.Actions.Count(a => a.SkillId > 0));
+        // The cast history shows the newest three casts and hides the older ones.
+        Assert.Equal(3, MapBoxTests.All<UsedSkillView>().Count(v => v.gameObject.activeSelf));
       }
     }
 

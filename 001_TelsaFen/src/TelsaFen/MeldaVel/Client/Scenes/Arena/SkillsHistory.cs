@@ -67,9 +67,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
         }
 
         /// <summary>
-        /// Walks from newest to oldest. The list is cleared inside the first pass, so only the
-        /// newest entry starts its behaviour, the loop then stops, and the cleared entries are
-        /// never released by Clear.
+        /// Walks from newest to oldest: the newest displayCount entries start their behaviour and
+        /// the older ones are hidden.
         /// </summary>
         public void Refresh() {
             var countDisp = displayCount;
@@ -78,7 +77,6 @@ namespace TelsaFen.MeldaVel.Client.Scenes.Arena
                 for (var i = usedSkills.Count-1; i > -1; i--) {
                     if (countDisp > 0) {
                         usedSkills[i].Behaviour.StartBehaviour(usedCardsHolder, speed, destinationScale);
-                        usedSkills.Clear();
 
                         countDisp -= 1;
 
