@@ -62,6 +62,18 @@ namespace TelsaFen.Tests
       using (var game = OpenMapBox())
       {
         var uuid = Uuid(game, 0);
+        // A drag of 100 px and back (5 mm is 63 px at the stand-in's 320 dpi) turns the map and taps nothing.
+        var at = Camera.main.WorldToScreenPoint(Chest(uuid).transform.position);
+        Input.mousePosition = at;
+        Input.SetMouseButton(0, true);
+        game.Run(0.1);
+        Input.mousePosition = at + new Vector3(100, 0, 0);
+        game.Run(0.1);
+        Input.mousePosition = at;
+        game.Run(0.1);
+        Input.SetMouseButton(0, false);
+        game.Run(0.5);
+        Assert.DoesNotContain("Find", game.Screen());
         TapAt(game, Chest(uuid).transform.position);
         game.RunUntil(() => game.Screen().Contains("Find"));
         Assert.Contains("Find", game.Screen());

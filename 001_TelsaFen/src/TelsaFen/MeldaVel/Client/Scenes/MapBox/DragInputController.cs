@@ -23,8 +23,8 @@ namespace TelsaFen.MeldaVel.Client.Scenes.MapBox
             Dragging = dragging;
 
             // The threshold is converted to pixels from screen dpi, e.g. 254 dpi and a setting of
-            // 1 gives 100 px.
-            dragTreshold = Screen.dpi / 2.54f * milimetersTresholdToConsiderDraggingInsteadOfTap;
+            // 1 gives 10 px.
+            dragTreshold = Screen.dpi / 25.4f * milimetersTresholdToConsiderDraggingInsteadOfTap;
         }
 
         public void BeginDrag(Vector3 mousePosition)
