@@ -37,11 +37,20 @@ namespace TelsaFen.Tests
       return game;
     }
 
-    private static void TapAt(Game game, Vector3 world)
+    // With a drag, the pointer goes that far from the point and back before it is released.
+    private static void TapAt(Game game, Vector3 world, Vector3 drag = default)
     {
-      Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+      var at = Camera.main.WorldToScreenPoint(world);
+      Input.mousePosition = at;
       Input.SetMouseButton(0, true);
       game.Run(0.1);
+      if (drag != Vector3.zero)
+      {
+        Input.mousePosition = at + drag;
+        game.Run(0.1);
+        Input.mousePosition = at;
+        game.Run(0.1);
+      }
       Input.SetMouseButton(0, false);
       game.Run(0.5);
     }
@@ -63,16 +72,7 @@ namespace TelsaFen.Tests
       {
         var uuid = Uuid(game, 0);
         // A drag of 100 px and back (5 mm is 63 px at the stand-in's 320 dpi) turns the map and taps nothing.
-        var at = Camera.main.WorldToScreenPoint(Chest(uuid).transform.position);
-        Input.mousePosition = at;
-        Input.SetMouseButton(0, true);
-        game.Run(0.1);
-        Input.mousePosition = at + new Vector3(100, 0, 0);
-        game.Run(0.1);
-        Input.mousePosition = at;
-        game.Run(0.1);
-        Input.SetMouseButton(0, false);
-        game.Run(0.5);
+        TapAt(game, Chest(uuid).transform.position, new Vector3(100, 0, 0));
         Assert.DoesNotContain("Find", game.Screen());
         TapAt(game, Chest(uuid).transform.position);
         game.RunUntil(() => game.Screen().Contains("Find"));
