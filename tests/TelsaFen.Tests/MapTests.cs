@@ -177,10 +177,15 @@ namespace TelsaFen.Tests
         var gold = (int) State(me, "Resource1");
         game.Tap("OnInnerClaimClick");
         game.Run(1.5);
-        game.RunUntil(() => (int) State(me, "Resource2") == 80 && (int) State(me, "Resource1") > gold && !game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
+        game.RunUntil(() => (int) State(me, "Resource2") == 80 && (int) State(me, "Resource1") > gold && game.Screen().Contains("Tap the chest to get rewards"));
         Assert.Equal(80, (int) State(me, "Resource2"));
         Assert.True((int) State(me, "Resource1") > gold);
-        Assert.False(game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>().ContainsMarker((string) State(chest, "Uuid")));
+
+        // The map refetches its markers when the reward screen closes, and the opened chest is gone.
+        var layer = game.Find<TelsaFen.MeldaVel.Client.Scenes.Map.MapLayerBehaviour>();
+        for (var i = 0; i < 10 && !layer.gameObject.activeSelf; i++) game.Tap("OnChestClick");
+        game.RunUntil(() => !layer.ContainsMarker((string) State(chest, "Uuid")));
+        Assert.False(layer.ContainsMarker((string) State(chest, "Uuid")));
       }
     }
 
